@@ -1,0 +1,20 @@
+#pragma warning disable 618
+
+namespace SmartOrderPlugin
+{
+    #region usings
+
+    using System;
+    using Resto.Front.Api.Data.Brd;
+    
+    #endregion
+
+    public class RsrvRenewTime
+    {
+        /// <summary>
+        /// Pairs a reserve with its next renewal time.
+        /// </summary>
+        public IReserve Reserve { get; set; }
+        public DateTime NextRenewTime { get; set; }
+    }
+}

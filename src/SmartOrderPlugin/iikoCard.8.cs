@@ -1,0 +1,29 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SmartOrderPlugin
+{
+    public partial class iikoCard
+    {
+        /// <summary>
+        /// Values are distinct bits (1, 2, 4, 32), so scopes can be combined into one mask.
+        /// </summary>
+        [Serializable]
+        [DataContract]
+        public enum SearchScope
+        {
+            phone = 1,
+            cardNumber = 2,
+            cardTrack = 4,
+            idfindface = 32
+        }
+        /// <summary>
+        /// None applies no fixed discounts; FixDiscounts applies them.
+        /// </summary>
+        public enum DiscountsMode
+        {
+            None,
+            FixDiscounts
+        }
+    }
+}
