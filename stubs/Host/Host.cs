@@ -1,0 +1,197 @@
+// The in-memory host stand-in: a plain restaurant kept in lists, behind PluginContext.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Resto.Front.Api;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Brd;
+using Resto.Front.Api.Data.Common;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Organization.Sections;
+using Resto.Front.Api.Data.Security;
+
+namespace HostStub
+{
+    /// <summary>
+    /// The running host. Fill Host.Data, raise notifications through Host.Notifications.*Subject,
+    /// read what the plug-in sent from Host.Notifications.Notified/Sent and Host.Log.Lines.
+    /// Reset() starts again from an empty restaurant with fresh notification subjects.
+    /// </summary>
+    public static class Host
+    {
+        static Host() { Reset(); }
+
+        public static HostData Data { get; private set; }
+        public static Operations Operations { get; private set; }
+        public static Notifications Notifications { get; private set; }
+        public static LegacyNotifications LegacyNotifications { get; private set; }
+        public static Log Log { get; private set; }
+        public static Licence Licence { get; } = new Licence();
+
+        public static void Reset()
+        {
+            Data = new HostData();
+            Notifications = new Notifications();
+            LegacyNotifications = new LegacyNotifications();
+            Log = new Log();
+            Operations = new Operations(Data);
+        }
+    }
+
+    /// <summary>Everything the host knows. Lists are public: add to them to fill the host.</summary>
+    public sealed class HostData
+    {
+        public HostData() { Restaurants.Add(Restaurant); }
+
+        public Restaurant Restaurant { get; } = new Restaurant { Name = "Restaurant" };
+        public List<Restaurant> Restaurants { get; } = new List<Restaurant>();
+        public IEnumerable<Section> Sections => Restaurants.SelectMany(r => r.Sections);
+        public bool SectionsTimelinesEnabled { get; set; }
+        public Restaurant SelectedRestaurant { get; set; }
+        public Guid CurrentSectionId { get; set; }
+        public List<Table> Tables { get; } = new List<Table>();
+        public List<ProductGroup> Groups { get; } = new List<ProductGroup>();
+        public List<Product> Products { get; } = new List<Product>();
+        public List<ProductScale> Scales { get; } = new List<ProductScale>();
+        public List<CompoundItemTemplate> CompoundItemTemplates { get; } = new List<CompoundItemTemplate>();
+        public List<StopList> StopLists { get; } = new List<StopList>();
+        public QuickMenu QuickMenu { get; set; } = new QuickMenu { Name = "Menu" };
+        public List<PriceCategory> PriceCategories { get; } = new List<PriceCategory>();
+        public PriceCategory CurrentVisitPriceCategory { get; set; }
+        public List<DiscountType> DiscountTypes { get; } = new List<DiscountType>();
+        public List<RemovalType> RemovalTypes { get; } = new List<RemovalType>();
+        public List<User> Users { get; } = new List<User>();
+        public User DefaultOperator { get; set; }
+        public List<Client> Clients { get; } = new List<Client>();
+        public List<Reserve> Reserves { get; } = new List<Reserve>();
+        public List<Order> Orders { get; } = new List<Order>();
+        public Dictionary<string, object> GlobalProperties { get; } = new Dictionary<string, object>();
+        /// <summary>How many times the plug-in called SubmitChanges.</summary>
+        public int SubmittedChanges { get; set; }
+        /// <summary>Copies of each order as last created or saved, for CancelOrderChanges.</summary>
+        internal Dictionary<Guid, Order> Saved { get; } = new Dictionary<Guid, Order>();
+    }
+
+    /// <summary>The host's operations on HostData; changes are made at once and notified.</summary>
+    public sealed class Operations : IOperationService
+    {
+        private readonly HostData data;
+        private readonly User user;
+        private readonly object sync = new object();
+
+        public Operations(HostData data, User asUser = null) { this.data = data; user = asUser; }
+
+        private static Notifications Notices => Host.Notifications;
+
+        public bool RestaurantSectionsTimelinesEnabled => data.SectionsTimelinesEnabled;
+        public Guid CurrentSectionId => data.CurrentSectionId;
+        public IRestaurant GetSelectedRestaurant() => data.SelectedRestaurant ?? data.Restaurant;
+        public IReadOnlyList<IRestaurant> GetRestaurants() => data.Restaurants.ToList();
+        public IReadOnlyList<IRestaurantSection> GetRestaurantSections() => data.Sections.ToList();
+        public IReadOnlyList<IRestaurantSection> GetSections() => data.Sections.ToList();
+        public IRestaurantSection GetSectionById(string id) => data.Sections.FirstOrDefault(s => s.Id.ToString() == id?.Trim().ToLowerInvariant());
+        public string GetNameTemplateForTable(ITable table) => table.Name;
+        public IReadOnlyList<TableSmallInfo> GetTablesUnderSessionMainTable(ITableSession session) =>
+            (session?.Tables ?? new List<ITable>()).Select(t => new TableSmallInfo
+            { Id = t.Id, Name = t.Name, Section = t.Section, State = (t as Table)?.State ?? EntityState.Normal }).ToList();
+
+        public IReadOnlyList<IProduct> GetProducts() => data.Products.ToList();
+        public IProduct GetProductById(Guid id) => data.Products.FirstOrDefault(p => p.Id == id);
+        public IProduct GetProductById(string id) => Guid.TryParse(id, out var g) ? GetProductById(g) : null;
+        public IReadOnlyDictionary<Guid, IProductGroup> GetProductGroups() => data.Groups.ToDictionary(g => g.Id, g => (IProductGroup)g);
+        public IReadOnlyList<IStopList> GetStopLists() => data.StopLists.ToList();
+        public IQuickMenu GetQuickMenu() => data.QuickMenu;
+        public IReadOnlyList<ICompoundItemTemplate> GetCompoundItemTemplates() => data.CompoundItemTemplates.ToList();
+        public IReadOnlyList<IProductScale> GetProductsScales(bool includeDeleted) => data.Scales.ToList();
+        public IPriceCategory GetProductPriceCategoryForCurrentVisit(IProduct product) => data.CurrentVisitPriceCategory;
+        public IReadOnlyList<IPriceCategory> GetPriceCategories() => data.PriceCategories.ToList();
+        public IReadOnlyList<IDiscountType> GetDiscountTypes() => data.DiscountTypes.ToList();
+        public IReadOnlyList<IRemovalType> GetRemovalTypes() => data.RemovalTypes.ToList();
+
+        public IUser GetDefaultOperator() => user ?? data.DefaultOperator;
+        /// <summary>The same host, acting as the given user (as default operator).</summary>
+        public IOperationService AsAnotherUser(Guid userId, Guid terminalId) =>
+            new Operations(data, data.Users.FirstOrDefault(u => u.Id == userId) ?? throw new InvalidOperationException("No user " + userId));
+        public IReadOnlyList<IClient> GetClients() => data.Clients.ToList();
+        public IReadOnlyList<IReserve> GetReserves() => data.Reserves.ToList();
+
+        public void SetBanquet(IOrder order, IReserve reserve)
+        {
+            order.Reserve = reserve;
+            Record(order, "SetBanquet");
+            Changed(order);
+        }
+
+        public IReadOnlyList<IOrder> GetOrders() { lock (sync) return data.Orders.ToList(); }
+        public IReadOnlyList<IDeliveryOrder> GetActiveDeliveryOrders()
+        {
+            lock (sync) return data.Orders.OfType<DeliveryOrder>().Where(o => !o.Deleted && o.Status != OrderStatus.Closed).ToList();
+        }
+        public IOrder GetOrderById(Guid id) => GetOrdersByIdOrNumber(id) ?? throw new InvalidOperationException("No order " + id);
+        public IOrder GetOrdersByIdOrNumber(Guid id) { lock (sync) return data.Orders.FirstOrDefault(o => o.Id == id); }
+
+        public IOrder CreateOrder(OrderType type)
+        {
+            Order order;
+            lock (sync)
+            {
+                order = new Order { Type = type, Number = data.Orders.Count == 0 ? 1 : data.Orders.Max(o => o.Number) + 1, Developer = GetDefaultOperator() };
+                data.Orders.Add(order);
+            }
+            Record(order, "CreateOrder");
+            data.Saved[order.Id] = order.Copy();
+            Changed(order);
+            return order;
+        }
+
+        public void SaveOrder(IOrder order)
+        {
+            var o = order as Order ?? throw new ArgumentException("Not an order of this host");
+            lock (sync) if (!data.Orders.Contains(o)) data.Orders.Add(o);
+            Record(o, "SaveOrder");
+            data.Saved[o.Id] = o.Copy();
+            Changed(o);
+        }
+
+        /// <summary>Puts back the order as it was last created or saved.</summary>
+        public void CancelOrderChanges(IOrder order)
+        {
+            if (!data.Saved.TryGetValue(order.Id, out var saved)) return;
+            lock (sync)
+            {
+                var i = data.Orders.FindIndex(o => o.Id == order.Id);
+                if (i < 0) return;
+                data.Orders[i] = saved.Copy();
+            }
+            Changed(data.Orders.First(o => o.Id == order.Id));
+        }
+
+        public void DeleteOrder(IOrder order, string reason)
+        {
+            var o = order as Order ?? throw new ArgumentException("Not an order of this host");
+            o.Deleted = true;
+            o.Status = OrderStatus.Deleted;
+            o.DeletedWithWriteoff = DeletionType.DeletedWithoutWriteoff;
+            o.DeletedWithoutWriteoffDate = DateTime.Now;
+            o.DeletionReason = reason;
+            Record(o, "DeleteOrder");
+            data.Saved[o.Id] = o.Copy();
+            Changed(o);
+        }
+
+        public void SubmitChanges() => data.SubmittedChanges++;
+
+        public dynamic GetGlobalProperty(string name) { lock (sync) return data.GlobalProperties.TryGetValue(name, out var v) ? v : null; }
+        public void SetGlobalProperty(string name, object value) { lock (sync) data.GlobalProperties[name] = value; }
+
+        /// <summary>A delivery order is notified through DeliveryOrderChanged, any other through OrderChanged.</summary>
+        private static void Changed(IOrder order)
+        {
+            if (order is IDeliveryOrder d) Notices.Raise(Notices.DeliveryOrderChangedSubject, d);
+            else Notices.Raise(Notices.OrderChangedSubject, order);
+        }
+
+        private static void Record(IOrder order, string command) => (order as Order)?.CommandLog.Add(new OrderCommand { Name = command });
+    }
+}

@@ -1,0 +1,171 @@
+// Stand-in for the host's plug-in API, written only from the calls the plug-in makes (not the real product).
+using System;
+using System.Collections.Generic;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Common;
+using Resto.Front.Api.Data.Organization.Sections;
+
+namespace Resto.Front.Api.Data.Organization
+{
+    public enum OrderTypeFillRequirements { None, Required }
+    public enum CanDeleteOrdersOutOfCafeSession { Never, Always }
+    public enum DeliverySettingsServiceType { None, Courier, SelfService }
+
+    public interface IRestaurant
+    {
+        Guid Id { get; }
+        string Name { get; }
+        IReadOnlyList<IRestaurantSection> Sections { get; }
+    }
+
+    public interface ITerminalsGroup
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+
+    public interface ITerminal
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+
+    public interface IPointOfSale
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Organization.Sections
+{
+    public enum SectionDeliveryType { None, Courier, Pickup }
+
+    public interface IRestaurantSection
+    {
+        Guid Id { get; }
+        string Name { get; }
+        SectionDeliveryType DefaultDeliveryType { get; }
+        IQuickMenu QuickMenu { get; }
+        /// <summary>The price categories each product of the section is sold in.</summary>
+        IReadOnlyDictionary<IProduct, IReadOnlyList<IPriceCategory>> ProductPriceCategories { get; }
+        IQuickMenuItem FindQuickMenuItem(IProduct product);
+        IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeHidden);
+    }
+
+    public interface ITable
+    {
+        Guid Id { get; }
+        string Name { get; }
+        IRestaurantSection Section { get; }
+    }
+
+    public class TableSmallInfo
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public EntityState State { get; set; }
+        public IRestaurantSection Section { get; set; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Security
+{
+    public enum UserType { Employee, Client }
+
+    public interface IUser
+    {
+        Guid Id { get; }
+        string Name { get; }
+        IReadOnlyList<IUserProfile> Profiles { get; }
+    }
+
+    public interface IUserProfile { IRestaurantSection Section { get; } }
+
+    public interface ICredentials { }
+
+    public class StaffMember
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Brd
+{
+    public enum ReserveStatus { New, Opened, Prepared, Executed, Cancelled }
+    public enum DeliveryStatus { New, Confirmed, Ready, Dispatched, Delivered, Cancelled }
+    public enum DeliveryCancelCause { None }
+    public enum DeliveryPaymentTimeOption { OnCreation, OnDelivery }
+    public enum DeliveryBillPrintTimeOption { OnCreation, OnDispatch }
+
+    public interface IReserve
+    {
+        Guid Id { get; }
+        ReserveStatus Status { get; }
+        Guid? IncomingOrderId { get; }
+        DateTime? PreorderTime { get; }
+        DateTime ChangeDate { get; }
+        Security.IUser Creator { get; }
+        IReserveContacts Contacts { get; }
+        int GuestsCount { get; }
+    }
+
+    public interface IReserveContacts
+    {
+        string Name { get; }
+        string Phone { get; }
+    }
+
+    public interface IClient
+    {
+        Guid Id { get; }
+        string Name { get; }
+        IReadOnlyList<IPhone> Phones { get; }
+        IReadOnlyList<IEmail> Emails { get; }
+        IReadOnlyList<IAddress> Addresses { get; }
+    }
+
+    public interface IPhone
+    {
+        Guid Id { get; }
+        string PhoneNumber { get; }
+    }
+
+    public interface IEmail
+    {
+        Guid Id { get; }
+        string Address { get; }
+    }
+
+    public interface IAddress
+    {
+        Guid Id { get; }
+        IStreet Street { get; }
+        string House { get; }
+        string Building { get; }
+        string Room { get; }
+        string Comment { get; }
+    }
+
+    public interface IStreet
+    {
+        Guid Id { get; }
+        string Name { get; }
+        string District { get; }
+        string City { get; }
+        string Country { get; }
+    }
+}
+
+namespace Resto.Front.Api.Data.Delivery
+{
+    public interface IDeliverySettings
+    {
+        Organization.DeliverySettingsServiceType ServiceType { get; }
+        TimeSpan DefaultDeliveryDuration { get; }
+        TimeSpan DefaultSelfServiceDeliveryDuration { get; }
+        Brd.DeliveryPaymentTimeOption DeliveryPaymentTimeOption { get; }
+        Brd.DeliveryBillPrintTimeOption DeliveryBillPrintTimeOption { get; }
+    }
+}
