@@ -57,7 +57,8 @@ namespace HostStub
     public class ProductGroup : Named, IProductGroup
     {
         public int SortIndex { get; set; }
-        public string DisplayName { get; set; }
+        private string displayName;
+        public string DisplayName { get => displayName ?? Name; set => displayName = value; }
         public string Code { get; set; }
         public IProductGroup Parent { get; set; }
         public IProductGroup RootGroup => Parent?.RootGroup ?? this;
@@ -72,7 +73,8 @@ namespace HostStub
     public class Product : Named, IProduct
     {
         public int SortIndex { get; set; }
-        public string DisplayName { get; set; }
+        private string displayName;
+        public string DisplayName { get => displayName ?? Name; set => displayName = value; }
         public IProductGroup ParentGroup { get; set; }
         public ProductType ProductType { get; set; }
         public OrderItemType OrderItemType { get; set; }
@@ -295,6 +297,13 @@ namespace HostStub
             copy.Payments = Payments.ToList();
             copy.CommandLog = CommandLog.ToList();
             return copy;
+        }
+
+        /// <summary>Sets every property back to the value it has in the given copy.</summary>
+        public void RestoreFrom(Order saved)
+        {
+            var copy = saved.Copy();
+            foreach (var p in GetType().GetProperties().Where(p => p.CanRead && p.CanWrite)) p.SetValue(this, p.GetValue(copy));
         }
     }
 

@@ -42,7 +42,12 @@ namespace HostStub
     /// <summary>Everything the host knows. Lists are public: add to them to fill the host.</summary>
     public sealed class HostData
     {
-        public HostData() { Restaurants.Add(Restaurant); }
+        /// <summary>The host's cafe session opens when the host starts.</summary>
+        public HostData()
+        {
+            Restaurants.Add(Restaurant);
+            GlobalProperties["ServerSessionStartTime"] = DateTime.Now;
+        }
 
         public Restaurant Restaurant { get; } = new Restaurant { Name = "Restaurant" };
         public List<Restaurant> Restaurants { get; } = new List<Restaurant>();
@@ -78,7 +83,6 @@ namespace HostStub
     {
         private readonly HostData data;
         private readonly User user;
-        private readonly object sync = new object();
 
         public Operations(HostData data, User asUser = null) { this.data = data; user = asUser; }
 
@@ -90,7 +94,7 @@ namespace HostStub
         public IReadOnlyList<IRestaurant> GetRestaurants() => data.Restaurants.ToList();
         public IReadOnlyList<IRestaurantSection> GetRestaurantSections() => data.Sections.ToList();
         public IReadOnlyList<IRestaurantSection> GetSections() => data.Sections.ToList();
-        public IRestaurantSection GetSectionById(string id) => data.Sections.FirstOrDefault(s => s.Id.ToString() == id?.Trim().ToLowerInvariant());
+        public IRestaurantSection GetSectionById(string id) => Guid.TryParse(id, out var g) ? data.Sections.FirstOrDefault(s => s.Id == g) : null;
         public string GetNameTemplateForTable(ITable table) => table.Name;
         public IReadOnlyList<TableSmallInfo> GetTablesUnderSessionMainTable(ITableSession session) =>
             (session?.Tables ?? new List<ITable>()).Select(t => new TableSmallInfo
@@ -118,53 +122,50 @@ namespace HostStub
 
         public void SetBanquet(IOrder order, IReserve reserve)
         {
-            order.Reserve = reserve;
-            Record(order, "SetBanquet");
-            Changed(order);
+            var o = order as Order ?? throw new ArgumentException("Not an order of this host");
+            o.Reserve = reserve;
+            Commit(o, "SetBanquet");
         }
 
-        public IReadOnlyList<IOrder> GetOrders() { lock (sync) return data.Orders.ToList(); }
+        public IReadOnlyList<IOrder> GetOrders() { lock (data) return data.Orders.ToList(); }
         public IReadOnlyList<IDeliveryOrder> GetActiveDeliveryOrders()
         {
-            lock (sync) return data.Orders.OfType<DeliveryOrder>().Where(o => !o.Deleted && o.Status != OrderStatus.Closed).ToList();
+            lock (data) return data.Orders.OfType<DeliveryOrder>().Where(o => !o.Deleted && o.Status != OrderStatus.Closed).ToList();
         }
         public IOrder GetOrderById(Guid id) => GetOrdersByIdOrNumber(id) ?? throw new InvalidOperationException("No order " + id);
-        public IOrder GetOrdersByIdOrNumber(Guid id) { lock (sync) return data.Orders.FirstOrDefault(o => o.Id == id); }
+        public IOrder GetOrdersByIdOrNumber(Guid id) { lock (data) return data.Orders.FirstOrDefault(o => o.Id == id); }
 
         public IOrder CreateOrder(OrderType type)
         {
             Order order;
-            lock (sync)
+            lock (data)
             {
                 order = new Order { Type = type, Number = data.Orders.Count == 0 ? 1 : data.Orders.Max(o => o.Number) + 1, Developer = GetDefaultOperator() };
                 data.Orders.Add(order);
             }
-            Record(order, "CreateOrder");
-            data.Saved[order.Id] = order.Copy();
-            Changed(order);
+            Commit(order, "CreateOrder");
             return order;
         }
 
         public void SaveOrder(IOrder order)
         {
             var o = order as Order ?? throw new ArgumentException("Not an order of this host");
-            lock (sync) if (!data.Orders.Contains(o)) data.Orders.Add(o);
-            Record(o, "SaveOrder");
-            data.Saved[o.Id] = o.Copy();
-            Changed(o);
+            lock (data)
+            {
+                var i = data.Orders.FindIndex(x => x.Id == o.Id);
+                if (i < 0) data.Orders.Add(o); else data.Orders[i] = o;
+            }
+            Commit(o, "SaveOrder");
         }
 
         /// <summary>Puts back the order as it was last created or saved.</summary>
         public void CancelOrderChanges(IOrder order)
         {
-            if (!data.Saved.TryGetValue(order.Id, out var saved)) return;
-            lock (sync)
-            {
-                var i = data.Orders.FindIndex(o => o.Id == order.Id);
-                if (i < 0) return;
-                data.Orders[i] = saved.Copy();
-            }
-            Changed(data.Orders.First(o => o.Id == order.Id));
+            var o = order as Order ?? throw new ArgumentException("Not an order of this host");
+            Order saved;
+            lock (data) if (!data.Saved.TryGetValue(o.Id, out saved)) return;
+            o.RestoreFrom(saved);
+            Changed(o);
         }
 
         public void DeleteOrder(IOrder order, string reason)
@@ -175,15 +176,13 @@ namespace HostStub
             o.DeletedWithWriteoff = DeletionType.DeletedWithoutWriteoff;
             o.DeletedWithoutWriteoffDate = DateTime.Now;
             o.DeletionReason = reason;
-            Record(o, "DeleteOrder");
-            data.Saved[o.Id] = o.Copy();
-            Changed(o);
+            Commit(o, "DeleteOrder");
         }
 
         public void SubmitChanges() => data.SubmittedChanges++;
 
-        public dynamic GetGlobalProperty(string name) { lock (sync) return data.GlobalProperties.TryGetValue(name, out var v) ? v : null; }
-        public void SetGlobalProperty(string name, object value) { lock (sync) data.GlobalProperties[name] = value; }
+        public dynamic GetGlobalProperty(string name) { lock (data) return data.GlobalProperties.TryGetValue(name, out var v) ? v : null; }
+        public void SetGlobalProperty(string name, object value) { lock (data) data.GlobalProperties[name] = value; }
 
         /// <summary>A delivery order is notified through DeliveryOrderChanged, any other through OrderChanged.</summary>
         private static void Changed(IOrder order)
@@ -192,6 +191,15 @@ namespace HostStub
             else Notices.Raise(Notices.OrderChangedSubject, order);
         }
 
-        private static void Record(IOrder order, string command) => (order as Order)?.CommandLog.Add(new OrderCommand { Name = command });
+        /// <summary>Logs the command on the order, keeps a copy for CancelOrderChanges and notifies.</summary>
+        private void Commit(Order order, string command)
+        {
+            lock (data)
+            {
+                order.CommandLog.Add(new OrderCommand { Name = command });
+                data.Saved[order.Id] = order.Copy();
+            }
+            Changed(order);
+        }
     }
 }
