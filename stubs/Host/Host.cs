@@ -125,6 +125,7 @@ namespace HostStub
             var o = order as Order ?? throw new ArgumentException("Not an order of this host");
             o.Reserve = reserve;
             Commit(o, "SetBanquet");
+            Notices.Raise(Notices.ReserveChangedSubject, reserve);
         }
 
         public IReadOnlyList<IOrder> GetOrders() { lock (data) return data.Orders.ToList(); }
