@@ -27,6 +27,9 @@ namespace SmartOrderPlugin
         private string index;
         private string externalCartographyId;
         private string additionalInfo;
+        private Guid id;
+        private string room;
+        private string comment;
 
         /// <summary>
         /// With EmitDefaultValue false, a null member is left out of the output. A reader therefore
@@ -174,6 +177,24 @@ namespace SmartOrderPlugin
             {
                 additionalInfo = value;
             }
+        }
+        [DataMember(EmitDefaultValue = false)]
+        public Guid Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+        [DataMember(EmitDefaultValue = false)]
+        public string Room
+        {
+            get { return room; }
+            set { room = value; }
+        }
+        [DataMember(EmitDefaultValue = false)]
+        public string Comment
+        {
+            get { return comment; }
+            set { comment = value; }
         }
     }
 }

@@ -8,5 +8,6 @@ namespace SmartOrderPlugin
         None,
         App,
         Como,
+        New = 3,
     }
 }

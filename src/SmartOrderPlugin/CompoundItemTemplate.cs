@@ -37,5 +37,14 @@ namespace SmartOrderPlugin
 
         [DataMember(EmitDefaultValue = false)]
         public List<Modif> ModifSplittable { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public int SortIndex { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public List<CompoundComponentsGroup> MandatoryComponentsGroups { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public List<CompoundComponentsGroup> OptionalComponentsGroups { get; set; }
     }
 }

@@ -136,7 +136,15 @@ namespace SmartOrderPlugin
         Closed = 8,
         Expired = 5,
         Served = 1,
-        Deleted = 9
+        Deleted = 9,
+        Payment = 10,
+        Cancel = 11,
+        Cooking = 12,
+        Create = 13,
+        Close = 14,
+        Ready = 15,
+        Error = 16,
+        Unknown = 17
     }
 
     // Статусы для столиков
@@ -147,7 +155,15 @@ namespace SmartOrderPlugin
         Printed = 3,
         Expired = 4,
         Served = 5,
-        Empty = 6
+        Empty = 6,
+        Order_Payment = 7,
+        Order_Bill = 8,
+        Order_Cancel = 9,
+        Order_Cooking = 10,
+        Order_Create = 11,
+        Order_Close = 12,
+        Order_Ready = 13,
+        Order_Error = 14
     }
 
 }

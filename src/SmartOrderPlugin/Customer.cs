@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Windows;
-using iikoCard.UserWalletsResponse;
 
 namespace SmartOrderPlugin
 {

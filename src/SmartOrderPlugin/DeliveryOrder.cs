@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using Resto.Front.Api.Data.Brd;
 
 namespace SmartOrderPlugin
@@ -159,5 +162,11 @@ namespace SmartOrderPlugin
         /// </summary>
         [DataMember( EmitDefaultValue = false )]
         public List<ClientRequest> NewItems { get; set; }
+
+        public static DeliveryOrder FromJSON(string json)
+        {
+            using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(json)))
+                return (DeliveryOrder)new DataContractJsonSerializer(typeof(DeliveryOrder), JsonSettings).ReadObject(ms);
+        }
     }
 }

@@ -53,6 +53,21 @@ namespace SmartOrderPlugin
         [DataMember(EmitDefaultValue = false)]
         public List<DiscountSumByOrderItemId> DiscountByItems { get; set; }
 
+        [DataMember(EmitDefaultValue = false)]
+        public bool Fixed { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public bool IsDeleted { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal MinSum { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal Percent { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public string[] PriceCategories { get; set; }
+
         /// <summary>
         /// This type has no DataContract attributes, so the serializer writes all of its public
         /// read/write properties under their own names.

@@ -24,7 +24,7 @@ namespace SmartOrderPlugin
 		[DataMemberAttribute(EmitDefaultValue = false)]
 		public List<Group> Groups { get; set; }
 		[DataMemberAttribute(EmitDefaultValue = false)]
-		public List<Product> Products { get; set; }
+		public List<Product> Products { get; set; } = new List<Product>();
 		[DataMemberAttribute(EmitDefaultValue = false)]
 		public List<CompoundItemTemplate> CompoundItemTemplates { get; set; }
 		[DataMemberAttribute(EmitDefaultValue = false)]
@@ -34,13 +34,27 @@ namespace SmartOrderPlugin
 		[DataMemberAttribute(EmitDefaultValue = false)]
 		public List<Allergen> Allerg { get; set; }
 		[DataMemberAttribute(EmitDefaultValue = false)]
-		public List<PriceCategory> PriceCategories { get; set; }
+		public List<PriceCategory> PriceCategories { get; set; } = new List<PriceCategory>();
+		[DataMemberAttribute(EmitDefaultValue = false)]
+		public Dictionary<Guid, String> Sections { get; set; } = new Dictionary<Guid, String>();
+		[DataMemberAttribute(EmitDefaultValue = false)]
+		public Dictionary<Guid, String> Discounts { get; set; } = new Dictionary<Guid, String>();
+		[DataMemberAttribute(EmitDefaultValue = false)]
+		public Dictionary<Guid, String> RemovalTypes { get; set; } = new Dictionary<Guid, String>();
+		[DataMemberAttribute(EmitDefaultValue = false)]
+		public Dictionary<Guid, String> Waiters { get; set; } = new Dictionary<Guid, String>();
+		[DataMemberAttribute(EmitDefaultValue = false)]
+		public Dictionary<Guid, String> Tables { get; set; } = new Dictionary<Guid, String>();
 		/// <summary>
 		/// False is omitted on output, so only a true HasBarcodes appears in the payload.
 		/// </summary>
 		[DataMemberAttribute(EmitDefaultValue = false)]
 		public Boolean HasBarcodes { get; set; }
     }
+
+	public static class PriceCategoryListExtensions {
+		public static void Add(this List<PriceCategory> list, Guid id, String name) => list.Add(new PriceCategory { Id = id, Name = name });
+	}
 
 	/// <summary>
 	/// Groups nest through their own Groups list, so the menu tree is recursive; a group that
@@ -63,6 +77,10 @@ namespace SmartOrderPlugin
 		    public List<Group> Groups { get; set; }
 		    [DataMemberAttribute(EmitDefaultValue = false)]
 		    public List<Product> Products { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public List<Guid> Children { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean IsQuickMenuGroup { get; set; }
 	}
 
 	[Serializable]
@@ -81,7 +99,7 @@ namespace SmartOrderPlugin
 		    [DataMemberAttribute(EmitDefaultValue = false)]
 		    public Decimal Price { get; set; }
 		    [DataMemberAttribute(EmitDefaultValue = false)]
-		    public List<CodePrice> Prices { get; set; }
+		    public List<ProductPrice> Prices { get; set; }
 		    [DataMemberAttribute(EmitDefaultValue = false)]
 		    public ProductType2 Type { get; set; }
 		    [DataMemberAttribute(EmitDefaultValue = false)]
@@ -120,5 +138,59 @@ namespace SmartOrderPlugin
 		    public Boolean AllowSkipMarkScan { get; set; }
 		    [DataMemberAttribute(EmitDefaultValue = false)]
 		    public List<String> Barcodes { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean IsGroup { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public List<Guid> Children { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Byte[] Image { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal DefaultPrice { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean IsHidden { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean IsDeleted { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Int32 SortIndex { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public ProductType2 ProductType { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean DoNotPrintInCooking { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public String MeasureUnit { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public AccountingCategory AccountingCategory { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public ProductCategory ProductCategory { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public OrderItemType OrderItemType { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Int32 SortIndexInMenu { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Int32 SortIndexInCategory { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal DefaultIncrement { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal DefaultGramsAmount { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal GramsAmountIncrement { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean LimitClientGramsAmount { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal ClientGramsAmountLimit { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Decimal IncrementStep { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Boolean CountInCompoundPortions { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public StopListMode StopModeInLowBalance { get; set; }
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public List<Guid> Mods { get; set; } = new List<Guid>();
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public List<Guid> Parents { get; set; } = new List<Guid>();
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public List<Guid> Allergens { get; set; } = new List<Guid>();
+		    [DataMemberAttribute(EmitDefaultValue = false)]
+		    public Product Group { get; set; }
 	}
 }

@@ -14,6 +14,7 @@ namespace SmartOrderPlugin
 		public Guid License { get; set; }
 		public Guid OrderId { get; set; }
 		public DateTime TimeOut { get; set; }
+		public DateTime UnlockDateTime { get => TimeOut; set => TimeOut = value; }
 		public Semaphore Locker { get; set; }
 
 		public IOperationService OperationService { get; set; }

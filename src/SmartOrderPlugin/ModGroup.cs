@@ -28,5 +28,8 @@ namespace SmartOrderPlugin
 
         [DataMember(EmitDefaultValue = false)]
         public int Free { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public List<Guid> Children { get; set; }
     }
 }

@@ -1,9 +1,13 @@
-using iikoCard.UserWalletsResponse;
 using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Security;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using System.Windows;
 
 namespace SmartOrderPlugin
@@ -132,5 +136,88 @@ namespace SmartOrderPlugin
         /// back as 0. Serializers that honor only [Serializable] still include it.
         /// </summary>
         public int Card5Rev { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public DateTime? ReadyPayTime { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public bool IsPreliminary { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public string OrderType { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public Guid ParentId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public bool Open { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public bool Deleted { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public bool Voided { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public Guid TableGuid { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public Guid BillId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public int RnD { get; set; }
+
+        /// <summary>
+        /// The members below are live host data or other names for members above; none of them is
+        /// part of the contract.
+        /// </summary>
+        public Guid OrderId { get => Id; set => Id = value; }
+        public Guid OrderGuid { get => Id; set => Id = value; }
+        public DateTimeOffset OpeningTime { get => OpenTime == default(DateTime) ? default(DateTimeOffset) : OpenTime; set => OpenTime = value.DateTime; }
+        public DateTimeOffset ClosingTime { get => CloseTime ?? default(DateTimeOffset); set => CloseTime = value.Year == 1 ? (DateTime?)null : value.DateTime; }
+        public IOrder OrderIn { get; set; }
+        public List<IOrderRootItem> Items { get; set; }
+        public StaffMember Opening { get; set; }
+        public IUser Developer { get; set; }
+        public IUser Operator { get; set; }
+        public IUser Waiter { get; set; }
+        public IUser EmployeeClosed { get; set; }
+
+        public Order()
+        {
+        }
+
+        public Order(IOrder order)
+        {
+            OrderIn = order;
+            Id = order.Id;
+            Number = order.Number;
+            OpeningTime = order.OpenTime;
+            ClosingTime = order.CloseTime;
+            Open = order.CloseTime.Year == 1;
+            Deleted = order.Deleted;
+            IsPreliminary = order.IsPreliminary;
+            Status = order.Status == OrderStatus.Closed ? OrdStatus.Closed : order.Status == OrderStatus.Deleted ? OrdStatus.Deleted : order.Status == OrderStatus.Bill ? OrdStatus.Bill : OrdStatus.New;
+            Items = order.Items.ToList();
+        }
+
+        /// <summary>
+        /// Written like OrderDataExchange.JsonSerializeObject: no type hints, dates as
+        /// yyyy-MM-ddTHH:mm:ss.fff; DeliveryOrder.FromJSON reads it back.
+        /// </summary>
+        public string ToJSON()
+        {
+            using (var ms = new MemoryStream())
+            {
+                new DataContractJsonSerializer(GetType(), JsonSettings).WriteObject(ms, this);
+                return Encoding.UTF8.GetString(ms.ToArray());
+            }
+        }
+
+        internal static DataContractJsonSerializerSettings JsonSettings => new DataContractJsonSerializerSettings
+        {
+            DateTimeFormat = new DateTimeFormat("yyyy-MM-dd'T'HH:mm:ss.fff"),
+            EmitTypeInformation = EmitTypeInformation.Never
+        };
     }
 }

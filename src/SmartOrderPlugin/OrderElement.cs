@@ -304,5 +304,42 @@ namespace SmartOrderPlugin
         /// </summary>
         [DataMember(EmitDefaultValue = false)]
         public bool IsOver { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal? Quantity { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal? Weight { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public List<string> Images { get; set; }
+
+        public OrderElement()
+        {
+        }
+
+        public OrderElement(OrderItemStatus status, Guid guest, DateTime printTime, Guid parent, Guid comboId, int number, decimal resSum, decimal sum,
+            bool indp, Guid menuId, decimal? quantity, Guid guid, List<string> images,
+            Guid productGroupId, string text, decimal count, decimal? weight, Guid size)
+        {
+            Status = status;
+            Guest = guest;
+            PrintTime = printTime;
+            Parent = parent;
+            ComboId = comboId;
+            Number = number;
+            ResSum = resSum;
+            Sum = sum;
+            Indp = indp;
+            MenuId = menuId;
+            Quantity = quantity;
+            Guid = guid;
+            Images = images;
+            ProductGroupId = productGroupId;
+            Text = text;
+            Count = count;
+            Weight = weight;
+            Size = size;
+        }
     }
 }

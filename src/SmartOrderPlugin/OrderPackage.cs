@@ -7,8 +7,8 @@ namespace SmartOrderPlugin
     using System;
     using Resto.Front.Api.Data.Payments;
     using System.Runtime.Serialization;
-    using iikoCard;
-    using ComoPlugin;
+    using static SmartOrderPlugin.iikoCard;
+    using static SmartOrderPlugin.ComoPlugin;
 
     #endregion
 

@@ -22,5 +22,11 @@ namespace SmartOrderPlugin
 
         [DataMember(EmitDefaultValue = false)]
         public List<ProductSize> ProductSizes { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public Product Product { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public List<ProductSize> Sizes { get; set; } = new List<ProductSize>();
     }
 }

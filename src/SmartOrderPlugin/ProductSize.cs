@@ -28,6 +28,21 @@ namespace SmartOrderPlugin
         [DataMember(EmitDefaultValue = false)]
         public List<ProductPrice> ProductPrices { get; set; }
 
+        [DataMember(EmitDefaultValue = false)]
+        public bool IsDefault { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal Multiplier { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public string PortionCode { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public string PortionName { get; set; }
+
+        [DataMember(EmitDefaultValue = false)]
+        public decimal? Price { get; set; }
+
         #endregion
     }
 }

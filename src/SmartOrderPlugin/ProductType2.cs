@@ -17,6 +17,7 @@ namespace SmartOrderPlugin
         ExternalGoods = 7,
         ForPurchase = 8,
         Combo = 9,
-        ScheduledService = 10
+        ScheduledService = 10,
+        RegularItem = 11
     }
 }

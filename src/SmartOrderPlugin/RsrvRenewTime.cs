@@ -16,5 +16,8 @@ namespace SmartOrderPlugin
         /// </summary>
         public IReserve Reserve { get; set; }
         public DateTime NextRenewTime { get; set; }
+        public Guid Id { get; set; }
+        public DateTime? OldTime { get; set; }
+        public Guid? Order { get; set; }
     }
 }

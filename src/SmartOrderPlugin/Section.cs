@@ -1,5 +1,12 @@
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Organization.Sections;
+using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.Data.View;
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace SmartOrderPlugin
 {
@@ -13,5 +20,23 @@ namespace SmartOrderPlugin
         public string Hash { get; set; }
         public int MenuRevision { get; set; }
         public MemoryStream ProdMsZipped { get; set; }
+        public Guid SectionId { get; set; }
+        public string SectionName { get; set; }
+        public DeliveryType DefaultDeliveryType { get; set; }
+
+        // What the menu of this section is built from (OrderDataExchange.GetReferences).
+        public List<IRestaurantSection> Sections { get; set; } = new List<IRestaurantSection>();
+        public List<IPriceCategory> PriceCategories { get; set; } = new List<IPriceCategory>();
+        public List<IDiscountType> Discounts { get; set; } = new List<IDiscountType>();
+        public List<IRemovalType> RemovalTypes { get; set; } = new List<IRemovalType>();
+        public List<IUser> Waiters { get; set; } = new List<IUser>();
+        public List<ITable> Tables { get; set; } = new List<ITable>();
+        public List<IProductGroup> Groups { get; set; } = new List<IProductGroup>();
+        public List<IProduct> Products { get; set; } = new List<IProduct>();
+        public List<ModGroup> Mods { get; set; } = new List<ModGroup>();
+        public List<Allergen> Allergens { get; set; } = new List<Allergen>();
+        public IQuickMenu QuickMenu => RestaurantSection.QuickMenu;
+
+        public IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeDeleted) => Products.Where(p => includeDeleted || !p.IsDeleted).ToList();
     }
 }

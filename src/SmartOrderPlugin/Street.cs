@@ -16,6 +16,8 @@ namespace SmartOrderPlugin
         private bool isActive;
         private City city;
         private string externalId;
+        private string district;
+        private string country;
 
         [DataMember(EmitDefaultValue = false)]
         public Guid Id
@@ -83,6 +85,18 @@ namespace SmartOrderPlugin
             {
                 externalId = value;
             }
+        }
+        [DataMember(EmitDefaultValue = false)]
+        public string District
+        {
+            get { return district; }
+            set { district = value; }
+        }
+        [DataMember(EmitDefaultValue = false)]
+        public string Country
+        {
+            get { return country; }
+            set { country = value; }
         }
     }
 }
