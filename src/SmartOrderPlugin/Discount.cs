@@ -60,7 +60,7 @@ namespace SmartOrderPlugin
         public bool IsDeleted { get; set; }
 
         [DataMember(EmitDefaultValue = false)]
-        public decimal MinSum { get; set; }
+        public decimal? MinSum { get; set; }
 
         [DataMember(EmitDefaultValue = false)]
         public decimal Percent { get; set; }

@@ -197,6 +197,10 @@ namespace SmartOrderPlugin
             Open = order.CloseTime.Year == 1;
             Deleted = order.Deleted;
             IsPreliminary = order.IsPreliminary;
+            ReadyPayTime = order.ReadyPayTime;
+            Opening = order.CreationDevice?.Employee;
+            Developer = order.Developer;
+            EmployeeClosed = order.Closer;
             Status = order.Status == OrderStatus.Closed ? OrdStatus.Closed : order.Status == OrderStatus.Deleted ? OrdStatus.Deleted : order.Status == OrderStatus.Bill ? OrdStatus.Bill : OrdStatus.New;
             Items = order.Items.ToList();
         }

@@ -41,7 +41,7 @@ namespace SmartOrderPlugin
         public string PortionName { get; set; }
 
         [DataMember(EmitDefaultValue = false)]
-        public decimal? Price { get; set; }
+        public decimal Price { get; set; }
 
         #endregion
     }

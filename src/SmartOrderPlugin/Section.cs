@@ -1,12 +1,10 @@
 using Resto.Front.Api.Data.Assortment;
-using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization.Sections;
 using Resto.Front.Api.Data.Security;
-using Resto.Front.Api.Data.View;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace SmartOrderPlugin
 {
@@ -22,7 +20,7 @@ namespace SmartOrderPlugin
         public MemoryStream ProdMsZipped { get; set; }
         public Guid SectionId { get; set; }
         public string SectionName { get; set; }
-        public DeliveryType DefaultDeliveryType { get; set; }
+        public SectionDeliveryType DefaultDeliveryType { get; set; }
 
         // What the menu of this section is built from (OrderDataExchange.GetReferences).
         public List<IRestaurantSection> Sections { get; set; } = new List<IRestaurantSection>();
@@ -32,11 +30,10 @@ namespace SmartOrderPlugin
         public List<IUser> Waiters { get; set; } = new List<IUser>();
         public List<ITable> Tables { get; set; } = new List<ITable>();
         public List<IProductGroup> Groups { get; set; } = new List<IProductGroup>();
-        public List<IProduct> Products { get; set; } = new List<IProduct>();
         public List<ModGroup> Mods { get; set; } = new List<ModGroup>();
         public List<Allergen> Allergens { get; set; } = new List<Allergen>();
         public IQuickMenu QuickMenu => RestaurantSection.QuickMenu;
 
-        public IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeDeleted) => Products.Where(p => includeDeleted || !p.IsDeleted).ToList();
+        public IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeHidden) => RestaurantSection.GetNomenclatureProducts(includeHidden);
     }
 }
