@@ -10,6 +10,9 @@ public class ProdImage {
 	public string	hash { get; set; }
 	public string	path { get; set; }
 	public string	uri { get; set; }
+	public Guid		Id { get { return guid; } set { guid = value; } }
+	public string	Url { get { return uri; } set { uri = value; } }
+	public long		Size { get; set; }
 }
 
 /// <summary>
@@ -33,6 +36,16 @@ public class ClientRequest
 	[DataMember(Name = "j", EmitDefaultValue = false)] public string       Locale { get; set; }
 	[DataMember(Name = "b", EmitDefaultValue = false, IsRequired = false )] public byte[]  Attachment { get; set; }
 	[DataMember(Name = "t", EmitDefaultValue = false)] public int          Timeout { get; set; }
+
+	/// <summary>
+	/// The XML message's Request element: its "request" attribute (the argument) and its text (the command).
+	/// </summary>
+	[DataMember(EmitDefaultValue = false)] public string       request { get; set; }
+	[DataMember(EmitDefaultValue = false)] public string       command { get; set; }
+	[DataMember(Name = "err", EmitDefaultValue = false)] public int          ErrorCode { get; set; }
+	[DataMember(EmitDefaultValue = false)] public int          Version { get; set; }
+	[DataMember(EmitDefaultValue = false)] public ClientRequestType RequestType { get; set; }
+	[DataMember(EmitDefaultValue = false)] public Guid         SchedulerItemUid { get; set; }
 }
 
 [DataContract, Serializable]
@@ -48,6 +61,11 @@ public class ClientResponse
 	[DataMember(EmitDefaultValue = false)] public decimal      sum { get; set; }
 	[DataMember(EmitDefaultValue = false)] public string     json { get; set; }
 	[DataMember(Name = "err", EmitDefaultValue = false)] public int          ErrorCode { get; set; }
+	[DataMember(EmitDefaultValue = false)] public int          Version { get; set; }
+	[DataMember(EmitDefaultValue = false)] public ClientRequestType RequestType { get; set; }
+	[DataMember(EmitDefaultValue = false)] public Guid         SchedulerItemUid { get; set; }
+	[DataMember(EmitDefaultValue = false)] public ClientRequestResult ClientRequestResult { get; set; }
+	[DataMember(EmitDefaultValue = false)] public object       Data { get; set; }
 }
 
 }

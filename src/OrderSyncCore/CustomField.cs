@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace OrderSyncCore
+{
+    [DataContract]
+    public class CustomField
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SmartOrderPlugin
+{
+    public enum ClientRequestResult
+    {
+        OrderNotFound = 1,
+    }
+}
