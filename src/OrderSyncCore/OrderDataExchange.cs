@@ -215,12 +215,12 @@ namespace OrderSyncCore
                 groups.Add(new Group {
                     Id = j.Id,
                     Name = j.ToString(),
-                    Children = !GroupHaveProd(j, section)
+                    Children = !GroupHaveProd(j, section.RestaurantSection)
                         ? j.Children.Where(x => !(x is IProduct)).Select(x => x.Id).ToList()
                         : (
                             j.Name == section.QuickMenu.Name
-                            ? GetProdInQuickMenu(section.Mods, section, section.Allergens).Children
-                            : GetProdInGroup(new List<Group>(), new List<Product>(), section.Mods, j, section, section.Allergens).Children
+                            ? GetProdInQuickMenu(section.Mods, section.RestaurantSection, section.Allergens).Children
+                            : GetProdInGroup(new List<Group>(), new List<Product>(), section.Mods, j, section.RestaurantSection, section.Allergens).Children
                         )
                 });
             }
@@ -230,7 +230,7 @@ namespace OrderSyncCore
                     r.Add(new Group {
                         Id = Guid.NewGuid(),
                         Name = j.Name,
-                        Children = GetProdInQuickMenu(section.Mods, section, section.Allergens).Children
+                        Children = GetProdInQuickMenu(section.Mods, section.RestaurantSection, section.Allergens).Children
                     }
                     );
             // Pages are walked in the order of the SortIndex of the live quick-menu page with the
@@ -246,7 +246,7 @@ namespace OrderSyncCore
             groups.AddRange(r);
             // Writes every nomenclature product of the section straight into refs.Products. The
             // group products built above are appended after it.
-            GetProdInRoot(refs, section.Mods, section, section.GetNomenclatureProducts(false), section.Allergens);
+            GetProdInRoot(refs, section.Mods, section.RestaurantSection, section.GetNomenclatureProducts(false), section.Allergens);
             refs.Groups = groups;
             refs.Products.AddRange(products);
             return refs;
@@ -703,7 +703,7 @@ namespace OrderSyncCore
                 Name = client.Name,
                 Phones = ((IEnumerable<IPhone>)client.Phones).Select(p => new Phone { Id = p.Id, PhoneNumber = p.PhoneNumber, PhoneType = p.GetType().ToString() }).ToList(),
                 Emails = ((IEnumerable<IEmail>)client.Emails).Select(e => new Email { Id = e.Id, Address = e.Address }).ToList(),
-                Addresses = ((IEnumerable<IAddress>)client.Addresses).Select(a => new Address { Id = a.Id, Street = a.Street, House = a.House, Building = a.Building, Room = a.Room, Comment = a.Comment }).ToList()
+                Addresses = ((IEnumerable<IAddress>)client.Addresses).Select(a => new Address { Id = a.Id, Street = GetStreet(a.Street), House = a.House, Building = a.Building, Room = a.Room, Comment = a.Comment }).ToList()
             };
         }
         
@@ -722,7 +722,7 @@ namespace OrderSyncCore
             var result = new Address
             {
                 Id = address.Id,
-                Street = address.Street,
+                Street = GetStreet(address.Street),
                 Building = address.Building,
                 House = address.House,
                 Room = address.Room
@@ -876,7 +876,7 @@ namespace OrderSyncCore
         private static void SetReserve(dynamic banq)
         {
             if (banq.IncomingOrderId != null) return;
-            var order = PluginContext.Operations.CreateOrder(OrderType.ReserveOrder);
+            var order = PluginContext.Operations.CreateOrder(Resto.Front.Api.Data.Orders.OrderType.ReserveOrder);
             order.Reserve = banq;
             PluginContext.Operations.SetBanquet(order, banq);
             banq.IncomingOrderId = order.Id;
