@@ -10,6 +10,11 @@ namespace SmartOrderPlugin
 {
     public class ComoPlugin
     {
+        public static class Plugin
+        {
+            public static class SumUp { public const string SumUpConfigName = "SumUpConfig.xml"; }
+        }
+
         /// <summary>
         /// Each language has its integer value set explicitly. Reordering or inserting names does
         /// not shift the numbers, but editing a value changes what gets serialized or compared for

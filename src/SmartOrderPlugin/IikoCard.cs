@@ -156,6 +156,18 @@ namespace SmartOrderPlugin
             public DateTime validTill { get; set; }
         }
 
+        public class AccessTokenRequest
+        {
+            public string apiLogin { get; set; }
+        }
+
+        public static string AccessTokenUrl => Plugin.iikoCardAddress + "/access_token";
+        public static string GetCertificateInfo => Plugin.iikoCardAddress + "/get_certificate_info";
+        public static string UserWalletsUrl => Plugin.iikoCardAddress + "/user_wallets";
+        public static string Update => Plugin.iikoCardAddress + "/update";
+        public static Guid OrderIikoCardTypeGuid;
+        public const string UpdateResponseKey = "UpdateResponse";
+
         private static iikoCard.AccessToken cachedAccessToken;
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -38,11 +38,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.numberValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.numberValue = value;
 					}
 				}
 
@@ -52,6 +53,12 @@ namespace SmartOrderPlugin
 				}
 
 				private string numberValue;
+
+				[DataMember(EmitDefaultValue = false)]
+				public Guid orderId { get; set; }
+
+				[DataMember(EmitDefaultValue = false)]
+				public string phoneNumber { get; set; }
 			}
 		}
 
@@ -65,11 +72,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.userDataValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.userDataValue = value;
 				}
 			}
 
@@ -79,11 +87,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.cardDataValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.cardDataValue = value;
 				}
 			}
 
@@ -97,11 +106,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return default(decimal);
+					return this.balanceValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.balanceValue = value;
 				}
 			}
 
@@ -142,11 +152,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return default(Guid);
+							return this.idValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.idValue = value;
 						}
 					}
 
@@ -155,11 +166,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return default(DateTime);
+							return this.dateValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.dateValue = value;
 						}
 					}
 
@@ -168,11 +180,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return default(UpdateRequest.Request.DeliveryType);
+							return this.typeValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.typeValue = value;
 						}
 					}
 
@@ -181,11 +194,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return null;
+							return this.addressValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.addressValue = value;
 						}
 					}
 
@@ -194,11 +208,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return null;
+							return this.sourceKeyValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.sourceKeyValue = value;
 						}
 					}
 
@@ -207,11 +222,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return null;
+							return this.marketingSourceValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.marketingSourceValue = value;
 						}
 					}
 
@@ -246,11 +262,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return default(Guid);
+							return this.streetIdValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.streetIdValue = value;
 						}
 					}
 
@@ -260,11 +277,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return null;
+							return this.cityValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.cityValue = value;
 						}
 					}
 
@@ -274,11 +292,12 @@ namespace SmartOrderPlugin
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						get
 						{
-							return default(UpdateRequest.Request.RegionName);
+							return this.regionValue;
 						}
 						[MethodImpl(MethodImplOptions.NoInlining)]
 						set
 						{
+							this.regionValue = value;
 						}
 					}
 
@@ -336,11 +355,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.orderValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.orderValue = value;
 					}
 				}
 
@@ -350,11 +370,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.deliveryValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.deliveryValue = value;
 					}
 				}
 
@@ -368,11 +389,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.paymentCampaignsValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.paymentCampaignsValue = value;
 					}
 				}
 
@@ -386,11 +408,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.couponsValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.couponsValue = value;
 					}
 				}
 
@@ -404,11 +427,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return null;
+						return this.activatedConditionsValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.activatedConditionsValue = value;
 					}
 				}
 
@@ -422,11 +446,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return default(UpdateRequest.Request.ChequeGenerationMode);
+						return this.chequeModeValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.chequeModeValue = value;
 					}
 				}
 
@@ -440,11 +465,12 @@ namespace SmartOrderPlugin
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					get
 					{
-						return default(DiscountsMode);
+						return this.discountsModeValue;
 					}
 					[MethodImpl(MethodImplOptions.NoInlining)]
 					set
 					{
+						this.discountsModeValue = value;
 					}
 				}
 
@@ -469,25 +495,75 @@ namespace SmartOrderPlugin
 			}
 
 			[DataMember(EmitDefaultValue = false)]
-			public UpdateRequest.Request request
+			public UpdateRequest.RequestObject request
 			{
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.requestValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.requestValue = value;
 				}
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public UpdateRequest()
 			{
+				this.requestValue = new UpdateRequest.RequestObject();
 			}
 
-			private UpdateRequest.Request requestValue;
+			private UpdateRequest.RequestObject requestValue;
+
+			[Serializable]
+			[DataContract]
+			public sealed class RequestObject
+			{
+				[DataMember(EmitDefaultValue = false)]
+				public AuthData authData { get; set; }
+
+				[DataMember(EmitDefaultValue = false)]
+				public RequestOrder order { get; set; }
+
+				[Serializable]
+				[DataContract]
+				public sealed class AuthData
+				{
+					[DataMember(EmitDefaultValue = false)]
+					public string credential { get; set; }
+				}
+
+				[Serializable]
+				[DataContract]
+				public sealed class RequestOrder
+				{
+					[DataMember(EmitDefaultValue = false)]
+					public decimal? discount { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public OrderItem[] combos { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public OrderItem[] items { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public bool preliminaryCalculated { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public string[] applicableMarketingCampaigns { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public Guid orderTypeId { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public int orderSum { get; set; }
+
+					[DataMember(EmitDefaultValue = false)]
+					public bool income { get; set; }
+				}
+			}
 		}
 
 		[Serializable]
@@ -504,11 +580,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.userDataValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.userDataValue = value;
 				}
 			}
 
@@ -521,11 +598,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.loyaltyResultValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.loyaltyResultValue = value;
 				}
 			}
 
@@ -540,11 +618,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.fallbackLoyaltyResultValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.fallbackLoyaltyResultValue = value;
 				}
 			}
 
@@ -554,11 +633,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.campaignInfosValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.campaignInfosValue = value;
 				}
 			}
 
@@ -571,11 +651,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.chequeFooterValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.chequeFooterValue = value;
 				}
 			}
 
@@ -585,11 +666,12 @@ namespace SmartOrderPlugin
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				get
 				{
-					return null;
+					return this.hashValue;
 				}
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				set
 				{
+					this.hashValue = value;
 				}
 			}
 

@@ -23,6 +23,20 @@ namespace SmartOrderPlugin
 
         public sealed partial class UpdateResponse
         {
+            [DataMember(EmitDefaultValue = false)]
+            public LoyaltyResult[] loyaltyResults { get; set; }
+
+            [Serializable]
+            [DataContract]
+            public sealed class Wallet
+            {
+                [DataMember(EmitDefaultValue = false)]
+                public Guid id { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public string name { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public decimal balance { get; set; }
+            }
             [Serializable]
             [DataContract]
             public partial class LoyaltyResult
@@ -35,6 +49,16 @@ namespace SmartOrderPlugin
                 public LoyaltyProgramResult[] programResults { get; set; }
                 [DataMember(EmitDefaultValue = false)]
                 public ComboCategory[] comboCategories { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public bool? allowTopupCard { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public ApplicableMarketingCampaignInfo[] applicableMarketingCampaigns { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public Guid[] topupCardTypes { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public Wallet wallet { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public Wallet[] wallets { get; set; }
 
                 [Serializable]
                 [DataContract]

@@ -37,6 +37,24 @@ namespace SmartOrderPlugin
                 /// <summary>Приоритет срабатывания программы</summary>
                 [DataMember(EmitDefaultValue = false)]
                 public int order { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public DateTime startDate { get; set; }
+                [DataMember(EmitDefaultValue = false)]
+                public DateTime endDate { get; set; }
+                /// <summary>2 deposit, 3 bonus</summary>
+                [DataMember(EmitDefaultValue = false)]
+                public int giftofferdiscountratetype { get; set; }
+                /// <summary>An independent copy made by a DataContract round trip.</summary>
+                public ApplicableMarketingCampaignInfo DeepCopy()
+                {
+                    var serializer = new DataContractSerializer(typeof(ApplicableMarketingCampaignInfo));
+                    using (var stream = new System.IO.MemoryStream())
+                    {
+                        serializer.WriteObject(stream, this);
+                        stream.Position = 0;
+                        return (ApplicableMarketingCampaignInfo)serializer.ReadObject(stream);
+                    }
+                }
                 /// <summary>
                 /// Parameterless constructor kept so a deserializer can create the instance before
                 /// filling members.

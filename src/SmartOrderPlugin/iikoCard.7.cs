@@ -63,6 +63,12 @@ namespace SmartOrderPlugin
             [DataMember(EmitDefaultValue = false)]
             public string productName { get; set; }
 
+            [DataMember(EmitDefaultValue = false)]
+            public string name { get; set; }
+
+            [DataMember(EmitDefaultValue = false)]
+            public decimal price { get; set; }
+
             /// <summary>
             /// amount, sum and sumAfterDiscount are skipped when 0, so a zero-priced or
             /// zero-quantity line cannot be told apart from one with the member missing.
@@ -157,13 +163,9 @@ namespace SmartOrderPlugin
             public List<Discount> Discounts { get; set; }
         }
 
-        [Serializable]
-        [DataContract]
-        public sealed class UserData
+        public sealed partial class UserData
         {
-            [Serializable]
-            [DataContract]
-            public sealed class ReferrerInfo
+            public sealed partial class ReferrerInfo
             {
                 [DataMember(EmitDefaultValue = false)]
                 public string phone { get; set; }

@@ -15,7 +15,8 @@ namespace SmartOrderPlugin
             phone = 1,
             cardNumber = 2,
             cardTrack = 4,
-            idfindface = 32
+            idfindface = 32,
+            Internal = 8
         }
         /// <summary>
         /// None applies no fixed discounts; FixDiscounts applies them.

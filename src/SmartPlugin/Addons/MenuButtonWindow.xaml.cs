@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
+using SmartPlugin.Utils;
 
 namespace SmartPlugin.Addons
 {

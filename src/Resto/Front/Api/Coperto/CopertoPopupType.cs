@@ -13,5 +13,6 @@ namespace Resto.Front.Api.Coperto
         /// Расширенный вариант.
         /// </summary>
         Extended,
+        Always,
     }
 }

@@ -1,0 +1,2 @@
+namespace SmartOrderPlugin.SbpPaymentData { }
+namespace SmartOrderPlugin.VivaWalletData.ConfigRet { }

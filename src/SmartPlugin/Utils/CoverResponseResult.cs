@@ -1,0 +1,7 @@
+namespace SmartPlugin.Utils
+{
+    public class CoverResponseResult
+    {
+        public string inn { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace SmartPlugin.Utils
+{
+    public static class dataGetter
+    {
+        public static ConnectedData requestAPI()
+        {
+            throw new NotImplementedException("issue 10");
+        }
+    }
+}

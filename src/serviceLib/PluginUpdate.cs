@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace serviceLib
+{
+    [DataContract]
+    public class PluginUpdate
+    {
+    }
+}
