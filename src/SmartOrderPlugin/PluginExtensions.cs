@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;
@@ -12,11 +11,6 @@ namespace SmartOrderPlugin
             var serializer = new DataContractJsonSerializer(typeof(T), new DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
                 return (T)serializer.ReadObject(stream);
-        }
-
-        public static Guid ToRealGuid(this Guid id)
-        {
-            return id;
         }
     }
 }
