@@ -16,8 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using ComoPlugin.Request;
-using ComoPlugin.Response;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
 using Resto.Front.Api.Attributes.JetBrains;
@@ -39,6 +37,7 @@ using Timer = System.Timers.Timer;
 using EntityChangedEventArgs = Resto.Front.Api.Data.Common.EntityChangedEventArgs<Resto.Front.Api.Data.Orders.IDeliveryOrder>;
 using SmartOrderPlugin.VivaWalletData;
 using SmartOrderPlugin.VivaWalletData.ConfigRet;
+using static OrderSyncCore.OrderDataExchange;
 
 namespace SmartOrderPlugin
 {
@@ -963,6 +962,96 @@ namespace SmartOrderPlugin
             {
                 Application.Current.Shutdown(0);
             }));
+        }
+
+        private static readonly object LogLock = new object();
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void Log(string message)
+        {
+            try
+            {
+                if (!DebugMode)
+                    return;
+
+                lock (LogLock)
+                {
+                    Directory.CreateDirectory(PluginConfigsPath);
+                    File.AppendAllText(Path.Combine(PluginConfigsPath, "SmartOrder_" + _logDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".log"),
+                        DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + message + Environment.NewLine);
+                }
+            }
+
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Task GetWaiters(bool all = true)
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetExtReference(bool sizes = false, bool techCards = false, bool removalTypes = false,
+            bool discountTypes = false, bool other = false, bool priceCategories = false)
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetRevisions()
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetExtDelivery()
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetABPins()
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void ManageOptions()
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void onIdle(Action action)
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetRemainingAmounts(bool update, Resto.Front.Api.Data.Common.EntityChangedEventArgs<IProduct> product = null, Guid groupId = default)
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetDeliverySystem(Resto.Front.Api.Data.Common.EntityChangedEventArgs<IDeliverySettings> settings)
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void OrdCloToAll()
+        {
+            throw new NotImplementedException("issue 3");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void GetBackupReferences()
+        {
+            throw new NotImplementedException("issue 3");
         }
     }
 }

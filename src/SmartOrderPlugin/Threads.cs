@@ -520,19 +520,19 @@ namespace SmartOrderPlugin
 			switch (courses.Length)
 			{
 				case 1:
-					ordStatus = new OrdStatus(courses[0]);
+					ordStatus = ItemGroupStatus.ToOrdStatus(courses[0]);
 					break;
 				case 2:
-					ordStatus = new OrdStatus(courses[0], courses[1]);
+					ordStatus = ItemGroupStatus.ToOrdStatus(courses[0], courses[1]);
 					break;
 				case 3:
-					ordStatus = new OrdStatus(courses[0], courses[1], courses[2]);
+					ordStatus = ItemGroupStatus.ToOrdStatus(courses[0], courses[1], courses[2]);
 					break;
 				case 4:
-					ordStatus = new OrdStatus(courses[0], courses[1], courses[2], courses[3]);
+					ordStatus = ItemGroupStatus.ToOrdStatus(courses[0], courses[1], courses[2], courses[3]);
 					break;
 				default:
-					ordStatus = new OrdStatus(courses[0]);
+					ordStatus = ItemGroupStatus.ToOrdStatus(courses[0]);
 					break;
 			}
 			return ordStatus;
@@ -1061,6 +1061,50 @@ namespace SmartOrderPlugin
 		{
 			return null;
 
+		}
+
+		public static int OrdersStat = 1;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static IEnumerable<string> GetImageIds(List<Guid> ids)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void GetImages(List<string> ids)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static List<string> OrderElementImages(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static List<string> OrderElementImages(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static Guid OrderElementSizes(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static Guid OrderElementSizes(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
+		{
+			throw new NotImplementedException("issue 9");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static Guid GetGuid(IProductGroup group)
+		{
+			return group?.Id ?? Guid.Empty;
 		}
 	}
 }
