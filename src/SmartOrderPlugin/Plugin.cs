@@ -34,6 +34,7 @@ using SmartOrderPlugin.SbpPaymentData;
 using SmartPlugin.Addons;
 using Application = System.Windows.Application;
 using Timer = System.Timers.Timer;
+using ICredentials = Resto.Front.Api.Data.Security.ICredentials;
 using EntityChangedEventArgs = Resto.Front.Api.Data.Common.EntityChangedEventArgs<Resto.Front.Api.Data.Orders.IDeliveryOrder>;
 using SmartOrderPlugin.VivaWalletData;
 using SmartOrderPlugin.VivaWalletData.ConfigRet;
