@@ -88,7 +88,7 @@ namespace SmartOrderPlugin
 
 		public static bool OrderIsBanquet(IOrder order)
 		{
-			throw new NotImplementedException("issue 9");
+			return order.Reserve != null;
 		}
 
 		public static bool OrderIsDelivery(IOrder order)
@@ -216,7 +216,18 @@ namespace SmartOrderPlugin
 		/// </summary>
 		public static OrdStatus ToOrdStatus(params ItemGroupStatus[] courses)
 		{
-			throw new NotImplementedException("issue 9");
+			// Заказ не дальше своего наименее продвинутого курса
+			switch (courses.Min(c => c.Status))
+			{
+				case OrderItemStatus.Cooking:
+					return OrdStatus.Cooking;
+				case OrderItemStatus.Cooked:
+					return OrdStatus.Ready;
+				case OrderItemStatus.Served:
+					return OrdStatus.Served;
+				default:
+					return OrdStatus.Create;
+			}
 		}
 	}
 

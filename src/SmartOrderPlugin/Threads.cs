@@ -756,7 +756,7 @@ namespace SmartOrderPlugin
 							var deviceOrd = InternalConfig.DevicesList.Find(j => j.Id == ord.Number);
 							if (deviceOrd == null)
 								InternalConfig.DevicesList.Add(new DevicesList { Id = ord.Number, MaxOrders = 1, OrderType = ord.OrderType, OpenTime = DateTime.Now });
-							if (ord.OpenTime.DateTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder Multiple order over 8MB: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
+							if (ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder Multiple order over 8MB: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
 								InternalConfig.DevStoped.Add(new DevIssues { Date = DateTime.Now, Element = "GetOrder" + orderId.ToString() + "/" + ord.OrderType + "/" + "NumberLarge", Remark = 0 });
 							Logging.Debug("GetOrder Multiple order over 8MB: " + orderId + " Number: " + ord.Number + " Bytes: " + bytes.Length + " Order Maximum Size: 8388608 bytes.");
 							self.ReSendOrder(orderId);
@@ -798,7 +798,7 @@ namespace SmartOrderPlugin
 									self.MyDevStat = self.MyDevStat.Substring(0, 100);
 								// The issue is recorded once more than 3 orders are closed in a
 								// day, and only for orders opened within the last two days.
-								if (InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders > 3 && ord.OpenTime.DateTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder More than one closed orders: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
+								if (InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders > 3 && ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder More than one closed orders: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
 								{
 									InternalConfig.DevStoped.Add(new DevIssues { Date = DateTime.Now, Element = "GetOrder" + orderId.ToString() + "/" + ord.OrderType + "/" + "NumberMax", Remark = 0 });
 									Logging.Error("GetOrder More than 3 closed orders are transferred from the i-Restoran device: " + ord.OrderType + " " + ord.Number + " " + ord.OpenTime + " " + ord.CloseTime);
