@@ -40,7 +40,7 @@ namespace SmartOrderPlugin
 		public static List<IReserve> TableList => Plugin.Banquets;
 		public static List<Threads.ImageGroup> GroupsList = new List<Threads.ImageGroup>();
 		public static List<Threads.Product> ProductsList = new List<Threads.Product>();
-		public static List<ProdImage> ProdImages = new List<ProdImage>();
+		public static List<ProdImage> ProdImages => Plugin.ProdImageList;
 		public static List<ProdImage> GroupImages = new List<ProdImage>();
 		public static List<DevIssues> DevStoped = new List<DevIssues>();
 		public static List<DevicesList> DevicesList = new List<DevicesList>();
