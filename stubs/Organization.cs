@@ -77,6 +77,7 @@ namespace Resto.Front.Api.Data.Security
     {
         Guid Id { get; }
         string Name { get; }
+        string DisplayName { get; }
         IReadOnlyList<IUserProfile> Profiles { get; }
     }
 

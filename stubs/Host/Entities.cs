@@ -246,6 +246,7 @@ namespace HostStub
     public class User : Named, IUser
     {
         public UserType Type { get; set; }
+        public string DisplayName => Name;
         public List<IUserProfile> Profiles { get; } = new List<IUserProfile>();
         IReadOnlyList<IUserProfile> IUser.Profiles => Profiles;
     }
