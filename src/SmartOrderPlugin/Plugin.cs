@@ -989,68 +989,13 @@ namespace SmartOrderPlugin
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Task GetWaiters(bool all = true)
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetExtReference(bool sizes = false, bool techCards = false, bool removalTypes = false,
-            bool discountTypes = false, bool other = false, bool priceCategories = false)
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetRevisions()
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetExtDelivery()
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetABPins()
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ManageOptions()
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void onIdle(Action action)
         {
             throw new NotImplementedException("issue 3");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetRemainingAmounts(bool update, Resto.Front.Api.Data.Common.EntityChangedEventArgs<IProduct> product = null, Guid groupId = default)
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetDeliverySystem(Resto.Front.Api.Data.Common.EntityChangedEventArgs<IDeliverySettings> settings)
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OrdCloToAll()
-        {
-            throw new NotImplementedException("issue 3");
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void GetBackupReferences()
         {
             throw new NotImplementedException("issue 3");
         }
