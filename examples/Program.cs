@@ -1,9 +1,75 @@
-// The host's part, and no more: fill the stand-in host, create the plug-in as the host does, dispose it.
+// The host's part, and no more: a small restaurant in the stand-in host, the plug-in created as the
+// host creates it, a few host events, then what the plug-in logged and holds, and Dispose.
 using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using HostStub;
-using SmartOrderPlugin;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Brd;
+using Resto.Front.Api.Data.Orders;
+using Plugin = SmartOrderPlugin.Plugin;
 
 Host.Reset();
+var data = Host.Data;
+var hall = new Section { Name = "Hall", QuickMenu = data.QuickMenu };
+var terrace = new Section { Name = "Terrace", QuickMenu = data.QuickMenu };
+data.Restaurant.Sections.AddRange(new[] { hall, terrace });
+foreach (var (section, name) in new[] { (hall, "T1"), (hall, "T2"), (terrace, "O1") })
+    data.Tables.Add(new Table { Name = name, Section = section });
+var drinks = new ProductGroup { Name = "Drinks" };
+var food = new ProductGroup { Name = "Food" };
+var syrup = new Product { Name = "Syrup", ProductType = ProductType.MODIFIER, ParentGroup = drinks };
+var coffee = new Product { Name = "Coffee", DefaultPrice = 3, ParentGroup = drinks };
+var soup = new Product { Name = "Soup", DefaultPrice = 6, ParentGroup = food };
+drinks.Children.AddRange(new IProductNode[] { coffee, syrup });
+food.Children.Add(soup);
+data.Groups.AddRange(new[] { drinks, food });
+data.Products.AddRange(new[] { coffee, syrup, soup });
+var cups = new ProductScale { Name = "Cups", Product = coffee };
+cups.Sizes.Add(new ProductSize { Name = "Small", IsDefault = true, Price = 3 });
+cups.Sizes.Add(new ProductSize { Name = "Large", Multiplier = 1.5m, Price = 4.5m });
+data.Scales.Add(cups);
+data.Users.AddRange(new[] { new User { Name = "Anna" }, new User { Name = "Boris" } });
+data.DefaultOperator = data.Users[0];
+var order = new HostStub.Order { Number = 1, Table = data.Tables[0], Section = hall };
+var latte = new OrderProductItem { Product = coffee, Name = "Coffee", Amount = 2 };
+latte.ModifiersItems.Add(new OrderModifierItem { Product = syrup });
+order.Items.Add(latte);
+data.Orders.Add(order);
+data.Orders.Add(new HostStub.DeliveryOrder { Number = 2 });
+data.Reserves.Add(new Reserve { Status = ReserveStatus.New, PreorderTime = DateTime.Now.AddHours(2), GuestsCount = 4 });
+
+// The plug-in's config files, as its setup would leave them (CopertoConfig.xml is read as lines and as XML).
+Directory.CreateDirectory(Plugin.PluginConfigsPath);
+if (!File.Exists(Plugin.ConfigPath))
+    File.WriteAllLines(Plugin.ConfigPath, new[] { "True", "False", "True", "866", "0", "60", "120", "0" });
+
 var plugin = new Plugin();
-Console.WriteLine("Plug-in created: " + plugin.GetType().FullName);
+Thread.Sleep(1500); // the host starts the plug-in through StartTimer, whose STA thread cannot start here
+Console.WriteLine("StartTimer could not start MainAsync's STA thread here; running MainAsync as the tests do.");
+await (Task)typeof(Plugin).GetMethod("MainAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+
+var vm = new ViewManager();
+Host.Operations.ClickPluginsMenuButton(Plugin.SmartOrder, vm);
+if (!File.Exists(Plugin.CopertoCfg))
+{
+    Directory.CreateDirectory(Path.GetDirectoryName(Plugin.CopertoCfg));
+    File.WriteAllLines(Plugin.CopertoCfg, new[] { "<config><IsActive>", "false", "</IsActive></config>" });
+}
+Host.Operations.ClickPluginsMenuButton(Plugin.SmartOrder, vm);
+Host.Operations.CreateOrder(OrderType.Regular);
+Host.Notifications.Raise(Host.Notifications.MenuChangedSubject, (IQuickMenu)data.QuickMenu);
+Host.Notifications.CafeSessionOpeningSubject.OnNext((new ReceiptPrinter(), vm));
+Thread.Sleep(2500); // the session report waits two seconds before it runs
+
+Console.WriteLine("Popups: " + string.Join("; ", vm.Popups.Select(p => p.Key + ": " + p.Value)));
+Console.WriteLine("Open orders held: " + string.Join(", ", Plugin.AllOrders.Select(o => "#" + o.Number)));
+Console.WriteLine("Sections: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName)));
+Console.WriteLine("Waiters: " + Plugin.waiterCreds.Count + ", reserves: " + Plugin.Banquets.Count + ", stop-list revision: " + Plugin.StopListRevision);
+Console.WriteLine("Host log:");
+foreach (var line in Host.Log.Lines.ToList()) Console.WriteLine("  " + line.Split('\n')[0]);
 plugin.Dispose();
+Console.WriteLine("Disposed.");

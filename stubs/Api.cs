@@ -10,6 +10,7 @@ using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Organization.Sections;
 using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.UI;
 
 namespace Resto.Front.Api
 {
@@ -62,6 +63,10 @@ namespace Resto.Front.Api
         IObservable<EntityChangedEventArgs<IRestaurantSection>> RestaurantSectionChanged { get; }
         IObservable<EntityChangedEventArgs<ITable>> TableChanged { get; }
         IObservable<EntityChangedEventArgs<IDeliverySettings>> DeliverySettingsChanged { get; }
+        /// <summary>The host's own settings changed.</summary>
+        IObservable<EntityChangedEventArgs<IRestaurant>> SettingsChanged { get; }
+        IObservable<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionOpening { get; }
+        IObservable<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionClosing { get; }
     }
 
     public interface IOperationService
@@ -110,6 +115,9 @@ namespace Resto.Front.Api
         /// <summary>Null when the property was never set.</summary>
         dynamic GetGlobalProperty(string name);
         void SetGlobalProperty(string name, object value);
+
+        /// <summary>Adds a button to the host's plug-ins menu; disposing the result removes it.</summary>
+        IDisposable AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback);
     }
 }
 

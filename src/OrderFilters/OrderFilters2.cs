@@ -119,7 +119,7 @@ namespace OrderFilters
             _stream.Write(respBuff, 0, respBuff.Length);
         }
 
-        private List<ClientResponse> ProcessResponse(NetworkStream netStream, List<ClientRequest> requestList)
+        internal List<ClientResponse> ProcessResponse(NetworkStream netStream, List<ClientRequest> requestList)
         {
             var responseList = new List<ClientResponse>();
 

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 using System.IO;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -39,6 +40,8 @@ using EntityChangedEventArgs = Resto.Front.Api.Data.Common.EntityChangedEventArg
 using SmartOrderPlugin.VivaWalletData;
 using SmartOrderPlugin.VivaWalletData.ConfigRet;
 using static OrderSyncCore.OrderDataExchange;
+using Newtonsoft.Json;
+using OrderFilters;
 
 namespace SmartOrderPlugin
 {
@@ -96,7 +99,9 @@ namespace SmartOrderPlugin
         public static Clients ClientElements = new Clients();
         
         public static List<IReserve> Banquets = new List<IReserve>();
-        public static IDisposable _subscription;
+        public static IDisposable _subscription { get => _lastSubscription; set => _subscriptions.Add(_lastSubscription = value); }
+        private static IDisposable _lastSubscription;
+        private static CompositeDisposable _subscriptions = new CompositeDisposable();
 
         public static List<Notification> Notifications = new List<Notification>();
         public static List<Section> Sections;
@@ -227,6 +232,46 @@ namespace SmartOrderPlugin
 
             LockedOrders = new List<LockedOrder>();
             TerminalIsBlocked = false;
+            PluginVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+            _subscriptions = new CompositeDisposable();
+            RefsTimer = new Timer();
+            BlockingTimer = new Timer();
+            TransactionTimer = new Timer(1000);
+            TransactionTimer.Elapsed += TransactionTimerElapsed;
+            LockingOrdersTimer = new Timer(1000);
+            LockingOrdersTimer.Elapsed += LockingOrdersTimerElapsed;
+            Timer startTimer = new Timer(1000) { AutoReset = false };
+            startTimer.Elapsed += StartTimer;
+            startTimer.Start();
+            _subscriptions.Add(startTimer);
+
+            _subscriptions.Add(PluginContext.Operations.AddButtonToPluginsMenu(SmartOrder, MenuButtonClick));
+            _subscriptions.Add(PluginContext.Notifications.CafeSessionOpening.Subscribe(a => ReportOnCafeSessionOpening(a.printer, a.viewManager)));
+            _subscriptions.Add(PluginContext.Notifications.CafeSessionClosing.Subscribe(a => ReportOnCafeSessionClosing(a.printer, a.viewManager)));
+            _subscriptions.Add(PluginContext.Notifications.SettingsChanged.Subscribe(OnSettingsChanged));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void TransactionTimerElapsed(object state, ElapsedEventArgs elapsedEventArgs)
+        {
+            try
+            {
+                foreach (TimedTransaction transaction in TimedTransactions.Where(t => t.timeOut < DateTime.Now).ToList())
+                {
+                    TimedTransactions.Remove(transaction);
+
+                    if (transaction.execOnTimeOut)
+                    {
+                        new OrderFilters2().ProcessResponse(null, new List<ClientRequest> { transaction.request });
+                    }
+                }
+            }
+
+            catch (Exception e)
+            {
+                Log("SmartOrderPlugin::TransactionTimerElapsed Error: " + e.Message + "\n" + e.StackTrace);
+            }
         }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -472,6 +517,14 @@ namespace SmartOrderPlugin
             {
                 callback.Item1.ShowOkPopup(@"Setup Refused", @"Please Run Configuration Plugin");
             }
+            else ShowMenuButtonWindow();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowMenuButtonWindow()
+        {
+            _menuButtonWindow = new MenuButtonWindow(BillQRcode, PluginVersion);
+            _menuButtonWindow.Show();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -910,6 +963,7 @@ namespace SmartOrderPlugin
                 RefsTimer.Stop();
                 TransactionTimer.Stop();
                 BlockingTimer.Stop();
+                _subscriptions.Dispose();
                 pluginWorking = false;
                 
                 foreach (TcpClient client in _clients.Where(a => true))
@@ -972,6 +1026,8 @@ namespace SmartOrderPlugin
         {
             try
             {
+                PluginContext.Log.Error(message);
+
                 if (!DebugMode)
                     return;
 
@@ -991,13 +1047,20 @@ namespace SmartOrderPlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void onIdle(Action action)
         {
-            throw new NotImplementedException("issue 3");
+            if (Application.Current == null)
+            {
+                InitializeUiDispatcher();
+            }
+
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, action);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OrdCloToAll()
         {
-            throw new NotImplementedException("issue 3");
+            var json = JsonConvert.SerializeObject(LockedOrders.Select(o => o.OrderId));
+            PluginContext.Notifications.SendNotificationToAllClients(SmartOrderLocking, json);
+            PluginContext.LegacyNotifications.SendNotificationToAllClients(SmartOrderLocking, json);
         }
     }
 }

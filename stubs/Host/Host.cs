@@ -10,6 +10,7 @@ using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Organization.Sections;
 using Resto.Front.Api.Data.Security;
+using Resto.Front.Api.UI;
 
 namespace HostStub
 {
@@ -72,6 +73,8 @@ namespace HostStub
         public List<Reserve> Reserves { get; } = new List<Reserve>();
         public List<Order> Orders { get; } = new List<Order>();
         public Dictionary<string, object> GlobalProperties { get; } = new Dictionary<string, object>();
+        /// <summary>The buttons plug-ins added to the plug-ins menu, by caption.</summary>
+        public List<KeyValuePair<string, Action<(IViewManager vm, IReceiptPrinter printer)>>> PluginMenuButtons { get; } = new List<KeyValuePair<string, Action<(IViewManager vm, IReceiptPrinter printer)>>>();
         /// <summary>How many times the plug-in called SubmitChanges.</summary>
         public int SubmittedChanges { get; set; }
         /// <summary>Copies of each order as last created or saved, for CancelOrderChanges.</summary>
@@ -181,6 +184,20 @@ namespace HostStub
         }
 
         public void SubmitChanges() => data.SubmittedChanges++;
+
+        public IDisposable AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback)
+        {
+            var button = new KeyValuePair<string, Action<(IViewManager vm, IReceiptPrinter printer)>>(caption, callback);
+            lock (data) data.PluginMenuButtons.Add(button);
+            return System.Reactive.Disposables.Disposable.Create(() => { lock (data) data.PluginMenuButtons.Remove(button); });
+        }
+
+        /// <summary>A click on the plug-ins menu button; the host logs what the plug-in throws.</summary>
+        public void ClickPluginsMenuButton(string caption, IViewManager vm)
+        {
+            try { data.PluginMenuButtons.First(b => b.Key == caption).Value((vm, new ReceiptPrinter())); }
+            catch (Exception e) { Host.Log.Error("Plug-in menu button " + caption + ": " + e.Message); }
+        }
 
         public dynamic GetGlobalProperty(string name) { lock (data) return data.GlobalProperties.TryGetValue(name, out var v) ? v : null; }
         public void SetGlobalProperty(string name, object value) { lock (data) data.GlobalProperties[name] = value; }

@@ -41,6 +41,9 @@ namespace HostStub
         public readonly Subject<EntityChangedEventArgs<IRestaurantSection>> RestaurantSectionChangedSubject = new Subject<EntityChangedEventArgs<IRestaurantSection>>();
         public readonly Subject<EntityChangedEventArgs<ITable>> TableChangedSubject = new Subject<EntityChangedEventArgs<ITable>>();
         public readonly Subject<EntityChangedEventArgs<IDeliverySettings>> DeliverySettingsChangedSubject = new Subject<EntityChangedEventArgs<IDeliverySettings>>();
+        public readonly Subject<EntityChangedEventArgs<IRestaurant>> SettingsChangedSubject = new Subject<EntityChangedEventArgs<IRestaurant>>();
+        public readonly Subject<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionOpeningSubject = new Subject<(IReceiptPrinter, IViewManager)>();
+        public readonly Subject<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionClosingSubject = new Subject<(IReceiptPrinter, IViewManager)>();
 
         public IObservable<EntityChangedEventArgs<IOrder>> OrderChanged => OrderChangedSubject;
         public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => DeliveryOrderChangedSubject;
@@ -61,6 +64,9 @@ namespace HostStub
         public IObservable<EntityChangedEventArgs<IRestaurantSection>> RestaurantSectionChanged => RestaurantSectionChangedSubject;
         public IObservable<EntityChangedEventArgs<ITable>> TableChanged => TableChangedSubject;
         public IObservable<EntityChangedEventArgs<IDeliverySettings>> DeliverySettingsChanged => DeliverySettingsChangedSubject;
+        public IObservable<EntityChangedEventArgs<IRestaurant>> SettingsChanged => SettingsChangedSubject;
+        public IObservable<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionOpening => CafeSessionOpeningSubject;
+        public IObservable<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionClosing => CafeSessionClosingSubject;
 
         public void Raise<T>(Subject<EntityChangedEventArgs<T>> subject, T entity) => subject.OnNext(new EntityChangedEventArgs<T>(entity));
 

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using HostStub;
+using Resto.Front.Api.Data.Orders;
+using SmartOrderPlugin;
+using Xunit;
+
+// The plug-in as the host joins it: created, started (MainAsync, since StartTimer's STA thread
+// cannot run here), following the host's events, and disposed.
+public class LifecycleTests
+{
+    internal static object Call(object target, string name, params object[] args) =>
+        typeof(Plugin).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .Invoke(target, args);
+
+    internal static void WaitFor(Func<bool> condition, int seconds = 10)
+    {
+        for (var i = 0; i < seconds * 20 && !condition(); i++) Thread.Sleep(50);
+        Assert.True(condition());
+    }
+
+    static bool Logged(string text) { lock (Host.Log.Lines) return Host.Log.Lines.Any(l => l.Contains(text)); }
+
+    [Fact]
+    public async Task StartReadsTheConfigLinesAndStopsAtTheWpfDispatcher()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        try
+        {
+            File.WriteAllLines(Plugin.ConfigPath, new[] { "False", "True", "False", "866", "0", "30", "90", "0", "Dynamic" });
+            await (Task)Call(plugin, "MainAsync");
+            Assert.True(Plugin.PayOnWaiter);
+            Assert.Equal(90000, Plugin.MenuUpdatePeriod);
+            Assert.False(Plugin.AutoUpdate);
+            Assert.Equal((2, ""), (Plugin.DynamicQRcodeType, Plugin.BillQRcode));
+            Assert.Equal(new[] { "False", "True", "False", "866", "1", "30", "90", "0", "" }, File.ReadAllLines(Plugin.ConfigPath));
+            Assert.True(plugin.LockingOrdersTimer.Enabled && plugin.TransactionTimer.Enabled);
+            Assert.True(Logged("SmartOrderPlugin Main Error"));   // onIdle needs WPF's dispatcher
+
+            File.WriteAllLines(Plugin.ConfigPath, new[] { "False", "False", "True", "", "1", "60", "120", "1" });
+            await (Task)Call(plugin, "MainAsync");
+            Assert.False(Plugin.PayOnWaiter);
+            Assert.Equal(("", 0), (Plugin.BillQRcode, Plugin.DynamicQRcodeType));
+        }
+        finally { plugin.Dispose(); File.Delete(Plugin.ConfigPath); }
+    }
+
+    [Fact]
+    public void OpenOrdersEnterAllOrdersAndAChangedOneLeaves()
+    {
+        Host.Reset();
+        Plugin.AllOrders.Clear();
+        var open = new HostStub.Order { Number = 1 };
+        var closed = new HostStub.Order { Number = 2, Status = OrderStatus.Closed };
+        Host.Data.Orders.AddRange(new[] { open, closed });
+        var plugin = new Plugin();
+        plugin.Subscription();
+        Assert.Equal(new[] { open.Id }, Plugin.AllOrders.Select(o => o.OrderId));
+
+        Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)open);
+        Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)closed);
+        Assert.Empty(Plugin.AllOrders);
+
+        var created = Host.Operations.CreateOrder(Resto.Front.Api.Data.Orders.OrderType.Regular);
+        Assert.Equal(new[] { created.Id }, Plugin.AllOrders.Select(o => o.OrderId));
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void LogWritesItsFileOnlyInDebugModeAndAlwaysTellsTheHost()
+    {
+        Host.Reset();
+        Plugin._logDate = DateTime.Now.AddDays(-91);
+        Plugin.NightLog();
+        Assert.True(Plugin._logDate > DateTime.Now.AddMinutes(-1));
+        var file = Path.Combine(Plugin.PluginConfigsPath, "SmartOrder_" + Plugin._logDate.ToString("yyyyMMdd") + ".log");
+        File.Delete(file);
+
+        Plugin.DebugMode = false;
+        Plugin.Log("quiet line");
+        Assert.False(File.Exists(file));
+        Plugin.DebugMode = true;
+        Plugin.Log("debug line");
+        Assert.Contains("debug line", File.ReadAllText(file));
+        Assert.True(Logged("quiet line") && Logged("debug line"));
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void MenuButtonRefusesWithoutCopertoConfigAndOpensTheWindowWithIt()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        var vm = new ViewManager();
+        Plugin.CopertoCfg = Path.Combine(Path.GetTempPath(), "no-such-dir", "CopertoConfig.xml");
+        Host.Operations.ClickPluginsMenuButton(Plugin.SmartOrder, vm);
+        Assert.Equal("Setup Refused", Assert.Single(vm.Popups).Key);
+
+        Plugin.CopertoCfg = Path.GetTempFileName();
+        Host.Operations.ClickPluginsMenuButton(Plugin.SmartOrder, vm);
+        Assert.Single(vm.Popups);
+        Assert.True(Logged("Plug-in menu button"));   // the window needs WPF: the host logs the failure
+        File.Delete(Plugin.CopertoCfg);
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void CafeSessionOpeningRunsTheSessionReport()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        Host.Notifications.CafeSessionOpeningSubject.OnNext((new ReceiptPrinter(), new ViewManager()));
+        WaitFor(() => Logged("ReportOnCafeSession Error"));   // ends at the WPF dispatcher restart
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void HostSettingsChangeReloadsWhatTheStartLoaded()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        Plugin._refTime = DateTime.Now.AddHours(-1);
+        Host.Notifications.Raise(Host.Notifications.SettingsChangedSubject, (Resto.Front.Api.Data.Organization.IRestaurant)Host.Data.Restaurant);
+        WaitFor(() => Plugin._refTime > DateTime.Now.AddMinutes(-1));
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void ExpiredOrReleasedLocksAreDroppedAndTheClientsTold()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        Guid kept = Guid.NewGuid(), expired = Guid.NewGuid();
+        Plugin.LockedOrders.Add(new LockedOrder { OrderId = kept, UnlockDateTime = DateTime.Now.AddMinutes(5) });
+        Plugin.LockedOrders.Add(new LockedOrder { OrderId = expired, UnlockDateTime = DateTime.Now.AddMinutes(-1) });
+        plugin.LockingOrdersTimerElapsed(null, null);
+        Assert.Equal(new[] { kept }, Plugin.LockedOrders.Select(o => o.OrderId));
+        Assert.Equal(new KeyValuePair<string, string>(Plugin.SmartOrderLocking, "[\"" + kept + "\"]"), Host.Notifications.Sent.Last());
+
+        Plugin.UnlockOrder(expired);
+        Assert.Single(Host.Notifications.Sent);
+        Plugin.UnlockOrder(kept);
+        Assert.Empty(Plugin.LockedOrders);
+        Assert.Equal("[]", Host.LegacyNotifications.Sent.Last().Value);
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void TransactionTimerDropsTheTransactionsWhoseTimeHasPassed()
+    {
+        Host.Reset();
+        var plugin = new Plugin();
+        Plugin.TimedTransactions.Clear();
+        var pending = new TimedTransaction { timeOut = DateTime.Now.AddMinutes(1), request = new ClientRequest { command = "None" } };
+        Plugin.TimedTransactions.Add(pending);
+        Plugin.TimedTransactions.Add(new TimedTransaction { timeOut = DateTime.Now.AddSeconds(-1), request = new ClientRequest { command = "None" } });
+        Call(plugin, "TransactionTimerElapsed", null, null);
+        Assert.Equal(new[] { pending }, Plugin.TimedTransactions);
+        plugin.Dispose();
+    }
+
+    [Fact]
+    public void DisposeRemovesTheButtonAndStopsFollowingTheHost()
+    {
+        Host.Reset();
+        Plugin.AllOrders.Clear();
+        var plugin = new Plugin();
+        plugin.Subscription();
+        plugin.Dispose();
+        Assert.Empty(Host.Data.PluginMenuButtons);
+        Assert.False(plugin.TransactionTimer.Enabled);
+        Host.Operations.CreateOrder(Resto.Front.Api.Data.Orders.OrderType.Regular);
+        Assert.Empty(Plugin.AllOrders);
+    }
+}
