@@ -110,6 +110,7 @@ namespace Resto.Front.Api
         /// <summary>Null when the property was never set.</summary>
         dynamic GetGlobalProperty(string name);
         void SetGlobalProperty(string name, object value);
+        IReadOnlyList<IUser> GetUsers();
     }
 }
 

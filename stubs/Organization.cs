@@ -51,6 +51,7 @@ namespace Resto.Front.Api.Data.Organization.Sections
         IReadOnlyDictionary<IProduct, IReadOnlyList<IPriceCategory>> ProductPriceCategories { get; }
         IQuickMenuItem FindQuickMenuItem(IProduct product);
         IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeHidden);
+        IReadOnlyList<ITable> Tables { get; }
     }
 
     public interface ITable

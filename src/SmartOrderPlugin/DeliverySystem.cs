@@ -1,4 +1,5 @@
-using System;
+using System.Collections.Generic;
+using Resto.Front.Api.Data.Orders;
 
 namespace SmartOrderPlugin
 {
@@ -10,11 +11,21 @@ namespace SmartOrderPlugin
         {
         }
 
-        public bool IsActive { get; set; }
+        /// <summary>Deliveries are served only under the delivery licence module.</summary>
+        public bool IsActive => Plugin.SmartOrderDeliveryModuleId != 0;
 
+        /// <summary>The host's delivery settings as last notified (GetDeliverySystem).</summary>
+        public DeliverySettings Settings { get; set; }
+
+        /// <summary>The host's active deliveries (Plugin.GetExtDelivery) and their revision.</summary>
+        public List<IDeliveryOrder> Deliveries { get; set; } = new List<IDeliveryOrder>();
+        public int Revision { get; set; }
+
+        /// <summary>The deliveries held belong to the session that ends.</summary>
         public void OnCloseSession()
         {
-            throw new NotImplementedException("issue 3");
+            Deliveries = new List<IDeliveryOrder>();
+            Revision++;
         }
     }
 }

@@ -39,6 +39,7 @@ namespace HostStub
             QuickMenu?.Pages.SelectMany(p => p.Children).OfType<IQuickMenuProductItem>().FirstOrDefault(i => i.Product == product);
         public IReadOnlyList<IProduct> GetNomenclatureProducts(bool includeHidden) =>
             Host.Data.Products.Where(p => !p.ExcludedSections.Contains(this) && (includeHidden || !p.IsHidden)).ToList<IProduct>();
+        public IReadOnlyList<ITable> Tables => Host.Data.Tables.Where(t => t.Section == this).ToList<ITable>();
     }
 
     public class Table : Named, ITable

@@ -202,5 +202,7 @@ namespace HostStub
             }
             Changed(order);
         }
+
+        public IReadOnlyList<IUser> GetUsers() => data.Users.ToList();
     }
 }
