@@ -115,6 +115,7 @@ namespace Resto.Front.Api
         /// <summary>Null when the property was never set.</summary>
         dynamic GetGlobalProperty(string name);
         void SetGlobalProperty(string name, object value);
+        IReadOnlyList<IUser> GetUsers();
 
         /// <summary>Adds a button to the host's plug-ins menu; disposing the result removes it.</summary>
         IDisposable AddButtonToPluginsMenu(string caption, Action<(IViewManager vm, IReceiptPrinter printer)> callback);

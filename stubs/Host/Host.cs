@@ -219,5 +219,7 @@ namespace HostStub
             }
             Changed(order);
         }
+
+        public IReadOnlyList<IUser> GetUsers() => data.Users.ToList();
     }
 }
