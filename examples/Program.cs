@@ -12,6 +12,11 @@ using Resto.Front.Api.Data.Brd;
 using Resto.Front.Api.Data.Orders;
 using Plugin = SmartOrderPlugin.Plugin;
 
+// The plug-in keeps its files under the user's application data: here a fresh folder for each run.
+var appData = Path.Combine(Path.GetTempPath(), "smart-order-example");
+if (Directory.Exists(appData)) Directory.Delete(appData, true);
+Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+
 Host.Reset();
 var data = Host.Data;
 var hall = new Section { Name = "Hall", QuickMenu = data.QuickMenu };
@@ -33,6 +38,8 @@ cups.Sizes.Add(new ProductSize { Name = "Small", IsDefault = true, Price = 3 });
 cups.Sizes.Add(new ProductSize { Name = "Large", Multiplier = 1.5m, Price = 4.5m });
 data.Scales.Add(cups);
 data.Users.AddRange(new[] { new User { Name = "Anna" }, new User { Name = "Boris" } });
+data.Users[0].Profiles.Add(new UserProfile { Section = hall });
+data.Users[1].Profiles.Add(new UserProfile { Section = terrace });
 data.DefaultOperator = data.Users[0];
 var order = new HostStub.Order { Number = 1, Table = data.Tables[0], Section = hall };
 var latte = new OrderProductItem { Product = coffee, Name = "Coffee", Amount = 2 };
@@ -68,7 +75,9 @@ Thread.Sleep(2500); // the session report waits two seconds before it runs
 Console.WriteLine("Popups: " + string.Join("; ", vm.Popups.Select(p => p.Key + ": " + p.Value)));
 Console.WriteLine("Open orders held: " + string.Join(", ", Plugin.AllOrders.Select(o => "#" + o.Number)));
 Console.WriteLine("Sections: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName)));
-Console.WriteLine("Waiters: " + Plugin.waiterCreds.Count + ", reserves: " + Plugin.Banquets.Count + ", stop-list revision: " + Plugin.StopListRevision);
+Console.WriteLine("Waiters by section: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName + ": " + string.Join("/", s.Waiters.Select(w => w.Name)))));
+Console.WriteLine("Tables by section: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName + ": " + s.Tables.Count)));
+Console.WriteLine("Revisions: total " + Plugin.TotalRevision + ", stop list " + Plugin.StopListRevision + ", options " + Plugin.OptionsRevision);
 Console.WriteLine("Host log:");
 foreach (var line in Host.Log.Lines.ToList()) Console.WriteLine("  " + line.Split('\n')[0]);
 plugin.Dispose();

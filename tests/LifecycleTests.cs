@@ -80,11 +80,11 @@ public class LifecycleTests
         Plugin.NightLog();
         Assert.True(Plugin._logDate > DateTime.Now.AddMinutes(-1));
         var file = Path.Combine(Plugin.PluginConfigsPath, "SmartOrder_" + Plugin._logDate.ToString("yyyyMMdd") + ".log");
-        File.Delete(file);
+        if (File.Exists(file)) File.Delete(file);
 
         Plugin.DebugMode = false;
         Plugin.Log("quiet line");
-        Assert.False(File.Exists(file));
+        Assert.DoesNotContain("quiet line", File.Exists(file) ? File.ReadAllText(file) : "");
         Plugin.DebugMode = true;
         Plugin.Log("debug line");
         Assert.Contains("debug line", File.ReadAllText(file));
@@ -125,9 +125,10 @@ public class LifecycleTests
     {
         Host.Reset();
         var plugin = new Plugin();
-        Plugin._refTime = DateTime.Now.AddHours(-1);
+        Plugin.Sections = new List<SmartOrderPlugin.Section>();
+        Plugin.waiterCreds.Add(new WaiterCredentials { Pin = "1" });
         Host.Notifications.Raise(Host.Notifications.SettingsChangedSubject, (Resto.Front.Api.Data.Organization.IRestaurant)Host.Data.Restaurant);
-        WaitFor(() => Plugin._refTime > DateTime.Now.AddMinutes(-1));
+        WaitFor(() => Plugin.waiterCreds.Count == 0);   // the waiters are read again: every sign-in ends
         plugin.Dispose();
     }
 

@@ -1,2 +1,18 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
 // The plug-in keeps its state in statics and the host stand-in is one static host: tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+static class TestFolders
+{
+    // The plug-in's files (config, log, entities) go under the application data folder: a fresh one for the tests.
+    [ModuleInitializer]
+    internal static void UseTemporaryAppData()
+    {
+        var appData = Path.Combine(Path.GetTempPath(), "smart-order-tests");
+        if (Directory.Exists(appData)) Directory.Delete(appData, true);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+    }
+}
