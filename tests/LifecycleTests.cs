@@ -34,21 +34,24 @@ public class LifecycleTests
         try
         {
             File.WriteAllLines(Plugin.ConfigPath, new[] { "False", "True", "False", "866", "0", "30", "90", "0", "Dynamic" });
+            Directory.CreateDirectory(Plugin.CopertoPath);
+            File.WriteAllLines(Path.Combine(Plugin.CopertoPath, Plugin.CopertoConfigName), new[] { "<config><IsActive>", "true", "</IsActive></config>" });
             await (Task)Call(plugin, "MainAsync");
+            Assert.True(Plugin.CommonMenu);
             Assert.True(Plugin.PayOnWaiter);
             Assert.Equal(90000, Plugin.MenuUpdatePeriod);
             Assert.False(Plugin.AutoUpdate);
             Assert.Equal((2, ""), (Plugin.DynamicQRcodeType, Plugin.BillQRcode));
             Assert.Equal(new[] { "False", "True", "False", "866", "1", "30", "90", "0", "" }, File.ReadAllLines(Plugin.ConfigPath));
             Assert.True(plugin.LockingOrdersTimer.Enabled && plugin.TransactionTimer.Enabled);
-            Assert.True(Logged("SmartOrderPlugin Main Error"));   // onIdle needs WPF's dispatcher
+            Assert.True(Logged("SmartOrderPlugin Main Error: Could not load file or assembly 'PresentationFramework"));   // onIdle needs WPF
 
             File.WriteAllLines(Plugin.ConfigPath, new[] { "False", "False", "True", "", "1", "60", "120", "1" });
             await (Task)Call(plugin, "MainAsync");
             Assert.False(Plugin.PayOnWaiter);
             Assert.Equal(("", 0), (Plugin.BillQRcode, Plugin.DynamicQRcodeType));
         }
-        finally { plugin.Dispose(); File.Delete(Plugin.ConfigPath); }
+        finally { plugin.Dispose(); File.Delete(Plugin.ConfigPath); File.Delete(Plugin.CopertoCfg); }
     }
 
     [Fact]
