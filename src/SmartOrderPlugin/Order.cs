@@ -206,17 +206,10 @@ namespace SmartOrderPlugin
         }
 
         /// <summary>
-        /// Written like OrderDataExchange.JsonSerializeObject: no type hints, dates as
-        /// yyyy-MM-ddTHH:mm:ss.fff; DeliveryOrder.FromJSON reads it back.
+        /// OrderDataExchange.JsonSerializeObject: no type hints, dates as yyyy-MM-ddTHH:mm:ss.fff;
+        /// DeliveryOrder.FromJSON reads it back with the same settings.
         /// </summary>
-        public string ToJSON()
-        {
-            using (var ms = new MemoryStream())
-            {
-                new DataContractJsonSerializer(GetType(), JsonSettings).WriteObject(ms, this);
-                return Encoding.UTF8.GetString(ms.ToArray());
-            }
-        }
+        public string ToJSON() => OrderSyncCore.OrderDataExchange.JsonSerializeObject(this);
 
         internal static DataContractJsonSerializerSettings JsonSettings => new DataContractJsonSerializerSettings
         {
