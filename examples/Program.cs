@@ -15,6 +15,7 @@ using Plugin = SmartOrderPlugin.Plugin;
 // The plug-in keeps its files under the user's application data: here a fresh folder for each run.
 var appData = Path.Combine(Path.GetTempPath(), "smart-order-example");
 if (Directory.Exists(appData)) Directory.Delete(appData, true);
+Directory.CreateDirectory(appData);   // GetFolderPath answers "" for a folder that does not exist
 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
 
 Host.Reset();

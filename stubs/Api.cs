@@ -15,7 +15,7 @@ using Resto.Front.Api.UI;
 namespace Resto.Front.Api
 {
     /// <summary>The host's entry points for a plug-in; here they lead to the in-memory host (HostStub.Host).</summary>
-    public static class PluginContext
+    public static partial class PluginContext
     {
         public static IOperationService Operations => HostStub.Host.Operations;
         public static INotificationService Notifications => HostStub.Host.Notifications;
@@ -25,23 +25,23 @@ namespace Resto.Front.Api
     }
 
     /// <summary>A plug-in: the host creates it through its parameterless constructor and disposes it.</summary>
-    public interface IFrontPlugin : IDisposable { }
+    public partial interface IFrontPlugin : IDisposable { }
 
-    public interface IReceiptPrinter { }
+    public partial interface IReceiptPrinter { }
 
-    public interface ILog
+    public partial interface ILog
     {
         void Info(string message);
         void Debug(string message);
         void Error(string message);
     }
 
-    public interface ILegacyNotificationService
+    public partial interface ILegacyNotificationService
     {
         void SendNotificationToAllClients(string type, string message);
     }
 
-    public interface INotificationService : ILegacyNotificationService
+    public partial interface INotificationService : ILegacyNotificationService
     {
         void Notify(object notification);
         IObservable<EntityChangedEventArgs<IOrder>> OrderChanged { get; }
@@ -69,7 +69,7 @@ namespace Resto.Front.Api
         IObservable<(IReceiptPrinter printer, IViewManager viewManager)> CafeSessionClosing { get; }
     }
 
-    public interface IOperationService
+    public partial interface IOperationService
     {
         bool RestaurantSectionsTimelinesEnabled { get; }
         Guid CurrentSectionId { get; }
@@ -125,7 +125,7 @@ namespace Resto.Front.Api
 namespace Resto.Front.Api.Attributes
 {
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class PluginLicenseModuleIdAttribute : Attribute
+    public sealed partial class PluginLicenseModuleIdAttribute : Attribute
     {
         public PluginLicenseModuleIdAttribute(int moduleId) { ModuleId = moduleId; }
         public int ModuleId { get; }
@@ -135,12 +135,12 @@ namespace Resto.Front.Api.Attributes
 namespace Resto.Front.Api.Attributes.JetBrains
 {
     [AttributeUsage(AttributeTargets.All)]
-    public sealed class UsedImplicitlyAttribute : Attribute { }
+    public sealed partial class UsedImplicitlyAttribute : Attribute { }
 }
 
 namespace Resto.Front.Api.UI
 {
-    public interface IViewManager
+    public partial interface IViewManager
     {
         void ShowOkPopup(string title, string message);
     }
@@ -148,7 +148,7 @@ namespace Resto.Front.Api.UI
 
 namespace Resto.Front.Api.Extensions
 {
-    public static class GuidExtensions
+    public static partial class GuidExtensions
     {
         public static Guid ToRealGuid(this Guid id) => id;
     }
@@ -156,15 +156,15 @@ namespace Resto.Front.Api.Extensions
 
 namespace Resto.Front.Api.Data.License
 {
-    public interface ILicensingService { ILicenseKey LicenseKey { get; } }
-    public interface ILicenseKey { IReadOnlyList<ILicenseModule> Modules { get; } }
-    public interface ILicenseModule
+    public partial interface ILicensingService { ILicenseKey LicenseKey { get; } }
+    public partial interface ILicenseKey { IReadOnlyList<ILicenseModule> Modules { get; } }
+    public partial interface ILicenseModule
     {
         int Id { get; }
         string Name { get; }
         IReadOnlyList<ILicenseModuleParam> Params { get; }
     }
-    public interface ILicenseModuleParam
+    public partial interface ILicenseModuleParam
     {
         string Key { get; }
         string Value { get; }
@@ -173,13 +173,13 @@ namespace Resto.Front.Api.Data.License
 
 namespace Resto.Front.Api.Data.Cheques
 {
-    public class CashCheque { }
-    public class BillCheque { }
+    public partial class CashCheque { }
+    public partial class BillCheque { }
 }
 
 namespace Resto.Front.Api.Data.Common
 {
-    public class EntityChangedEventArgs<T>
+    public partial class EntityChangedEventArgs<T>
     {
         public EntityChangedEventArgs(T entity) { Entity = entity; }
         public T Entity { get; }

@@ -14,14 +14,14 @@ namespace Resto.Front.Api.Data.Assortment
     public enum CommandTypeBinding { Host, Plugin }
 
     /// <summary>What a product group holds: products and groups.</summary>
-    public interface IProductNode
+    public partial interface IProductNode
     {
         Guid Id { get; }
         string Name { get; }
         int SortIndex { get; }
     }
 
-    public interface IProductGroup : IProductNode
+    public partial interface IProductGroup : IProductNode
     {
         string DisplayName { get; }
         string Code { get; }
@@ -33,7 +33,7 @@ namespace Resto.Front.Api.Data.Assortment
         IReadOnlyList<IImage> Images { get; }
     }
 
-    public interface IProduct : IProductNode
+    public partial interface IProduct : IProductNode
     {
         string DisplayName { get; }
         IProductGroup ParentGroup { get; }
@@ -64,10 +64,10 @@ namespace Resto.Front.Api.Data.Assortment
     }
 
     /// <summary>A picture held by the host; Image is its encoded bytes, or null.</summary>
-    public interface IPicture { Stream Image { get; } }
+    public partial interface IPicture { Stream Image { get; } }
 
     /// <summary>An image kept on the host's server.</summary>
-    public interface IImage
+    public partial interface IImage
     {
         Guid Id { get; }
         byte[] Bytes { get; }
@@ -75,40 +75,40 @@ namespace Resto.Front.Api.Data.Assortment
         string GetUrl();
     }
 
-    public interface IProductPrice
+    public partial interface IProductPrice
     {
         Guid Id { get; }
         Guid PriceCategoryId { get; }
         decimal Price { get; }
     }
 
-    public interface IPriceCategory
+    public partial interface IPriceCategory
     {
         Guid Id { get; }
         string Name { get; }
         bool IsDeleted { get; }
     }
 
-    public interface IAccountingCategory
+    public partial interface IAccountingCategory
     {
         Guid Id { get; }
         string Name { get; }
         IAccountingCategoryGroup Group { get; }
     }
 
-    public interface IAccountingCategoryGroup
+    public partial interface IAccountingCategoryGroup
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IProductCategory
+    public partial interface IProductCategory
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IProductScale
+    public partial interface IProductScale
     {
         Guid Id { get; }
         string Name { get; }
@@ -116,7 +116,7 @@ namespace Resto.Front.Api.Data.Assortment
         IReadOnlyList<IProductSize> Sizes { get; }
     }
 
-    public interface IProductSize
+    public partial interface IProductSize
     {
         Guid Id { get; }
         string Name { get; }
@@ -127,7 +127,7 @@ namespace Resto.Front.Api.Data.Assortment
         decimal Price { get; }
     }
 
-    public interface ICompoundItemTemplate
+    public partial interface ICompoundItemTemplate
     {
         Guid Id { get; }
         string Name { get; }
@@ -137,13 +137,13 @@ namespace Resto.Front.Api.Data.Assortment
         IReadOnlyList<ICompoundComponentsGroup> OptionalComponentsGroups { get; }
     }
 
-    public interface ICompoundComponentsGroup
+    public partial interface ICompoundComponentsGroup
     {
         bool IsMandatory { get; }
         IReadOnlyList<ICompoundComponent> Components { get; }
     }
 
-    public interface ICompoundComponent
+    public partial interface ICompoundComponent
     {
         IProduct Product { get; }
         IProductGroup ProductGroup { get; }
@@ -157,13 +157,13 @@ namespace Resto.Front.Api.Data.Assortment
         int AmountIncrementsCount { get; }
     }
 
-    public interface IQuickMenu
+    public partial interface IQuickMenu
     {
         string Name { get; }
         IReadOnlyList<IQuickMenuPage> Pages { get; }
     }
 
-    public interface IQuickMenuPage
+    public partial interface IQuickMenuPage
     {
         string Name { get; }
         string Caption { get; }
@@ -173,7 +173,7 @@ namespace Resto.Front.Api.Data.Assortment
         IReadOnlyList<IQuickMenuItem> Children { get; }
     }
 
-    public interface IQuickMenuItem
+    public partial interface IQuickMenuItem
     {
         string Caption { get; }
         int SortIndex { get; }
@@ -182,23 +182,23 @@ namespace Resto.Front.Api.Data.Assortment
         IReadOnlyList<IQuickMenuCommandSet> Commands { get; }
     }
 
-    public interface IQuickMenuCommandSet { IReadOnlyList<IQuickMenuCommand> Commands { get; } }
-    public interface IQuickMenuCommand { CommandTypeBinding CommandType { get; } }
+    public partial interface IQuickMenuCommandSet { IReadOnlyList<IQuickMenuCommand> Commands { get; } }
+    public partial interface IQuickMenuCommand { CommandTypeBinding CommandType { get; } }
 
-    public interface IQuickMenuProductItem : IQuickMenuItem
+    public partial interface IQuickMenuProductItem : IQuickMenuItem
     {
         IProduct Product { get; }
         IProductScale ProductScale { get; }
     }
 
-    public interface IQuickMenuGroupItem : IQuickMenuItem
+    public partial interface IQuickMenuGroupItem : IQuickMenuItem
     {
         IProductGroup ProductGroup { get; }
     }
 
-    public interface IStopList { IStopListContent Type { get; } }
+    public partial interface IStopList { IStopListContent Type { get; } }
 
-    public interface IStopListContent
+    public partial interface IStopListContent
     {
         IReadOnlyList<IProduct> Nomenclature { get; }
         IReadOnlyDictionary<IProductGroup, IReadOnlyList<IProduct>> Groups { get; }

@@ -38,13 +38,13 @@ namespace Resto.Front.Api.Data.Orders
         public override string ToString() => value == 0 ? nameof(NotDeleted) : value == 1 ? nameof(DeletedWithWriteoff) : nameof(DeletedWithoutWriteoff);
     }
 
-    public interface IOrderType
+    public partial interface IOrderType
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IOrder
+    public partial interface IOrder
     {
         Guid Id { get; }
         int Number { get; }
@@ -73,24 +73,24 @@ namespace Resto.Front.Api.Data.Orders
         IReadOnlyList<IOrderCommand> Commands();
     }
 
-    public interface IDeliveryOrder : IOrder
+    public partial interface IDeliveryOrder : IOrder
     {
         new string Number { get; }
     }
 
-    public interface IPrechequeInfo { DateTime? PrechequePrintDate { get; } }
-    public interface IPrepayInfo { decimal Sum { get; } }
-    public interface ICreationDevice { StaffMember Employee { get; } }
-    public interface IOrderCommand { ICommandResult LastExecutionResult { get; } }
-    public interface ICommandResult { string Message { get; } }
+    public partial interface IPrechequeInfo { DateTime? PrechequePrintDate { get; } }
+    public partial interface IPrepayInfo { decimal Sum { get; } }
+    public partial interface ICreationDevice { StaffMember Employee { get; } }
+    public partial interface IOrderCommand { ICommandResult LastExecutionResult { get; } }
+    public partial interface ICommandResult { string Message { get; } }
 
-    public interface ITableSession
+    public partial interface ITableSession
     {
         Guid Id { get; }
         IReadOnlyList<Organization.Sections.ITable> Tables { get; }
     }
 
-    public interface IOrderRootItem
+    public partial interface IOrderRootItem
     {
         Guid Id { get; }
         OrderItemType ItemType { get; }
@@ -101,14 +101,14 @@ namespace Resto.Front.Api.Data.Orders
         IReadOnlyList<IOrderModifierItem> ModifiersItems { get; }
     }
 
-    public interface IOrderModifierItem
+    public partial interface IOrderModifierItem
     {
         ModifierType ModifierType { get; }
         IProduct Product { get; }
         decimal Amount { get; }
     }
 
-    public interface IOrderProductItem : IOrderRootItem
+    public partial interface IOrderProductItem : IOrderRootItem
     {
         string Name { get; }
         decimal RealSum { get; }
@@ -117,55 +117,55 @@ namespace Resto.Front.Api.Data.Orders
         decimal Weight { get; }
     }
 
-    public interface IOrderCookingItem : IOrderRootItem
+    public partial interface IOrderCookingItem : IOrderRootItem
     {
         decimal Quantity { get; }
         decimal Weight { get; }
     }
 
-    public interface IServiceRegisterItemParams
+    public partial interface IServiceRegisterItemParams
     {
         Guid Id { get; }
         string DisplayName { get; }
         IProductGroup ParentGroup { get; }
     }
 
-    public interface IOrderServiceItem : IOrderRootItem
+    public partial interface IOrderServiceItem : IOrderRootItem
     {
         new IServiceRegisterItemParams Product { get; }
         decimal? Quantity { get; }
     }
 
-    public interface IOrderCompoundItem : IOrderRootItem
+    public partial interface IOrderCompoundItem : IOrderRootItem
     {
         IReadOnlyList<IOrderRootItem> RootItems { get; }
     }
 
-    public interface IOrderCombo : IOrderRootItem
+    public partial interface IOrderCombo : IOrderRootItem
     {
         IReadOnlyList<IOrderComboGroup> Items { get; }
     }
 
-    public interface IOrderComboGroup
+    public partial interface IOrderComboGroup
     {
         IComboGroup Group { get; }
         IReadOnlyList<IComboGroupProduct> Items { get; }
         IProductCategory DefaultIncluded { get; }
     }
 
-    public interface IComboGroup
+    public partial interface IComboGroup
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IComboGroupProduct
+    public partial interface IComboGroupProduct
     {
         IProductCategory ProductCategory { get; }
         IProduct Product { get; }
     }
 
-    public interface IDiscountType
+    public partial interface IDiscountType
     {
         Guid Id { get; }
         string Name { get; }
@@ -176,7 +176,7 @@ namespace Resto.Front.Api.Data.Orders
         IReadOnlyList<IPriceCategory> PriceCategories { get; }
     }
 
-    public interface IRemovalType
+    public partial interface IRemovalType
     {
         Guid Id { get; }
         string Name { get; }
@@ -185,13 +185,13 @@ namespace Resto.Front.Api.Data.Orders
 
 namespace Resto.Front.Api.Data.Payments
 {
-    public interface IPaymentType
+    public partial interface IPaymentType
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IPayment
+    public partial interface IPayment
     {
         Guid Id { get; }
         IPaymentType Type { get; }

@@ -11,26 +11,26 @@ namespace Resto.Front.Api.Data.Organization
     public enum CanDeleteOrdersOutOfCafeSession { Never, Always }
     public enum DeliverySettingsServiceType { None, Courier, SelfService }
 
-    public interface IRestaurant
+    public partial interface IRestaurant
     {
         Guid Id { get; }
         string Name { get; }
         IReadOnlyList<IRestaurantSection> Sections { get; }
     }
 
-    public interface ITerminalsGroup
+    public partial interface ITerminalsGroup
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface ITerminal
+    public partial interface ITerminal
     {
         Guid Id { get; }
         string Name { get; }
     }
 
-    public interface IPointOfSale
+    public partial interface IPointOfSale
     {
         Guid Id { get; }
         string Name { get; }
@@ -41,7 +41,7 @@ namespace Resto.Front.Api.Data.Organization.Sections
 {
     public enum SectionDeliveryType { None, Courier, Pickup }
 
-    public interface IRestaurantSection
+    public partial interface IRestaurantSection
     {
         Guid Id { get; }
         string Name { get; }
@@ -54,14 +54,14 @@ namespace Resto.Front.Api.Data.Organization.Sections
         IReadOnlyList<ITable> Tables { get; }
     }
 
-    public interface ITable
+    public partial interface ITable
     {
         Guid Id { get; }
         string Name { get; }
         IRestaurantSection Section { get; }
     }
 
-    public class TableSmallInfo
+    public partial class TableSmallInfo
     {
         public Guid Id { get; set; }
         public string Name { get; set; }
@@ -74,7 +74,7 @@ namespace Resto.Front.Api.Data.Security
 {
     public enum UserType { Employee, Client }
 
-    public interface IUser
+    public partial interface IUser
     {
         Guid Id { get; }
         string Name { get; }
@@ -82,11 +82,11 @@ namespace Resto.Front.Api.Data.Security
         IReadOnlyList<IUserProfile> Profiles { get; }
     }
 
-    public interface IUserProfile { IRestaurantSection Section { get; } }
+    public partial interface IUserProfile { IRestaurantSection Section { get; } }
 
-    public interface ICredentials { }
+    public partial interface ICredentials { }
 
-    public class StaffMember
+    public partial class StaffMember
     {
         public Guid Id { get; set; }
         public string Name { get; set; }
@@ -101,7 +101,7 @@ namespace Resto.Front.Api.Data.Brd
     public enum DeliveryPaymentTimeOption { OnCreation, OnDelivery }
     public enum DeliveryBillPrintTimeOption { OnCreation, OnDispatch }
 
-    public interface IReserve
+    public partial interface IReserve
     {
         Guid Id { get; }
         ReserveStatus Status { get; }
@@ -113,13 +113,13 @@ namespace Resto.Front.Api.Data.Brd
         int GuestsCount { get; }
     }
 
-    public interface IReserveContacts
+    public partial interface IReserveContacts
     {
         string Name { get; }
         string Phone { get; }
     }
 
-    public interface IClient
+    public partial interface IClient
     {
         Guid Id { get; }
         string Name { get; }
@@ -128,19 +128,19 @@ namespace Resto.Front.Api.Data.Brd
         IReadOnlyList<IAddress> Addresses { get; }
     }
 
-    public interface IPhone
+    public partial interface IPhone
     {
         Guid Id { get; }
         string PhoneNumber { get; }
     }
 
-    public interface IEmail
+    public partial interface IEmail
     {
         Guid Id { get; }
         string Address { get; }
     }
 
-    public interface IAddress
+    public partial interface IAddress
     {
         Guid Id { get; }
         IStreet Street { get; }
@@ -150,7 +150,7 @@ namespace Resto.Front.Api.Data.Brd
         string Comment { get; }
     }
 
-    public interface IStreet
+    public partial interface IStreet
     {
         Guid Id { get; }
         string Name { get; }
@@ -162,7 +162,7 @@ namespace Resto.Front.Api.Data.Brd
 
 namespace Resto.Front.Api.Data.Delivery
 {
-    public interface IDeliverySettings
+    public partial interface IDeliverySettings
     {
         Organization.DeliverySettingsServiceType ServiceType { get; }
         TimeSpan DefaultDeliveryDuration { get; }

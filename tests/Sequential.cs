@@ -13,6 +13,7 @@ static class TestFolders
     {
         var appData = Path.Combine(Path.GetTempPath(), "smart-order-tests");
         if (Directory.Exists(appData)) Directory.Delete(appData, true);
+        Directory.CreateDirectory(appData);   // GetFolderPath answers "" for a folder that does not exist
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
     }
 }

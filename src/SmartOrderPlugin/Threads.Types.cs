@@ -83,7 +83,7 @@ namespace SmartOrderPlugin
 
 		public static long GetImageSize(List<Threads.Product> products)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		public static bool OrderIsBanquet(IOrder order)
@@ -108,7 +108,7 @@ namespace SmartOrderPlugin
 
 		public static void ReSendOrder(Guid orderId)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 	}
 
@@ -128,17 +128,17 @@ namespace SmartOrderPlugin
 
 		public static void SaveConfig()
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		public static void SendOrder(string order)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		public static void SendOrderSplit(List<SplittedOrder> splits)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 	}
 
@@ -235,7 +235,7 @@ namespace SmartOrderPlugin
 	{
 		public static void UpdateStopList()
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 	}
 }

@@ -1068,37 +1068,37 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static IEnumerable<string> GetImageIds(List<Guid> ids)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void GetImages(List<string> ids)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static List<string> OrderElementImages(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static List<string> OrderElementImages(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Guid OrderElementSizes(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Guid OrderElementSizes(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 9");
+			throw new NotImplementedException("issue 11");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

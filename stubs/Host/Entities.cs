@@ -16,20 +16,20 @@ using Resto.Front.Api.Data.Security;
 
 namespace HostStub
 {
-    public abstract class Named
+    public abstract partial class Named
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public string Name { get; set; }
         public override string ToString() => Name;
     }
 
-    public class Restaurant : Named, IRestaurant
+    public partial class Restaurant : Named, IRestaurant
     {
         public List<Section> Sections { get; } = new List<Section>();
         IReadOnlyList<IRestaurantSection> IRestaurant.Sections => Sections;
     }
 
-    public class Section : Named, IRestaurantSection
+    public partial class Section : Named, IRestaurantSection
     {
         public SectionDeliveryType DefaultDeliveryType { get; set; }
         public IQuickMenu QuickMenu { get; set; }
@@ -42,20 +42,20 @@ namespace HostStub
         public IReadOnlyList<ITable> Tables => Host.Data.Tables.Where(t => t.Section == this).ToList<ITable>();
     }
 
-    public class Table : Named, ITable
+    public partial class Table : Named, ITable
     {
         public IRestaurantSection Section { get; set; }
         public EntityState State { get; set; }
     }
 
-    public class TableSession : ITableSession
+    public partial class TableSession : ITableSession
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public List<Table> Tables { get; } = new List<Table>();
         IReadOnlyList<ITable> ITableSession.Tables => Tables;
     }
 
-    public class ProductGroup : Named, IProductGroup
+    public partial class ProductGroup : Named, IProductGroup
     {
         public int SortIndex { get; set; }
         private string displayName;
@@ -71,7 +71,7 @@ namespace HostStub
         IReadOnlyList<IImage> IProductGroup.Images => Images;
     }
 
-    public class Product : Named, IProduct
+    public partial class Product : Named, IProduct
     {
         public int SortIndex { get; set; }
         private string displayName;
@@ -105,9 +105,9 @@ namespace HostStub
         public IUser User { get; set; }
     }
 
-    public class Picture : IPicture { public Stream Image { get; set; } }
+    public partial class Picture : IPicture { public Stream Image { get; set; } }
 
-    public class Image : IImage
+    public partial class Image : IImage
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public byte[] Bytes { get; set; }
@@ -115,25 +115,25 @@ namespace HostStub
         public string GetUrl() => Url;
     }
 
-    public class ProductPrice : IProductPrice
+    public partial class ProductPrice : IProductPrice
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public Guid PriceCategoryId { get; set; }
         public decimal Price { get; set; }
     }
 
-    public class PriceCategory : Named, IPriceCategory { public bool IsDeleted { get; set; } }
-    public class ProductCategory : Named, IProductCategory { }
-    public class AccountingCategoryGroup : Named, IAccountingCategoryGroup { }
-    public class AccountingCategory : Named, IAccountingCategory { public IAccountingCategoryGroup Group { get; set; } }
-    public class RemovalType : Named, IRemovalType { }
-    public class PaymentType : Named, IPaymentType { }
-    public class OrderTypeInfo : Named, IOrderType { }
-    public class Terminal : Named, ITerminal { }
-    public class TerminalsGroup : Named, ITerminalsGroup { }
-    public class PointOfSale : Named, IPointOfSale { }
+    public partial class PriceCategory : Named, IPriceCategory { public bool IsDeleted { get; set; } }
+    public partial class ProductCategory : Named, IProductCategory { }
+    public partial class AccountingCategoryGroup : Named, IAccountingCategoryGroup { }
+    public partial class AccountingCategory : Named, IAccountingCategory { public IAccountingCategoryGroup Group { get; set; } }
+    public partial class RemovalType : Named, IRemovalType { }
+    public partial class PaymentType : Named, IPaymentType { }
+    public partial class OrderTypeInfo : Named, IOrderType { }
+    public partial class Terminal : Named, ITerminal { }
+    public partial class TerminalsGroup : Named, ITerminalsGroup { }
+    public partial class PointOfSale : Named, IPointOfSale { }
 
-    public class DiscountType : Named, IDiscountType
+    public partial class DiscountType : Named, IDiscountType
     {
         public bool Fixed { get; set; }
         public bool IsDeleted { get; set; }
@@ -143,14 +143,14 @@ namespace HostStub
         IReadOnlyList<IPriceCategory> IDiscountType.PriceCategories => PriceCategories;
     }
 
-    public class ProductScale : Named, IProductScale
+    public partial class ProductScale : Named, IProductScale
     {
         public IProduct Product { get; set; }
         public List<IProductSize> Sizes { get; } = new List<IProductSize>();
         IReadOnlyList<IProductSize> IProductScale.Sizes => Sizes;
     }
 
-    public class ProductSize : Named, IProductSize
+    public partial class ProductSize : Named, IProductSize
     {
         public bool IsDefault { get; set; }
         public decimal Multiplier { get; set; } = 1;
@@ -159,7 +159,7 @@ namespace HostStub
         public decimal Price { get; set; }
     }
 
-    public class CompoundItemTemplate : Named, ICompoundItemTemplate
+    public partial class CompoundItemTemplate : Named, ICompoundItemTemplate
     {
         public int SortIndex { get; set; }
         public IProductCategory Category { get; set; }
@@ -169,14 +169,14 @@ namespace HostStub
         IReadOnlyList<ICompoundComponentsGroup> ICompoundItemTemplate.OptionalComponentsGroups => OptionalComponentsGroups;
     }
 
-    public class CompoundComponentsGroup : ICompoundComponentsGroup
+    public partial class CompoundComponentsGroup : ICompoundComponentsGroup
     {
         public bool IsMandatory { get; set; }
         public List<ICompoundComponent> Components { get; } = new List<ICompoundComponent>();
         IReadOnlyList<ICompoundComponent> ICompoundComponentsGroup.Components => Components;
     }
 
-    public class CompoundComponent : ICompoundComponent
+    public partial class CompoundComponent : ICompoundComponent
     {
         public IProduct Product { get; set; }
         public IProductGroup ProductGroup { get; set; }
@@ -190,14 +190,14 @@ namespace HostStub
         public int AmountIncrementsCount { get; set; }
     }
 
-    public class QuickMenu : IQuickMenu
+    public partial class QuickMenu : IQuickMenu
     {
         public string Name { get; set; }
         public List<QuickMenuPage> Pages { get; } = new List<QuickMenuPage>();
         IReadOnlyList<IQuickMenuPage> IQuickMenu.Pages => Pages;
     }
 
-    public class QuickMenuPage : IQuickMenuPage
+    public partial class QuickMenuPage : IQuickMenuPage
     {
         public string Name { get; set; }
         public string Caption { get; set; }
@@ -208,7 +208,7 @@ namespace HostStub
         IReadOnlyList<IQuickMenuItem> IQuickMenuPage.Children => Children;
     }
 
-    public abstract class QuickMenuItem : IQuickMenuItem
+    public abstract partial class QuickMenuItem : IQuickMenuItem
     {
         public string Caption { get; set; }
         public int SortIndex { get; set; }
@@ -218,24 +218,24 @@ namespace HostStub
         IReadOnlyList<IQuickMenuCommandSet> IQuickMenuItem.Commands => Commands;
     }
 
-    public class QuickMenuProductItem : QuickMenuItem, IQuickMenuProductItem
+    public partial class QuickMenuProductItem : QuickMenuItem, IQuickMenuProductItem
     {
         public IProduct Product { get; set; }
         public IProductScale ProductScale { get; set; }
     }
 
-    public class QuickMenuGroupItem : QuickMenuItem, IQuickMenuGroupItem { public IProductGroup ProductGroup { get; set; } }
+    public partial class QuickMenuGroupItem : QuickMenuItem, IQuickMenuGroupItem { public IProductGroup ProductGroup { get; set; } }
 
-    public class QuickMenuCommandSet : IQuickMenuCommandSet
+    public partial class QuickMenuCommandSet : IQuickMenuCommandSet
     {
         public List<IQuickMenuCommand> Commands { get; } = new List<IQuickMenuCommand>();
         IReadOnlyList<IQuickMenuCommand> IQuickMenuCommandSet.Commands => Commands;
     }
 
-    public class QuickMenuCommand : IQuickMenuCommand { public CommandTypeBinding CommandType { get; set; } }
+    public partial class QuickMenuCommand : IQuickMenuCommand { public CommandTypeBinding CommandType { get; set; } }
 
     /// <summary>A stop list: the products and groups (with their products) it stops.</summary>
-    public class StopList : IStopList, IStopListContent
+    public partial class StopList : IStopList, IStopListContent
     {
         public List<IProduct> Nomenclature { get; } = new List<IProduct>();
         public Dictionary<IProductGroup, IReadOnlyList<IProduct>> Groups { get; } = new Dictionary<IProductGroup, IReadOnlyList<IProduct>>();
@@ -244,7 +244,7 @@ namespace HostStub
         IReadOnlyDictionary<IProductGroup, IReadOnlyList<IProduct>> IStopListContent.Groups => Groups;
     }
 
-    public class User : Named, IUser
+    public partial class User : Named, IUser
     {
         public UserType Type { get; set; }
         public string DisplayName => Name;
@@ -252,10 +252,10 @@ namespace HostStub
         IReadOnlyList<IUserProfile> IUser.Profiles => Profiles;
     }
 
-    public class UserProfile : IUserProfile { public IRestaurantSection Section { get; set; } }
-    public class Credentials : ICredentials { public IUser User { get; set; } }
+    public partial class UserProfile : IUserProfile { public IRestaurantSection Section { get; set; } }
+    public partial class Credentials : ICredentials { public IUser User { get; set; } }
 
-    public class Order : IOrder
+    public partial class Order : IOrder
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public int Number { get; set; }
@@ -309,24 +309,24 @@ namespace HostStub
         }
     }
 
-    public class DeliveryOrder : Order, IDeliveryOrder
+    public partial class DeliveryOrder : Order, IDeliveryOrder
     {
         string IDeliveryOrder.Number => Number.ToString();
         public DeliveryStatus DeliveryStatus { get; set; }
     }
 
-    public class PrechequeInfo : IPrechequeInfo { public DateTime? PrechequePrintDate { get; set; } }
-    public class PrepayInfo : IPrepayInfo { public decimal Sum { get; set; } }
-    public class CreationDevice : ICreationDevice { public StaffMember Employee { get; set; } }
-    public class CommandResult : ICommandResult { public string Message { get; set; } }
+    public partial class PrechequeInfo : IPrechequeInfo { public DateTime? PrechequePrintDate { get; set; } }
+    public partial class PrepayInfo : IPrepayInfo { public decimal Sum { get; set; } }
+    public partial class CreationDevice : ICreationDevice { public StaffMember Employee { get; set; } }
+    public partial class CommandResult : ICommandResult { public string Message { get; set; } }
 
-    public class OrderCommand : IOrderCommand
+    public partial class OrderCommand : IOrderCommand
     {
         public string Name { get; set; }
         public ICommandResult LastExecutionResult { get; set; }
     }
 
-    public class Payment : IPayment
+    public partial class Payment : IPayment
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public IPaymentType Type { get; set; }
@@ -334,7 +334,7 @@ namespace HostStub
         public PaymentStatus Status { get; set; }
     }
 
-    public class OrderItem : IOrderRootItem
+    public partial class OrderItem : IOrderRootItem
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public OrderItemType ItemType { get; set; }
@@ -346,7 +346,7 @@ namespace HostStub
         IReadOnlyList<IOrderModifierItem> IOrderRootItem.ModifiersItems => ModifiersItems;
     }
 
-    public class OrderProductItem : OrderItem, IOrderProductItem
+    public partial class OrderProductItem : OrderItem, IOrderProductItem
     {
         public string Name { get; set; }
         public decimal RealSum { get; set; }
@@ -355,20 +355,20 @@ namespace HostStub
         public decimal Weight { get; set; }
     }
 
-    public class OrderCookingItem : OrderItem, IOrderCookingItem
+    public partial class OrderCookingItem : OrderItem, IOrderCookingItem
     {
         public OrderCookingItem() { ItemType = OrderItemType.Cooking; }
         public decimal Quantity { get; set; } = 1;
         public decimal Weight { get; set; }
     }
 
-    public class ServiceParams : Named, IServiceRegisterItemParams
+    public partial class ServiceParams : Named, IServiceRegisterItemParams
     {
         public string DisplayName { get; set; }
         public IProductGroup ParentGroup { get; set; }
     }
 
-    public class OrderServiceItem : OrderItem, IOrderServiceItem
+    public partial class OrderServiceItem : OrderItem, IOrderServiceItem
     {
         public OrderServiceItem() { ItemType = OrderItemType.Service; }
         public IServiceRegisterItemParams Service { get; set; }
@@ -376,20 +376,20 @@ namespace HostStub
         public decimal? Quantity { get; set; }
     }
 
-    public class OrderCompoundItem : OrderItem, IOrderCompoundItem
+    public partial class OrderCompoundItem : OrderItem, IOrderCompoundItem
     {
         public OrderCompoundItem() { ItemType = OrderItemType.Compound; }
         public List<IOrderRootItem> RootItems { get; } = new List<IOrderRootItem>();
         IReadOnlyList<IOrderRootItem> IOrderCompoundItem.RootItems => RootItems;
     }
 
-    public class OrderCombo : OrderItem, IOrderCombo
+    public partial class OrderCombo : OrderItem, IOrderCombo
     {
         public List<IOrderComboGroup> Items { get; } = new List<IOrderComboGroup>();
         IReadOnlyList<IOrderComboGroup> IOrderCombo.Items => Items;
     }
 
-    public class OrderComboGroup : IOrderComboGroup
+    public partial class OrderComboGroup : IOrderComboGroup
     {
         public IComboGroup Group { get; set; }
         public List<IComboGroupProduct> Items { get; } = new List<IComboGroupProduct>();
@@ -397,22 +397,22 @@ namespace HostStub
         public IProductCategory DefaultIncluded { get; set; }
     }
 
-    public class ComboGroup : Named, IComboGroup { }
+    public partial class ComboGroup : Named, IComboGroup { }
 
-    public class ComboGroupProduct : IComboGroupProduct
+    public partial class ComboGroupProduct : IComboGroupProduct
     {
         public IProductCategory ProductCategory { get; set; }
         public IProduct Product { get; set; }
     }
 
-    public class OrderModifierItem : IOrderModifierItem
+    public partial class OrderModifierItem : IOrderModifierItem
     {
         public ModifierType ModifierType { get; set; }
         public IProduct Product { get; set; }
         public decimal Amount { get; set; } = 1;
     }
 
-    public class Reserve : IReserve
+    public partial class Reserve : IReserve
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public ReserveStatus Status { get; set; }
@@ -425,13 +425,13 @@ namespace HostStub
         public IClient Client { get; set; }
     }
 
-    public class ReserveContacts : IReserveContacts
+    public partial class ReserveContacts : IReserveContacts
     {
         public string Name { get; set; }
         public string Phone { get; set; }
     }
 
-    public class Client : Named, IClient
+    public partial class Client : Named, IClient
     {
         public List<IPhone> Phones { get; } = new List<IPhone>();
         public List<IEmail> Emails { get; } = new List<IEmail>();
@@ -441,19 +441,19 @@ namespace HostStub
         IReadOnlyList<IAddress> IClient.Addresses => Addresses;
     }
 
-    public class Phone : IPhone
+    public partial class Phone : IPhone
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public string PhoneNumber { get; set; }
     }
 
-    public class Email : IEmail
+    public partial class Email : IEmail
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public string Address { get; set; }
     }
 
-    public class Address : IAddress
+    public partial class Address : IAddress
     {
         public Guid Id { get; set; } = Guid.NewGuid();
         public IStreet Street { get; set; }
@@ -463,14 +463,14 @@ namespace HostStub
         public string Comment { get; set; }
     }
 
-    public class Street : Named, IStreet
+    public partial class Street : Named, IStreet
     {
         public string District { get; set; }
         public string City { get; set; }
         public string Country { get; set; }
     }
 
-    public class DeliverySettings : IDeliverySettings
+    public partial class DeliverySettings : IDeliverySettings
     {
         public DeliverySettingsServiceType ServiceType { get; set; }
         public TimeSpan DefaultDeliveryDuration { get; set; }

@@ -19,7 +19,7 @@ namespace HostStub
     /// read what the plug-in sent from Host.Notifications.Notified/Sent and Host.Log.Lines.
     /// Reset() starts again from an empty restaurant with fresh notification subjects.
     /// </summary>
-    public static class Host
+    public static partial class Host
     {
         static Host() { Reset(); }
 
@@ -41,7 +41,7 @@ namespace HostStub
     }
 
     /// <summary>Everything the host knows. Lists are public: add to them to fill the host.</summary>
-    public sealed class HostData
+    public sealed partial class HostData
     {
         /// <summary>The host's cafe session opens when the host starts.</summary>
         public HostData()
@@ -82,7 +82,7 @@ namespace HostStub
     }
 
     /// <summary>The host's operations on HostData; changes are made at once and notified.</summary>
-    public sealed class Operations : IOperationService
+    public sealed partial class Operations : IOperationService
     {
         private readonly HostData data;
         private readonly User user;

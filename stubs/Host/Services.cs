@@ -20,7 +20,7 @@ namespace HostStub
     /// Each notification the plug-in subscribes to is a public subject: a test raises one with
     /// Raise(Host.Notifications.XxxSubject, entity). What the plug-in sends is kept in Notified and Sent.
     /// </summary>
-    public sealed class Notifications : INotificationService
+    public sealed partial class Notifications : INotificationService
     {
         public readonly Subject<EntityChangedEventArgs<IOrder>> OrderChangedSubject = new Subject<EntityChangedEventArgs<IOrder>>();
         public readonly Subject<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChangedSubject = new Subject<EntityChangedEventArgs<IDeliveryOrder>>();
@@ -79,14 +79,14 @@ namespace HostStub
         public void SendNotificationToAllClients(string type, string message) { lock (Sent) Sent.Add(new KeyValuePair<string, string>(type, message)); }
     }
 
-    public sealed class LegacyNotifications : ILegacyNotificationService
+    public sealed partial class LegacyNotifications : ILegacyNotificationService
     {
         public List<KeyValuePair<string, string>> Sent { get; } = new List<KeyValuePair<string, string>>();
         public void SendNotificationToAllClients(string type, string message) { lock (Sent) Sent.Add(new KeyValuePair<string, string>(type, message)); }
     }
 
     /// <summary>Keeps every line logged as "LEVEL text".</summary>
-    public sealed class Log : ILog
+    public sealed partial class Log : ILog
     {
         public List<string> Lines { get; } = new List<string>();
         public void Info(string message) => Add("INFO", message);
@@ -96,18 +96,18 @@ namespace HostStub
     }
 
     /// <summary>The licence server: its key holds no module and no parameter.</summary>
-    public sealed class Licence : ILicensingService, ILicenseKey
+    public sealed partial class Licence : ILicensingService, ILicenseKey
     {
         public ILicenseKey LicenseKey => this;
         public IReadOnlyList<ILicenseModule> Modules { get; } = new ILicenseModule[0];
     }
 
     /// <summary>The host's view manager: keeps the popups it was asked to show.</summary>
-    public sealed class ViewManager : IViewManager
+    public sealed partial class ViewManager : IViewManager
     {
         public List<KeyValuePair<string, string>> Popups { get; } = new List<KeyValuePair<string, string>>();
         public void ShowOkPopup(string title, string message) => Popups.Add(new KeyValuePair<string, string>(title, message));
     }
 
-    public sealed class ReceiptPrinter : IReceiptPrinter { }
+    public sealed partial class ReceiptPrinter : IReceiptPrinter { }
 }

@@ -6,7 +6,7 @@ namespace SmartPlugin.Utils
     {
         public static ConnectedData requestAPI()
         {
-            throw new NotImplementedException("issue 10");
+            throw new NotImplementedException("issue 12");
         }
     }
 }
