@@ -1,7 +1,9 @@
 namespace OrderFilters
 {
     using SmartOrderPlugin;
+    using Resto.Front.Api;
     using System;
+    using System.Linq;
     using System.Net.Sockets;
 
     internal partial class OrderFilters2
@@ -9,7 +11,8 @@ namespace OrderFilters
         internal ClientResponse GetSections01(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }
         internal ClientResponse CheckRevision02(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }
         internal ClientResponse GetSettings03(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }
-        internal ClientResponse GetRemovalTypes09(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }
+        internal ClientResponse GetRemovalTypes09(ClientRequest rqst) => Answer(rqst, request =>
+            Reply(PluginContext.Operations.GetRemovalTypes().Select(t => new RemovalType { Id = t.Id, Name = t.Name }).ToList()));
         internal ClientResponse GetLogFile11(ClientRequest rqst, byte[] bytes) { throw new NotImplementedException("issue 6"); }
         internal ClientResponse GetOrderTypes21(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }
         internal ClientResponse CheckRevision22(ClientRequest rqst) { throw new NotImplementedException("issue 6"); }

@@ -499,6 +499,47 @@ namespace SmartOrderPlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RunPlugin()
         {
+            _listener?.Stop();
+            _listener = new TcpListener(IPAddress.Any, PluginPort);
+            _listener.Start();
+            var listener = _listener;
+            new Thread(() => Listen(listener)) { IsBackground = true }.Start();
+        }
+
+        private static TcpListener _listener;
+
+        /// <summary>
+        /// Takes the waiters' devices on PluginPort until Dispose stops the listener; each connection is one message and its answer.
+        /// </summary>
+        private static void Listen(TcpListener listener)
+        {
+            try
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    lock (_clients) _clients.Add(client);
+                    ThreadPool.QueueUserWorkItem(_ => Serve(client));
+                }
+            }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
+        }
+
+        private static void Serve(TcpClient client)
+        {
+            try
+            {
+                new OrderFilters2().Serve(client.GetStream());
+            }
+            catch (Exception e)
+            {
+                Log("SmartOrderPlugin::Serve Error: " + e.Message + "\n" + e.StackTrace);
+            }
+            finally
+            {
+                client.Close();
+                lock (_clients) _clients.Remove(client);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -965,6 +1006,8 @@ namespace SmartOrderPlugin
                 BlockingTimer.Stop();
                 _subscriptions.Dispose();
                 pluginWorking = false;
+                _listener?.Stop();
+                _listener = null;
                 
                 foreach (TcpClient client in _clients.Where(a => true))
                 {
