@@ -211,6 +211,9 @@ namespace SmartOrderPlugin
         /// </summary>
         public string ToJSON() => OrderSyncCore.OrderDataExchange.JsonSerializeObject(this);
 
+        /// <summary>The order as it is sent to the orders database (cash.SendOrder).</summary>
+        public override string ToString() => ToJSON();
+
         internal static DataContractJsonSerializerSettings JsonSettings => new DataContractJsonSerializerSettings
         {
             DateTimeFormat = new DateTimeFormat("yyyy-MM-dd'T'HH:mm:ss.fff"),

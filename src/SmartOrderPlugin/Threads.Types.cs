@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.Serialization;
+using System.Text;
+using OrderSyncCore;
+using Resto.Front.Api;
 using Resto.Front.Api.Data.Brd;
 using Resto.Front.Api.Data.Orders;
 
@@ -83,7 +87,7 @@ namespace SmartOrderPlugin
 
 		public static long GetImageSize(List<Threads.Product> products)
 		{
-			throw new NotImplementedException("issue 11");
+			return products.Sum(p => File.Exists(InternalConfig.ImagePath + p.Image) ? new FileInfo(InternalConfig.ImagePath + p.Image).Length : 0);
 		}
 
 		public static bool OrderIsBanquet(IOrder order)
@@ -106,9 +110,12 @@ namespace SmartOrderPlugin
 		public static List<Threads.Product> MyData = new List<Threads.Product>();
 		public static string MyDevStat = "";
 
+		/// <summary>
+		/// Заказ сверх 8 МБ передаётся заново в облегчённом виде
+		/// </summary>
 		public static void ReSendOrder(Guid orderId)
 		{
-			throw new NotImplementedException("issue 11");
+			cash.SendOrder(Threads.GetOrderLight(PluginContext.Operations.GetOrderById(orderId)).ToString());
 		}
 	}
 
@@ -128,17 +135,33 @@ namespace SmartOrderPlugin
 
 		public static void SaveConfig()
 		{
-			throw new NotImplementedException("issue 11");
+			File.WriteAllText(Path.Combine(Plugin.EntitiesStoragePath, "cash.json"), OrderDataExchange.JsonSerializeObject(Config));
 		}
 
 		public static void SendOrder(string order)
 		{
-			throw new NotImplementedException("issue 11");
+			Post("/Order", order);
 		}
 
 		public static void SendOrderSplit(List<SplittedOrder> splits)
 		{
-			throw new NotImplementedException("issue 11");
+			Post("/OrderSplit", OrderDataExchange.JsonSerializeObject(splits));
+		}
+
+		/// <summary>
+		/// База Заказов по адресу self.MyBaseUrl; ошибка передачи только пишется в лог
+		/// </summary>
+		private static void Post(string path, string body)
+		{
+			try
+			{
+				using (var client = new WebClient { Encoding = Encoding.UTF8 })
+					client.UploadString(self.MyBaseUrl + path, body);
+			}
+			catch (Exception e)
+			{
+				Logging.Error("cash " + path + " " + e.Message);
+			}
 		}
 	}
 
@@ -148,24 +171,44 @@ namespace SmartOrderPlugin
 		NineSixteen = 1
 	}
 
+	/// <summary>
+	/// Размеры изображения из заголовка PNG (IHDR) или JPEG (SOFn); иное не изображение
+	/// </summary>
 	public class MImage : IDisposable
 	{
-		private readonly MemoryStream _stream;
-		private readonly System.Drawing.Image _image;
+		private readonly int _width, _height;
 
-		public MImage(byte[] bytes)
+		public MImage(byte[] b)
 		{
-			_stream = new MemoryStream(bytes);
-			_image = System.Drawing.Image.FromStream(_stream);
+			if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
+			{
+				_width = Number(b, 16, 4);
+				_height = Number(b, 20, 4);
+				return;
+			}
+			for (int i = 2; i + 9 < b.Length && b[0] == 0xFF && b[1] == 0xD8 && b[i] == 0xFF; i += 2 + Number(b, i + 2, 2))
+				if (b[i + 1] >= 0xC0 && b[i + 1] <= 0xCF && b[i + 1] != 0xC4 && b[i + 1] != 0xC8 && b[i + 1] != 0xCC)
+				{
+					_height = Number(b, i + 5, 2);
+					_width = Number(b, i + 7, 2);
+					return;
+				}
+			throw new ArgumentException("MImage: not a PNG or JPEG image");
+		}
+
+		private static int Number(byte[] b, int at, int count)
+		{
+			int n = 0;
+			for (int i = 0; i < count; i++)
+				n = n << 8 | b[at + i];
+			return n;
 		}
 
 		public ImageProportion IsNineSixteen =>
-			_image.Width * 16 == _image.Height * 9 ? ImageProportion.NineSixteen : ImageProportion.Other;
+			_width * 16 == _height * 9 ? ImageProportion.NineSixteen : ImageProportion.Other;
 
 		public void Dispose()
 		{
-			_image.Dispose();
-			_stream.Dispose();
 		}
 	}
 
@@ -235,7 +278,7 @@ namespace SmartOrderPlugin
 	{
 		public static void UpdateStopList()
 		{
-			throw new NotImplementedException("issue 11");
+			Plugin.GetRemainingAmounts(true);
 		}
 	}
 }

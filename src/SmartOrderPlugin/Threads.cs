@@ -210,7 +210,7 @@ namespace SmartOrderPlugin
 									}
 								}
 								if (m == 0)
-									InternalConfig.ProdImages.Add(new ProdImage() { Id = list[i].Id, Url = url });
+									InternalConfig.ProdImages.Add(new ProdImage() { Id = list[i].Id, Url = url, Size = image.Length });
 							}
 							// Returns the id of the accepted image, even if saving it to disk
 							// failed.
@@ -274,7 +274,7 @@ namespace SmartOrderPlugin
 									}
 								}
 								if (m == 0)
-									InternalConfig.GroupImages.Add(new ProdImage() { Id = list[i].Id, Url = url });
+									InternalConfig.GroupImages.Add(new ProdImage() { Id = list[i].Id, Url = url, Size = image.Length });
 							}
 							return list[i].Id.ToString();
 						}
@@ -665,6 +665,8 @@ namespace SmartOrderPlugin
 				TableGuid = table_id,
 				BillId = guid,
 				RnD = rnd.Next(1, 100),
+				Courses = GetCoursesStatus(order),
+				OrderItems = order.Items.OfType<IOrderCompoundItem>().SelectMany(c => CompoundComponent(c, true, c.WorkflowStatus, Guid.Empty, c.Id, 0)).ToList(),
 			};
 			DeliveryOrder ord7;
 			// An existing entry is copied through a JSON round trip, so its stored fields such as
@@ -681,6 +683,7 @@ namespace SmartOrderPlugin
 				ord7.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
 				ord7.Voided = order.CloseTime.UtcDateTime.Year < 1900;
 				ord7.TableGuid = table_id;
+				ord7.Courses = ord1.Courses; ord7.OrderItems = ord1.OrderItems;
 			}
 			else
 			{
@@ -690,6 +693,7 @@ namespace SmartOrderPlugin
 					// A new order is converted to a DeliveryOrder the same way. A conversion
 					// failure returns null and nothing is added to OrdersList.
 					ord7 = DeliveryOrder.FromJSON(ord6j);
+					ord7.Items = ord1.Items;
 				}
 				catch (Exception e)
 				{
@@ -699,6 +703,7 @@ namespace SmartOrderPlugin
 			}
 			lock(InternalConfig.LockOrders)
 				InternalConfig.OrdersList.Add(ord7);
+			ord = ord ?? ord7;
 
 			// Orders without ReadyPayTime, and preliminary orders, go through the checks below.
 			// Prepaid orders are removed from the list and sent right away.
@@ -767,7 +772,7 @@ namespace SmartOrderPlugin
 						{
 							// OrdersStat 1 means the uploader is idle, so the order is sent now.
 							// Otherwise it is queued and null is returned.
-							if (Threads.OrdersStat == 1)
+							if (Threads.OrdersStat == 1 || Thread.CurrentThread.Name == nameof(UploadQueue))
 								cash.SendOrder(ord7.ToString());
 							else
 							{
@@ -906,7 +911,7 @@ namespace SmartOrderPlugin
 					// 10 marks the uploader as running, so later calls only add to the queue until
 					// it sets 1 again.
 					OrdersStat = 10;
-					new Thread(UploadQueue).Start();
+					new Thread(UploadQueue) { Name = nameof(UploadQueue) }.Start();
 				}
 			}
 			else
@@ -1068,37 +1073,69 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static IEnumerable<string> GetImageIds(List<Guid> ids)
 		{
-			throw new NotImplementedException("issue 11");
+			return ids.Where(id => !self.ProdImages.Exists(p => p.Id == id)).Select(id => id.ToString());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void GetImages(List<string> ids)
 		{
-			throw new NotImplementedException("issue 11");
+			var client = new WebClient();
+			foreach (var id in ids)
+			{
+				try
+				{
+					var image = client.DownloadData(self.MyBaseUrl + "/ProdImage/" + id);
+					var url = SaveImage(Guid.Parse(id), image, new List<string>(), self.MyBaseUrl + "/ProdImage/" + id);
+					if (url != null)
+						self.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
+				}
+				catch (Exception e)
+				{
+					Logging.Error("GetImages error " + id + " " + e.Message);
+				}
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static List<string> OrderElementImages(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 11");
+			return OrderElementImages(product.Id, modifiers);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static List<string> OrderElementImages(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 11");
+			return OrderElementImages(product.Id, modifiers);
+		}
+
+		/// <summary>
+		/// Изображения продукта и его модификаторов из ProductsList
+		/// </summary>
+		private static List<string> OrderElementImages(Guid id, IReadOnlyList<IOrderModifierItem> modifiers)
+		{
+			var ids = modifiers.Select(m => m.Product?.Id.ToString()).Concat(new[] { id.ToString() }).ToList();
+			lock (InternalConfig.LockProduct)
+				return InternalConfig.ProductsList.Where(p => ids.Contains(p.Id)).Select(p => p.Image).ToList();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Guid OrderElementSizes(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 11");
+			return OrderElementSizes(product.Id);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Guid OrderElementSizes(IServiceRegisterItemParams product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			throw new NotImplementedException("issue 11");
+			return OrderElementSizes(product.Id);
+		}
+
+		/// <summary>
+		/// Размер по умолчанию из шкалы размеров продукта
+		/// </summary>
+		private static Guid OrderElementSizes(Guid id)
+		{
+			return PluginContext.Operations.GetProductsScales(false).FirstOrDefault(s => s.Product?.Id == id)?.Sizes.FirstOrDefault(z => z.IsDefault)?.Id ?? Guid.Empty;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

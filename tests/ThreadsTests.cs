@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using HostStub.Servers;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Orders;
+using SmartOrderPlugin;
+using Xunit;
+using H = HostStub;
+using Host = HostStub.Host;
+
+// Threads: orders to the orders database, host images to disk, the stop list and the log.
+public class ThreadsTests
+{
+    static OrdersDatabase Start()
+    {
+        Host.Reset();
+        Plugin.AllOrders.Clear();
+        Plugin.ProdImageList.Clear();
+        InternalConfig.DevStoped.Clear();
+        var db = new OrdersDatabase();
+        self.MyBaseUrl = db.Url;
+        return db;
+    }
+
+    static H.Order NewOrder() => (H.Order)Host.Operations.CreateOrder(default);
+
+    static byte[] Png(int w, int h, int extra = 0) => Encoding.Latin1.GetBytes("\u0089PNG\r\n\u001a\n\0\0\0\rIHDR")
+        .Concat(BitConverter.GetBytes(w).Reverse()).Concat(BitConverter.GetBytes(h).Reverse()).Concat(new byte[extra]).ToArray();
+
+    [Fact]
+    public void EnqueuedOrdersReachTheOrdersDatabaseWithCoursesAndCompoundLines()
+    {
+        using var db = Start();
+        var o1 = NewOrder();
+        var o2 = NewOrder();
+        var combo = new H.OrderCompoundItem { Product = new H.Product(), WorkflowStatus = OrderItemStatus.Cooking };
+        combo.RootItems.Add(new H.OrderProductItem { Product = new H.Product { Name = "Soup" } });
+        o1.Items.Add(combo);
+        Threads.EnqueueOrder(o1);
+        Threads.EnqueueOrder(o2);
+        LifecycleTests.WaitFor(() => { lock (db) return db.Orders.Count == 2 && Threads.OrdersStat == 1; });
+        Assert.Contains(o2.Id.ToString(), db.Orders[1]);
+        Assert.True(db.Orders[0].Contains(o1.Id.ToString()) && db.Orders[0].Contains("\"Courses\":[1,2,2,2]") && db.Orders[0].Contains("\"Text\":\"Soup\""));
+    }
+
+    [Fact]
+    public void SplitReachesTheOrdersDatabaseAsASplit()
+    {
+        using var db = Start();
+        var old = NewOrder();
+        var a = NewOrder();
+        Plugin.AllOrders.Add(new SmartOrderPlugin.Order(old));
+        old.Deleted = true;
+        Threads.OnOrderSplitByCashRegisters(old.Id, new[] { a.Id });
+        var split = Assert.Single(db.Splits);
+        Assert.True(split.Contains("\"ChildId\":\"" + a.Id) && split.Contains("\"ParentId\":\"" + old.Id));
+    }
+
+    [Fact]
+    public void RemoveOrderDoublesKeepsTheCopyWithTheLargestSum()
+    {
+        Plugin.AllOrders.Clear();
+        var id = Guid.NewGuid();
+        SmartOrderPlugin.Order Copy(decimal sum) => new SmartOrderPlugin.Order { Id = id, Items = new List<IOrderRootItem> { new H.OrderItem { Amount = sum } } };
+        var other = new SmartOrderPlugin.Order { Id = Guid.NewGuid() };
+        var keep = Copy(3);
+        Plugin.AllOrders.AddRange(new[] { Copy(1), other, keep, Copy(2) });
+        Threads.RemoveOrderDoubles(id);
+        Assert.Equal(new[] { other, keep }, Plugin.AllOrders);
+    }
+
+    [Fact]
+    public void AnOrderOver8MiBIsRecordedAndResentLight()
+    {
+        using var db = Start();
+        var o = NewOrder();
+        Plugin.AllOrders.Add(new SmartOrderPlugin.DeliveryOrder { Id = o.Id, OpenTime = DateTime.Now, Content = new string('x', 4200000), Items = new List<IOrderRootItem>() });
+        InternalConfig.DevStoped.Add(new DevIssues { Element = "other" });   // the size is checked only while an issue is recorded
+        Threads.GetOrder(o.Id);
+        Assert.Contains(InternalConfig.DevStoped, d => d.Element == "GetOrder" + o.Id + "//NumberLarge");
+        var sent = Assert.Single(db.Orders);
+        Assert.True(sent.Contains(o.Id.ToString()) && sent.Length < 1000);
+    }
+
+    [Fact]
+    public void ImagesOfTwoProductsLandOnDiskAndAreRegisteredOnce()
+    {
+        using var db = Start();
+        using var host = new ImageServer();
+        Directory.CreateDirectory(Plugin.ImagesPath);
+        InternalConfig.GroupImages.Clear(); InternalConfig.ProductsList.Clear();
+        var tall = Png(90, 160);
+        H.Image Img(string path, byte[] bytes) => new H.Image { Bytes = bytes, Url = host.Put(path, bytes) };
+        var (i1, i2) = (Img("/1", tall), Img("/2", tall));
+        var (p1, p2, g) = (new H.Product(), new H.Product(), new H.ProductGroup());
+        p1.Images.AddRange(new IImage[] { i1, Img("/wide", Png(160, 90)) });   // scanned from the last one
+        p2.Images.AddRange(new IImage[] { i2, Img("/big", Png(90, 160, 1 << 20)) });
+        g.Images.Add(new H.Image { Bytes = tall, Url = "/g" });   // group images come from self.MyBaseUrl
+        db.Put("/g", tall);
+        db.Put("/ProdImage/" + i1.Id, tall);   // an image another plug-in stored
+        Host.Data.Products.AddRange(new[] { p1, p2 }); Host.Data.Groups.Add(g);
+        self.MyData = new List<Threads.Product> { new Threads.Product { Id = p1.Id.ToString() } };
+
+        Threads.RefsThread();
+        Threads.RefsThread();
+        Assert.Equal(new[] { i1.Id, i2.Id }, Plugin.ProdImageList.Select(i => i.Id));
+        Assert.True(File.Exists(InternalConfig.ImagePath + i1.Id) && File.Exists(InternalConfig.ImagePath + i2.Id));
+        Assert.Single(InternalConfig.GroupImages);
+        Assert.Equal(i1.Id, Assert.Single(self.ProdImages).Id);
+        Assert.DoesNotContain(host.Requests, r => r.EndsWith("/wide") || r.EndsWith("/big"));
+    }
+
+    [Fact]
+    public void AFailedImageDownloadRegistersNothing()
+    {
+        using var db = Start();
+        var p = new H.Product { Name = "Tea" };
+        p.Images.Add(new H.Image { Bytes = Png(9, 16), Url = db.Url + "/missing" });
+        Assert.Null(Threads.GetProductImage(p));
+        Assert.Empty(Plugin.ProdImageList);
+        Assert.Contains(Host.Log.Lines, l => l.Contains("GetProductImage error Tea"));
+    }
+
+    [Fact]
+    public void StopListRefreshesOnTheFirstCycleThenOnlyWithOrders()
+    {
+        Start().Dispose();
+        Plugin.StopList = new RemainingAmounts();
+        InternalConfig.FirstCycleStopList = false;
+        var stop = new H.StopList();
+        Host.Data.StopLists.Add(stop);
+        stop.Nomenclature.Add(new H.Product());
+        Threads.StopListThread();   // the first cycle refreshes without orders
+        stop.Nomenclature.Add(new H.Product());
+        Threads.StopListThread();
+        Assert.Single(Plugin.StopList.Amounts);
+        Plugin.AllOrders.Add(new SmartOrderPlugin.Order());
+        Threads.StopListThread();
+        Assert.Equal(2, Plugin.StopList.Amounts.Count);
+    }
+
+    [Fact]
+    public void LoggingWritesThroughThePluginLog()
+    {
+        Host.Reset();
+        Logging.Trace("t"); Logging.Error("e"); Logging.Debug("d"); Logging.Diag("g");
+        Assert.Equal(new[] { "ERROR Trace: t", "ERROR Error: e", "ERROR Debug: d", "ERROR Diag: g" }, Host.Log.Lines);
+    }
+}
