@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reactive.Disposables;
 using System.Text;
 using System.Xml.Serialization;
 using System.Reactive.Linq;
 using Resto.Front.Api;
 using Resto.Front.Api.Coperto;
 using SmartOrder.Plugin.Base.Util;
+using SmartOrderPlugin;
 namespace IniFiles
 {
 	/// <summary>
@@ -15,7 +19,7 @@ namespace IniFiles
 	{
 		/// <summary>
 		/// The path is read once per instance from PKJManager under the key "IniManager_CONFIGS";
-		/// the constructor argument does not replace it.
+		/// the constructor argument, when given, replaces it.
 		/// </summary>
 		private readonly object filePath = PKJManager.GetValueOrDefault<string>("IniManager_CONFIGS");
 
@@ -38,6 +42,30 @@ namespace IniFiles
 		/// </summary>
 		public IniFile(string iniPath = null)
 		{
+			filePath = iniPath ?? filePath;
+		}
+
+		/// <summary>
+		/// The file's lines, the section's header and end, and the key's line (-1 when absent);
+		/// names compare case-insensitively, lines starting with ';' are comments.
+		/// </summary>
+		private List<string> Find(string section, string key, out int start, out int end, out int at)
+		{
+			var lines = File.Exists((string)filePath) ? File.ReadAllLines((string)filePath).ToList() : new List<string>();
+			start = end = at = -1;
+			for (int i = 0; i < lines.Count && end < 0; i++)
+			{
+				var line = lines[i].Trim();
+				if (line.StartsWith("["))
+				{
+					if (start >= 0) end = i;
+					else if (string.Equals(line.Trim('[', ']').Trim(), section, StringComparison.OrdinalIgnoreCase)) start = i;
+				}
+				else if (start >= 0 && at < 0 && !line.StartsWith(";") && line.Contains("=") &&
+					string.Equals(line.Substring(0, line.IndexOf('=')).Trim(), key, StringComparison.OrdinalIgnoreCase)) at = i;
+			}
+			if (end < 0) end = lines.Count;
+			return lines;
 		}
 
 		/// <summary>
@@ -45,8 +73,8 @@ namespace IniFiles
 		/// </summary>
 		public string Read(string section, string key = null)
 		{
-			// Read always returns null for every section and key.
-			return null;
+			var lines = Find(section, key, out _, out _, out int at);
+			return at < 0 ? "" : lines[at].Substring(lines[at].IndexOf('=') + 1).Trim();
 		}
 
 		/// <summary>
@@ -54,6 +82,14 @@ namespace IniFiles
 		/// </summary>
 		public void Write(string section, string key, string value = null)
 		{
+			if (section == null) return;
+			var lines = Find(section, key, out int start, out int end, out int at);
+			if (key == null) { if (start >= 0) lines.RemoveRange(start, end - start); }
+			else if (value == null) { if (at >= 0) lines.RemoveAt(at); }
+			else if (at >= 0) lines[at] = key + "=" + value;
+			else if (start >= 0) lines.Insert(end, key + "=" + value);
+			else lines.AddRange(new[] { "[" + section + "]", key + "=" + value });
+			File.WriteAllLines((string)filePath, lines);
 		}
 
 		/// <summary>
@@ -61,6 +97,7 @@ namespace IniFiles
 		/// </summary>
 		public void DeleteKey(string section, string key = null)
 		{
+			Write(section, key, null);
 		}
 
 		/// <summary>
@@ -68,6 +105,7 @@ namespace IniFiles
 		/// </summary>
 		public void DeleteSection(string section = null)
 		{
+			Write(section, null, null);
 		}
 
 		/// <summary>
@@ -75,8 +113,7 @@ namespace IniFiles
 		/// </summary>
 		public bool KeyExists(string section, string key = null)
 		{
-			// KeyExists always reports true, whether or not the key is present.
-			return true;
+			return Read(section, key).Length > 0;
 		}
 	}
 }
@@ -95,8 +132,7 @@ namespace CopertoConfigStorage
 		/// </summary>
 		public static CopertoConfig GetConfig()
 		{
-			// GetConfig always returns null and does not hand out the cached copertoConfig field.
-			return default(CopertoConfig);
+			return copertoConfig;
 		}
 
 		/// <summary>
@@ -104,6 +140,7 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static void CopertoConfigHandler(object args)
 		{
+			ReloadCopertoConfig();
 		}
 
 		/// <summary>
@@ -111,8 +148,13 @@ namespace CopertoConfigStorage
 		/// </summary>
 		public static IDisposable BeginWatch()
 		{
-			// Callers receive a null handle, so disposing the result needs a null check.
-			return default(IDisposable);
+			var folder = Path.GetDirectoryName(Plugin.CopertoCfg);
+			Directory.CreateDirectory(folder);
+			var watcher = new FileSystemWatcher(folder, Path.GetFileName(Plugin.CopertoCfg)) { EnableRaisingEvents = true };
+			return new CompositeDisposable(watcher,
+				new[] { "Changed", "Created", "Deleted", "Renamed" }.Select(e => Observable.FromEventPattern(watcher, e)).Merge()
+					.Throttle(TimeSpan.FromMilliseconds(200)).Subscribe(e => CopertoConfigHandler(e.EventArgs)),
+				PluginContext.Notifications.ProductChanged.Subscribe(p => copertoConfig.CopertoChangeProduct(p.Entity)));
 		}
 
 		/// <summary>
@@ -120,6 +162,9 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static void ReloadCopertoConfig()
 		{
+			copertoConfig = LoadCopertoConfig();
+			Plugin.CopertoRevision++;
+			Plugin.GetRevisions();
 		}
 
 		/// <summary>
@@ -127,7 +172,15 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static CopertoConfig LoadCopertoConfig()
 		{
-			return default(CopertoConfig);
+			try
+			{
+				return FileSystemContext(Plugin.CopertoCfg);
+			}
+			catch (Exception e)
+			{
+				if (File.Exists(Plugin.CopertoCfg)) Plugin.Log("CopertoConfigHolder::LoadCopertoConfig Error: " + e.Message);
+				return CopertoConfig.CreateDefault();
+			}
 		}
 
 		/// <summary>
@@ -135,7 +188,12 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static CopertoConfig FileSystemContext(object args)
 		{
-			return default(CopertoConfig);
+			using (var stream = File.OpenRead((string)args))
+			{
+				var config = (CopertoConfig)((XmlSerializer)serializer).Deserialize(stream);
+				config.CopertoFillCache();
+				return config;
+			}
 		}
 
         /// <summary>

@@ -250,6 +250,7 @@ namespace SmartOrderPlugin
             _subscriptions.Add(PluginContext.Notifications.CafeSessionOpening.Subscribe(a => ReportOnCafeSessionOpening(a.printer, a.viewManager)));
             _subscriptions.Add(PluginContext.Notifications.CafeSessionClosing.Subscribe(a => ReportOnCafeSessionClosing(a.printer, a.viewManager)));
             _subscriptions.Add(PluginContext.Notifications.SettingsChanged.Subscribe(OnSettingsChanged));
+            _subscriptions.Add(CopertoConfigStorage.CopertoConfigHolder.BeginWatch());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,6 @@
-using System;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json;
 
 namespace SmartPlugin.Utils
 {
@@ -6,7 +8,10 @@ namespace SmartPlugin.Utils
     {
         public static ConnectedData requestAPI()
         {
-            throw new NotImplementedException("issue 12");
+            using (var client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                return JsonConvert.DeserializeObject<ConnectedData>(client.DownloadString(ClientSettings.BillingServiceUri));
+            }
         }
     }
 }
