@@ -2,8 +2,11 @@
 // host creates it, a few host events, then what the plug-in logged and holds, and Dispose.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using HostStub;
@@ -38,7 +41,7 @@ var cups = new ProductScale { Name = "Cups", Product = coffee };
 cups.Sizes.Add(new ProductSize { Name = "Small", IsDefault = true, Price = 3 });
 cups.Sizes.Add(new ProductSize { Name = "Large", Multiplier = 1.5m, Price = 4.5m });
 data.Scales.Add(cups);
-data.Users.AddRange(new[] { new User { Name = "Anna" }, new User { Name = "Boris" } });
+data.Users.AddRange(new[] { new User { Name = "Anna", Pin = "1111" }, new User { Name = "Boris" } });
 data.Users[0].Profiles.Add(new UserProfile { Section = hall });
 data.Users[1].Profiles.Add(new UserProfile { Section = terrace });
 data.DefaultOperator = data.Users[0];
@@ -72,6 +75,19 @@ Host.Operations.CreateOrder(OrderType.Regular);
 Host.Notifications.Raise(Host.Notifications.MenuChangedSubject, (IQuickMenu)data.QuickMenu);
 Host.Notifications.CafeSessionOpeningSubject.OnNext((new ReceiptPrinter(), vm));
 Thread.Sleep(2500); // the session report waits two seconds before it runs
+
+// MainAsync stopped at onIdle; RunPlugin, which it calls last, starts the listener. A waiter's device logs in on 127.0.0.1.
+typeof(Plugin).GetMethod("RunPlugin", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+using (var device = new TcpClient("127.0.0.1", Plugin.PluginPort))
+{
+    var request = "<Requests><Request request='{\"str\":\"1111\"}'>GetSections</Request></Requests>";
+    Console.WriteLine("Request: " + request);
+    device.GetStream().Write(Encoding.UTF8.GetBytes(request));
+    var reply = new MemoryStream();
+    device.GetStream().CopyTo(reply);
+    using var zip = new ZipArchive(reply);
+    Console.WriteLine("Reply (Response.xml, unzipped): " + new StreamReader(zip.GetEntry("Response.xml").Open()).ReadToEnd());
+}
 
 Console.WriteLine("Popups: " + string.Join("; ", vm.Popups.Select(p => p.Key + ": " + p.Value)));
 Console.WriteLine("Open orders held: " + string.Join(", ", Plugin.AllOrders.Select(o => "#" + o.Number)));

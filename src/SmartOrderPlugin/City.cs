@@ -14,6 +14,9 @@ namespace SmartOrderPlugin
         private string name;
         private bool isActive;
 
+        /// <summary>A host street's city is its name: OrderDataExchange.GetStreet assigns it to Street.City.</summary>
+        public static implicit operator City(string name) => name == null ? null : new City { Name = name };
+
         [DataMember(EmitDefaultValue = false)]
         public Guid Id
         {

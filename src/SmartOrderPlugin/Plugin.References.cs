@@ -243,7 +243,7 @@ namespace SmartOrderPlugin
 
         // GetReferences encodes images with WPF: kept apart so that a failure stays in this call.
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void BuildReferences(Section s)
+        internal static void BuildReferences(Section s)
         {
             var ms = OrderDataExchange.JsonSerializeObjectMS(new OrderDataExchange().GetReferences(s));
             var hash = Hash(ms.ToArray());
