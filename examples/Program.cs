@@ -49,6 +49,10 @@ order.Items.Add(latte);
 data.Orders.Add(order);
 data.Orders.Add(new HostStub.DeliveryOrder { Number = 2 });
 data.Reserves.Add(new Reserve { Status = ReserveStatus.New, PreorderTime = DateTime.Now.AddHours(2), GuestsCount = 4 });
+// The loyalty services' stand-ins: the card service and the custom loyalty service on 127.0.0.1, Como's in the host.
+using var cardService = new HostStub.Servers.CardService();
+using var loyaltyService = new HostStub.Servers.CustomLoyaltyService();
+new HostStub.Servers.ComoService();
 
 // The plug-in's config files, as its setup would leave them (CopertoConfig.xml is read as lines and as XML).
 Directory.CreateDirectory(Plugin.PluginConfigsPath);
@@ -59,6 +63,8 @@ var plugin = new Plugin();
 Thread.Sleep(1500); // the host starts the plug-in through StartTimer, whose STA thread cannot start here
 Console.WriteLine("StartTimer could not start MainAsync's STA thread here; running MainAsync as the tests do.");
 await (Task)typeof(Plugin).GetMethod("MainAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+// MainAsync clears the loyalty settings: they point at the stand-ins.
+(Plugin.iikoCardAddress, Plugin.iikoCardLogin, Plugin.LoyaltySystemAddress) = (cardService.Address, cardService.Login, loyaltyService.Address);
 
 var vm = new ViewManager();
 Host.Operations.ClickPluginsMenuButton(Plugin.SmartOrder, vm);

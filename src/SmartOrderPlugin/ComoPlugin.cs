@@ -15,6 +15,11 @@ namespace SmartOrderPlugin
             public static class SumUp { public const string SumUpConfigName = "SumUpConfig.xml"; }
         }
 
+        /// <summary>Calls a method of the Como plug-in's service through the host with the request's JSON.</summary>
+        public static Response Call(string method, Request request) =>
+            Resto.Front.Api.PluginContext.Operations.CallPluginService(SmartOrderPlugin.Plugin.ComoServiceName, method,
+                OrderSyncCore.OrderDataExchange.JsonSerializeObject(request)).ParseJson<Response>();
+
         /// <summary>
         /// Each language has its integer value set explicitly. Reordering or inserting names does
         /// not shift the numbers, but editing a value changes what gets serialized or compared for

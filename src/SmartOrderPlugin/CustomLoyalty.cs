@@ -34,6 +34,7 @@ namespace SmartOrderPlugin
             public RequestWebClient(bool useUTF8 = false)
             {
                 this.useUTF8 = useUTF8;
+                if (useUTF8) Encoding = System.Text.Encoding.UTF8;
             }
 
             protected override WebRequest GetWebRequest(System.Uri address)
@@ -125,43 +126,58 @@ namespace SmartOrderPlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetRequest(object url)
         {
-            return null;
+            using (var client = new RequestWebClient())
+                return client.DownloadString(url.ToString());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string DeleteRequest(object url, object request)
         {
-            return null;
+            using (var client = new RequestWebClient())
+                return client.UploadString(url.ToString(), "DELETE", OrderSyncCore.OrderDataExchange.JsonSerializeObject(request));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string PostRequest(Guid orderId, object url, object request, bool firstTry = true)
         {
-            return null;
+            try
+            {
+                using (var client = new RequestWebClient(true))
+                    return client.UploadString(url.ToString(), "POST", OrderSyncCore.OrderDataExchange.JsonSerializeObject(request));
+            }
+            catch (WebException e)
+            {
+                // One more try; a second failure gives null.
+                Plugin.Log("CustomLoyalty order " + orderId + ": " + e.Message);
+                return firstTry ? PostRequest(orderId, url, request, false) : null;
+            }
         }
+
+        /// <summary>The service's address for what an order asks (checkin, loyalty, limits).</summary>
+        private static string Url(Guid orderId, string what) => Plugin.LoyaltySystemAddress + "/orders/" + orderId + "/" + what;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static LoyaltyResponse CheckIn(Guid orderId, string code, string pin)
         {
-            return null;
+            return PostRequest(orderId, Url(orderId, "checkin"), new CheckinRequest { Value = code, WaiterPin = pin })?.ParseJson<LoyaltyResponse>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static LoyaltyResponse UncheckIn(Guid orderId, string pin)
         {
-            return null;
+            return DeleteRequest(Url(orderId, "checkin"), new CheckinRequest { WaiterPin = pin }).ParseJson<LoyaltyResponse>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static LoyaltyResponse GetLoyalty(Guid orderId)
         {
-            return null;
+            return GetRequest(Url(orderId, "loyalty")).ParseJson<LoyaltyResponse>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static PaymentLimitsResponse GetPaymentLimits(Guid orderId)
         {
-            return null;
+            return GetRequest(Url(orderId, "limits")).ParseJson<PaymentLimitsResponse>();
         }
     }
 }

@@ -82,8 +82,11 @@ namespace SmartOrderPlugin
             var SerializerShort = new DataContractJsonSerializer(typeof(iikoCard.AuthorizeResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
             try
             {
-                return (iikoCard.AuthorizeResponse)SerializerShort.ReadObject(new
+                var response = (iikoCard.AuthorizeResponse)SerializerShort.ReadObject(new
                 MemoryStream(Encoding.UTF8.GetBytes(responseText)));
+                // The guest's card is the credential of the order's later updates.
+                TempData.Write(orderId.ToString(), response.cardNumber);
+                return response;
             }
             catch
             {
@@ -147,8 +150,8 @@ namespace SmartOrderPlugin
                 }
             }
         }
-        public static List<UpdateResponse.ApplicableMarketingCampaignInfo> BonusPrograms;
-        public static List<UpdateResponse.ApplicableMarketingCampaignInfo> DepositPrograms;
+        public static List<UpdateResponse.ApplicableMarketingCampaignInfo> BonusPrograms = new List<UpdateResponse.ApplicableMarketingCampaignInfo>();
+        public static List<UpdateResponse.ApplicableMarketingCampaignInfo> DepositPrograms = new List<UpdateResponse.ApplicableMarketingCampaignInfo>();
 
         public class AccessToken
         {
@@ -181,7 +184,7 @@ namespace SmartOrderPlugin
             // uses this after an authorization fault.
             if (needUpdate || !valid)
             {
-                var request = new iikoCard.AccessTokenRequest() { apiLogin = "YOUR_API_LOGIN" };
+                var request = new iikoCard.AccessTokenRequest() { apiLogin = Plugin.iikoCardLogin };
                 string response = PostRequest(AccessTokenUrl, request);
 
                 var SerializerAccessToken = new DataContractJsonSerializer(typeof(iikoCard.AccessToken), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
@@ -313,6 +316,7 @@ namespace SmartOrderPlugin
             bool isRefund = order.Sum < 0;
 
             var request = new UpdateRequest();
+            request.request.authData = new UpdateRequest.RequestObject.AuthData { credential = TempData.Read(order.Id.ToString()) };
             // The cast truncates toward zero, for example 149.99 gives 149 and -10.5 gives -10.
             // Item amounts are truncated the same way, so 1.5 portions count as 1.
             int iOrderSum = (int)order.Sum;
@@ -351,6 +355,7 @@ namespace SmartOrderPlugin
             try
             {
                 updateResponse = ProcessUpdateResponse((iikoCard.UpdateResponse)SerializerUpdate.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(responseText))));
+                TempData.Write(UpdateResponseKey, responseText);
             }
             catch (Exception ex)
             {
@@ -464,6 +469,7 @@ namespace SmartOrderPlugin
             if (order.Payments.Count == 0 || order.Sum == 0)
             {
                 var request = new UpdateRequest();
+                request.request.authData = new UpdateRequest.RequestObject.AuthData { credential = TempData.Read(order.Id.ToString()) };
 
                 var orderItems = (from item in order.Items.OfType<IOrderProductItem>()
                                   select new OrderItem()
