@@ -16,9 +16,13 @@ static class Tcp
 
     internal static byte[] SendRaw(string message)
     {
-        if (typeof(Plugin).GetField("_listener", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) == null)
+        var field = typeof(Plugin).GetField("_listener", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        if (field.GetValue(null) == null)
+        {
+            Plugin.PluginPort = 0;   // a free port, not the devices' 32100
             LifecycleTests.Call(plugin ??= new Plugin(), "RunPlugin");
-        using var client = new TcpClient("127.0.0.1", Plugin.PluginPort);
+        }
+        using var client = new TcpClient("127.0.0.1", ((System.Net.IPEndPoint)((TcpListener)field.GetValue(null)).LocalEndpoint).Port);
         var bytes = Encoding.UTF8.GetBytes(message);
         client.GetStream().Write(bytes, 0, bytes.Length);
         var received = new MemoryStream();
