@@ -1,0 +1,101 @@
+// The in-memory host stand-in: order-level changes, the kitchen, service prints and time-billed services.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Resto.Front.Api.Data.Assortment;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Organization.Sections;
+using Resto.Front.Api.Data.Security;
+
+namespace HostStub
+{
+    public partial class Order
+    {
+        /// <summary>Replaced, never changed in place, so the copies CancelOrderChanges keeps stay as they were.</summary>
+        public Dictionary<IDiscountType, decimal> OrderDiscounts { get; set; } = new Dictionary<IDiscountType, decimal>();
+        public IOrderType OrderTypeInfo { get; set; }
+        public IPriceCategory OrderPriceCategory { get; set; }
+        public IUser OrderWaiter { get; set; }
+    }
+
+    public partial class OrderServiceItem
+    {
+        public DateTime? ServiceStart { get; set; }
+        public DateTime? ServiceStop { get; set; }
+    }
+
+    /// <summary>The host's printer keeps the text of each service print.</summary>
+    public sealed partial class ReceiptPrinter { public List<string> ServicePrints { get; } = new List<string>(); }
+
+    public sealed partial class HostData { public ReceiptPrinter ServicePrinter { get; } = new ReceiptPrinter(); }
+
+    public sealed partial class Operations
+    {
+        private static Order OwnOrder(IOrder order) => order as Order ?? throw new ArgumentException("Not an order of this host");
+
+        private void EditOrderDiscounts(IOrder order, Func<Dictionary<IDiscountType, decimal>, Dictionary<IDiscountType, decimal>> change)
+        {
+            var o = OwnOrder(order);
+            o.OrderDiscounts = change(new Dictionary<IDiscountType, decimal>(o.OrderDiscounts));
+            o.DiscountSum = o.OrderDiscounts.Values.Sum();
+            Commit(o, "EditDiscount");
+        }
+
+        public void AddOrderDiscount(IOrder order, IDiscountType type, decimal? flexibleSum) =>
+            EditOrderDiscounts(order, d => { d[type] = flexibleSum ?? Math.Round(order.Sum * type.Percent / 100, 2); return d; });
+
+        public void DeleteOrderDiscount(IOrder order, IDiscountType type) => EditOrderDiscounts(order, d => { d.Remove(type); return d; });
+
+        public void SetOrderType(IOrder order, IOrderType type) { OwnOrder(order).OrderTypeInfo = type; Commit(OwnOrder(order), "SetOrderType"); }
+
+        public void SetOrderPriceCategory(IOrder order, IPriceCategory category) { OwnOrder(order).OrderPriceCategory = category; Commit(OwnOrder(order), "SetPriceCategory"); }
+
+        public void ChangeOrderWaiter(IOrder order, IUser waiter) { OwnOrder(order).OrderWaiter = waiter; Commit(OwnOrder(order), "ChangeWaiter"); }
+
+        public void ChangeOrderTables(IOrder order, IReadOnlyList<ITable> tables)
+        {
+            var o = OwnOrder(order);
+            var session = new TableSession();
+            session.Tables.AddRange(tables.Cast<Table>());
+            (o.Session, o.Table, o.TableId, o.Section) = (session, tables[0], tables[0].Id, tables[0].Section);
+            Commit(o, "ChangeTables");
+        }
+
+        public void CombineOrders(IOrder target, IReadOnlyList<IOrder> others)
+        {
+            var o = OwnOrder(target);
+            foreach (var other in others.Select(OwnOrder))
+            {
+                o.Items.AddRange(other.Items);
+                o.Sum += other.Sum;
+                (other.Items, other.Sum) = (new List<IOrderRootItem>(), 0);
+                DeleteOrder(other, "CombineOrders");
+            }
+            Commit(o, "CombineOrders");
+        }
+
+        private void SetOrderItemsStatus(IOrder order, IReadOnlyList<IOrderRootItem> items, OrderItemStatus from, OrderItemStatus to, string command)
+        {
+            foreach (var item in items.OfType<OrderItem>().Where(i => i.WorkflowStatus == from)) item.WorkflowStatus = to;
+            Commit(OwnOrder(order), command);
+        }
+
+        public void SendOrderItemsToKitchen(IOrder order, IReadOnlyList<IOrderRootItem> items) => SetOrderItemsStatus(order, items, OrderItemStatus.New, OrderItemStatus.Cooking, "StartCooking");
+
+        public void ServeOrderItems(IOrder order, IReadOnlyList<IOrderRootItem> items) => SetOrderItemsStatus(order, items, OrderItemStatus.Cooked, OrderItemStatus.Served, "Serve");
+
+        public void PrintOrderItems(IOrder order, IReadOnlyList<IOrderRootItem> items)
+        {
+            lock (data.ServicePrinter.ServicePrints)
+                data.ServicePrinter.ServicePrints.Add(string.Join("\n", new[] { "Order " + order.Number }.Concat(items.Select(i => i.Product?.Name + " x" + i.Amount))));
+        }
+
+        public void StartStopOrderService(IOrder order, IOrderServiceItem item, bool start)
+        {
+            var service = (OrderServiceItem)item;
+            if (start) (service.ServiceStart, service.ServiceStop) = (DateTime.Now, null);
+            else service.ServiceStop = DateTime.Now;
+            Commit(OwnOrder(order), start ? "StartService" : "StopService");
+        }
+    }
+}

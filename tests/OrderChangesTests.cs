@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using HostStub;
+using OrderFilters;
+using OrderSyncCore;
+using Resto.Front.Api.Data.Orders;
+using SmartOrderPlugin;
+using Xunit;
+using Order = HostStub.Order;
+
+// Order-level changes, the kitchen, timed transactions and the custom script, as a waiter's device sends them.
+public class OrderChangesTests
+{
+    static Order NewOrder(Guid? table = null)
+    {
+        var order = new Order { Number = Host.Data.Orders.Count + 1, TableId = table };
+        Host.Operations.SaveOrder(order);
+        return order;
+    }
+
+    static OrderItem Item(Order order, string name, OrderItem item = null)
+    {
+        item ??= new OrderProductItem();
+        item.Product = new HostStub.Product { Name = name };
+        order.Items.Add(item);
+        return item;
+    }
+
+    static (string, string) On(string command, Order order, RequestJSON request = null)
+    {
+        (request ??= new RequestJSON()).OrderId = order.Id;
+        return (command, OrderDataExchange.JsonSerializeObject(request));
+    }
+
+    static int Sent(string type) { lock (Host.Notifications.Sent) return Host.Notifications.Sent.Count(m => m.Key == type); }
+
+    [Fact]
+    public void OrderLevelChangesReachTheHostOrder()
+    {
+        Host.Reset();
+        var order = NewOrder();
+        order.Sum = 200;
+        var other = NewOrder();
+        Item(other, "Tea");
+        other.Sum = 50;
+        var manual = new DiscountType { Name = "Manual" };
+        var tenth = new DiscountType { Name = "Tenth", Fixed = true, Percent = 10 };
+        var section = new HostStub.Section { Name = "Hall" };
+        var tables = new[] { new Table { Name = "1", Section = section }, new Table { Name = "2", Section = section } };
+        var (waiter, category, removal, type) = (new HostStub.User { Name = "Ann" }, new HostStub.PriceCategory(), new HostStub.RemovalType { Name = "Mistake" }, new OrderTypeInfo());
+        Host.Data.Restaurant.Sections.Add(section);
+        Host.Data.Tables.AddRange(tables);
+        Host.Data.DiscountTypes.AddRange(new[] { manual, tenth });
+        Host.Data.Users.Add(waiter);
+        Host.Data.PriceCategories.Add(category);
+        Host.Data.RemovalTypes.Add(removal);
+        Plugin.OrderTypes = new List<IOrderType> { type };
+        Plugin.LockedOrders.Add(new LockedOrder { OrderId = order.Id, TimeOut = DateTime.Now.AddMinutes(5) });
+        var answers = Tcp.Send(On("EditDiscount", other, new() { id = manual.Id, IsEnabled = true, Price = 15 }),
+            On("EditDiscount", order, new() { id = manual.Id, IsEnabled = true, Price = 15 }), On("EditDiscount", order, new() { id = manual.Id }),
+            On("EditDiscount", order, new() { id = tenth.Id, IsEnabled = true, Price = 15 }),
+            On("SetOrderTypes", order, new() { TypeId = type.Id }), On("SetPriceCategory", order, new() { id = category.Id }),
+            On("ChangeOrderWaiter", order, new() { id = waiter.Id }), On("ChangeOrderTables", order, new() { GroupIds = new() { tables[1].Id, tables[0].Id } }),
+            On("CombineOrders", order, new() { GroupIds = new() { other.Id } }), On("UnlockOrder", order), On("DeleteOrder", order, new() { id = removal.Id }));
+
+        Assert.Equal(new int[11], answers.Select(a => a.ErrorCode));
+        Assert.Equal(tenth, Assert.Single(order.OrderDiscounts).Key);
+        Assert.Equal((15m, 20m), (other.DiscountSum, order.DiscountSum));   // a fixed type takes its percent, not the sum sent
+        Assert.Equal(new object[] { type, category, waiter }, new object[] { order.OrderTypeInfo, order.OrderPriceCategory, order.OrderWaiter });
+        Assert.Equal(new Guid?[] { tables[1].Id, tables[1].Id, tables[0].Id }, order.Session.Tables.Select(t => (Guid?)t.Id).Prepend(order.TableId));
+        Assert.Equal((250m, "Tea", true), (order.Sum, Assert.Single(order.Items).Product.Name, other.Deleted));
+        Assert.Empty(Plugin.LockedOrders);
+        Assert.Equal(1, Sent(Plugin.SmartOrderLocking));
+        Assert.Equal((true, "Mistake"), (order.Deleted, order.DeletionReason));
+    }
+
+    [Fact]
+    public void UnknownWaiterOrTableAnswersItsCode()
+    {
+        Host.Reset();
+        var order = NewOrder();
+        var answers = Tcp.Send(On("ChangeOrderWaiter", order, new() { id = Guid.NewGuid() }), On("ChangeOrderTables", order, new() { GroupIds = new() { Guid.NewGuid() } }));
+        Assert.Equal(new[] { (136, "Waiter not found"), (137, "Table not found") }, answers.Select(a => (a.ErrorCode, a.Text)));
+        Assert.True(order.OrderWaiter == null && order.TableId == null);
+    }
+
+    [Fact]
+    public void KitchenCooksServesOnlyCookedItemsAndPrintsTheChosenOnes()
+    {
+        Host.Reset();
+        var order = NewOrder();
+        var (soup, cake) = (Item(order, "Soup"), Item(order, "Cake"));
+        Assert.Equal(0, Tcp.Send(On("StartCooking", order)).Single().ErrorCode);
+        Assert.All(order.Items, i => Assert.Equal(OrderItemStatus.Cooking, i.WorkflowStatus));
+
+        var serveSoup = On("ChangeProdStatus", order, new() { GroupIds = new() { soup.Id } });
+        Assert.Equal(184, Tcp.Send(serveSoup).Single().ErrorCode);
+        soup.WorkflowStatus = OrderItemStatus.Cooked;       // the kitchen is done
+        Assert.Equal(0, Tcp.Send(serveSoup).Single().ErrorCode);
+        Assert.Equal((OrderItemStatus.Served, OrderItemStatus.Cooking), (soup.WorkflowStatus, cake.WorkflowStatus));
+
+        Tcp.Send(On("PrintOrderItemProduct", order, new() { GroupIds = new() { cake.Id } }));
+        Assert.Equal($"Order {order.Number}\nCake x1", Assert.Single(Host.Data.ServicePrinter.ServicePrints));
+    }
+
+    [Fact]
+    public void ProlongedTransactionOutlivesItsIntervalAndConfirmSavesTheEdit()
+    {
+        Host.Reset();
+        var interval = Transaction.interval;
+        Transaction.interval = 1000;
+        try
+        {
+            var order = NewOrder(Guid.NewGuid());
+            Assert.Equal(0, Tcp.Send(On("ProlongTransaction", order)).Single().ErrorCode);   // the order is held
+            Item(order, "Soup");
+            Thread.Sleep(600);
+            Tcp.Send(On("ProlongTransaction", order));
+            Thread.Sleep(600);
+            Assert.Equal(order.Id, Assert.Single(Plugin.TimedTransactions).id);
+            Assert.Equal(0, Tcp.Send(On("ConfirmTransaction", order)).Single().ErrorCode);
+            Thread.Sleep(1200);
+            Assert.Equal((1, 0), (order.Items.Count, Sent("GeneralMessage")));
+            Assert.Equal("SaveOrder", ((OrderCommand)order.CommandLog.Last()).Name);
+            Assert.Empty(Plugin.TimedTransactions);
+            Assert.Equal(51, Tcp.Send(On("ConfirmTransaction", order)).Single().ErrorCode);  // nothing held any more
+        }
+        finally { Transaction.interval = interval; }
+    }
+
+    [Fact]
+    public void TransactionLeftAloneIsCancelledOrItsQrOrderDeleted()
+    {
+        Host.Reset();
+        var interval = Transaction.interval;
+        Transaction.interval = 300;
+        try
+        {
+            var (atTable, qr) = (NewOrder(Guid.NewGuid()), NewOrder());
+            Item(atTable, "Soup");                           // not saved yet
+            Tcp.Send(On("ProlongTransaction", atTable), On("ProlongTransaction", qr));
+            LifecycleTests.WaitFor(() => Sent("GeneralMessage") == 2 && OrderFilters2.order_transac1 == null && OrderFilters2.order_transac2 == null);
+            Assert.Equal((0, OrderStatus.Bill), (atTable.Items.Count, atTable.Status));
+            Assert.Equal((true, "QR"), (qr.Deleted, qr.DeletionReason));
+            Assert.Equal(2, Host.LegacyNotifications.Sent.Count(m => m.Key == "GeneralMessage"));
+            Assert.Empty(Plugin.TimedTransactions);
+        }
+        finally { Transaction.interval = interval; }
+    }
+
+    [Fact]
+    public void CustomScriptSummarisesTheOrderAndServicesStartAndStop()
+    {
+        Host.Reset();
+        var order = NewOrder();
+        (order.Sum, order.DiscountSum) = (12.5m, 2.5m);
+        Item(order, "Soup").Amount = 2;
+        var billiards = (OrderServiceItem)Item(order, "Billiards", new OrderServiceItem());
+        var summary = Tcp.Send(On("CustomScript", order)).Single();
+        Assert.Equal((order.Number, 10m, "Soup x2\nBilliards x1"), (summary.num, summary.sum, summary.Text));
+
+        Tcp.Send(On("StartStopService", order, new() { id = billiards.Id, IsEnabled = true }));
+        Assert.Equal((true, false), (billiards.ServiceStart != null, billiards.ServiceStop != null));
+        Tcp.Send(On("StartStopService", order, new() { id = billiards.Id }));
+        Assert.True(billiards.ServiceStop >= billiards.ServiceStart);
+    }
+}
