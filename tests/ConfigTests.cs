@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using CopertoConfigStorage;
 using HostStub;
+using HostStub.Servers;
 using IniFiles;
 using OrderFilters;
 using Resto.Front.Api.Data.Assortment;
@@ -106,7 +107,7 @@ public class ConfigTests
     {
         using (var billing = new Billing())
         {
-            ClientSettings.BillingServiceUri = billing.Uri;
+            ClientSettings.BillingServiceUri = billing.Address;
             var unpaid = dataGetter.requestAPI();
             Assert.Equal((0, 0), (unpaid.numberOfUses, unpaid.maximumNumberOfUses));
             billing.NumberOfUses = 7;
@@ -122,7 +123,7 @@ public class ConfigTests
         Host.Reset();
         using (var updates = new Updates { Build = new byte[] { 1, 2, 3 } })
         {
-            Common.UpdateServiceUri = updates.Uri;
+            Common.UpdateServiceUri = updates.Address;
             Common.RestInfo(Host.Data.Restaurant, new TerminalsGroup(), new PointOfSale());
             Common.CheckForUpdate();
             Assert.False(File.Exists(Plugin.new_plugin));

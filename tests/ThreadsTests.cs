@@ -21,7 +21,7 @@ public class ThreadsTests
         Plugin.ProdImageList.Clear();
         InternalConfig.DevStoped.Clear();
         var db = new OrdersDatabase();
-        self.MyBaseUrl = db.Url;
+        self.MyBaseUrl = db.Address;
         return db;
     }
 
@@ -118,7 +118,7 @@ public class ThreadsTests
     {
         using var db = Start();
         var p = new H.Product { Name = "Tea" };
-        p.Images.Add(new H.Image { Bytes = Png(9, 16), Url = db.Url + "/missing" });
+        p.Images.Add(new H.Image { Bytes = Png(9, 16), Url = db.Address + "/missing" });
         Assert.Null(Threads.GetProductImage(p));
         Assert.Empty(Plugin.ProdImageList);
         Assert.Contains(Host.Log.Lines, l => l.Contains("GetProductImage error Tea"));

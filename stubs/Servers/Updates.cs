@@ -3,9 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Xml.Linq;
 
-namespace HostStub
+namespace HostStub.Servers
 {
     public sealed class Updates : HttpStandIn
     {
@@ -15,16 +17,15 @@ namespace HostStub
         public byte[] Build;
         public readonly List<XElement> Calls = new List<XElement>();
 
-        public Updates() : base("text/xml; charset=utf-8") { }
-
-        protected override string Answer(string body)
+        protected override (int, byte[], string) Serve(HttpListenerRequest request, string body)
         {
             var call = XDocument.Parse(body).Descendants(T + "PluginUpdate").First();
             lock (Calls) Calls.Add(call);
             var newer = Build != null && Version > (int)call.Element(T + "ver");
-            return new XElement(S + "Envelope", new XElement(S + "Body", new XElement(T + "PluginUpdateResponse",
+            var reply = new XElement(S + "Envelope", new XElement(S + "Body", new XElement(T + "PluginUpdateResponse",
                 new XElement(T + "PluginUpdateResult", newer ? new XElement(A + "File", Convert.ToBase64String(Build)) : null,
                     new XElement(A + "Version", Version))))).ToString();
+            return (200, Encoding.UTF8.GetBytes(reply), "text/xml; charset=utf-8");
         }
     }
 }
