@@ -5,6 +5,15 @@ using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization.Sections;
 using Resto.Front.Api.Data.Security;
 
+namespace Resto.Front.Api.Data.Orders
+{
+    public partial interface IOrder
+    {
+        /// <summary>The discounts applied to the order, with their sums.</summary>
+        IReadOnlyDictionary<IDiscountType, decimal> OrderDiscounts { get; }
+    }
+}
+
 namespace Resto.Front.Api
 {
     public partial interface IOperationService

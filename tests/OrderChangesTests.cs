@@ -102,7 +102,7 @@ public class OrderChangesTests
         Assert.Equal((OrderItemStatus.Served, OrderItemStatus.Cooking), (soup.WorkflowStatus, cake.WorkflowStatus));
 
         Tcp.Send(On("PrintOrderItemProduct", order, new() { GroupIds = new() { cake.Id } }));
-        Assert.Equal($"Order {order.Number}\nCake x1", Assert.Single(Host.Data.ServicePrinter.ServicePrints));
+        Assert.Equal($"Order {order.Number}\nCake x1", Assert.Single(Host.Data.ReceiptPrinter.Printed));
     }
 
     [Fact]

@@ -77,8 +77,10 @@ public class OrderItemsTests
         Start();
         var soupItem = Ops.AddOrderProductItem(order, soup, 2, ann, null, Course.First, "hot", null);
         Ops.AddOrderProductItem(order, pizza, 1, null, large, Course.None, null, new[] { ((IProduct)cheese, 1) });
+        Ops.AddOrderDiscount(order, new HostStub.DiscountType { Name = "Staff" }, 4m);
 
         var view = View(order.Id);
+        Assert.Equal(("Staff", 4m, 25m), (view.Discounts.Single().Name, view.Discounts.Single().DiscountSum, view.ResultSum));
         Assert.Equal(1, Get(order.Id).num);   // GetQuantity: nothing cooking yet
         Assert.Equal((order.Id, 1, 29m, OrdStatus.Create), (view.Id, view.GuestsCount, view.FullSum, view.Status));
         Assert.Equal("Guest:Ann, Product:Soup, SimpleMod:Bread, Comment:hot, Product:Pizza, SimpleMod:Cheese", Lines(order.Id));

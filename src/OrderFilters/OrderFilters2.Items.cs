@@ -54,7 +54,8 @@ namespace OrderFilters
             for (var n = 0; n < lines.Count; n++) lines[n].Number = n + 1;
             var view = DeliveryOrder.FromJSON(new Order(o)
             {
-                OrderItems = lines, GuestsCount = o.Guests.Count, FullSum = o.Sum, ResultSum = o.Sum - o.DiscountSum, Courses = Threads.GetCoursesStatus(o),
+                OrderItems = lines, GuestsCount = o.Guests.Count, FullSum = o.Sum, ResultSum = o.Sum - o.DiscountSum,
+                Discounts = o.OrderDiscounts.Select(d => new Discount { Id = d.Key.Id, Name = d.Key.Name, DiscountSum = d.Value }).ToList(), Courses = Threads.GetCoursesStatus(o),
                 ProcessedPaymentsSum = o.Payments.Where(p => p.Status == PaymentStatus.Processed).Sum(p => p.Sum), Tables = o.Session?.Tables.Select(t => t.Id).ToList()
             }.ToJSON());
             if (view.Status == OrdStatus.New) view.Status = Threads.GetOrderStatus(o);

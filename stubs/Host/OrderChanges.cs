@@ -12,7 +12,7 @@ namespace HostStub
     public partial class Order
     {
         /// <summary>Replaced, never changed in place, so the copies CancelOrderChanges keeps stay as they were.</summary>
-        public Dictionary<IDiscountType, decimal> OrderDiscounts { get; set; } = new Dictionary<IDiscountType, decimal>();
+        public IReadOnlyDictionary<IDiscountType, decimal> OrderDiscounts { get; set; } = new Dictionary<IDiscountType, decimal>();
         public IOrderType OrderTypeInfo { get; set; }
         public IPriceCategory OrderPriceCategory { get; set; }
         public IUser OrderWaiter { get; set; }
@@ -24,11 +24,6 @@ namespace HostStub
         public DateTime? ServiceStop { get; set; }
     }
 
-    /// <summary>The host's printer keeps the text of each service print.</summary>
-    public sealed partial class ReceiptPrinter { public List<string> ServicePrints { get; } = new List<string>(); }
-
-    public sealed partial class HostData { public ReceiptPrinter ServicePrinter { get; } = new ReceiptPrinter(); }
-
     public sealed partial class Operations
     {
         private static Order OwnOrder(IOrder order) => order as Order ?? throw new ArgumentException("Not an order of this host");
@@ -36,7 +31,7 @@ namespace HostStub
         private void EditOrderDiscounts(IOrder order, Func<Dictionary<IDiscountType, decimal>, Dictionary<IDiscountType, decimal>> change)
         {
             var o = OwnOrder(order);
-            o.OrderDiscounts = change(new Dictionary<IDiscountType, decimal>(o.OrderDiscounts));
+            o.OrderDiscounts = change(o.OrderDiscounts.ToDictionary(d => d.Key, d => d.Value));
             o.DiscountSum = o.OrderDiscounts.Values.Sum();
             Commit(o, "EditDiscount");
         }
@@ -86,8 +81,7 @@ namespace HostStub
 
         public void PrintOrderItems(IOrder order, IReadOnlyList<IOrderRootItem> items)
         {
-            lock (data.ServicePrinter.ServicePrints)
-                data.ServicePrinter.ServicePrints.Add(string.Join("\n", new[] { "Order " + order.Number }.Concat(items.Select(i => i.Product?.Name + " x" + i.Amount))));
+            data.ReceiptPrinter.Print(string.Join("\n", new[] { "Order " + order.Number }.Concat(items.Select(i => i.Product?.Name + " x" + i.Amount))));
         }
 
         public void StartStopOrderService(IOrder order, IOrderServiceItem item, bool start)
