@@ -67,12 +67,6 @@ namespace OrderFilters
             }
         }
 
-        /// <summary>
-        /// The request's JSON with RequestJSON's short keys; an empty request reads as no values.
-        /// </summary>
-        internal static RequestJSON ReadRequest(ClientRequest rqst) =>
-            JsonDeserializeObject<RequestJSON>(string.IsNullOrEmpty(rqst.request) ? "{}" : rqst.request);
-
         internal static ClientResponse Reply(object payload) => new ClientResponse { json = JsonSerializeObject(payload) };
 
         internal static ClientResponse Error(int code) => new ClientResponse
@@ -82,17 +76,18 @@ namespace OrderFilters
         };
 
         /// <summary>
-        /// Runs a handler on the parsed request: malformed JSON, or a failure the handler does not answer itself, is error 51.
+        /// Runs a handler on the request's JSON (RequestJSON's short keys; an empty request reads as no values):
+        /// malformed JSON, or a failure the handler does not answer itself, is error 51.
         /// </summary>
         internal static ClientResponse Answer(ClientRequest rqst, Func<RequestJSON, ClientResponse> handle)
         {
             try
             {
-                return handle(ReadRequest(rqst));
+                return handle(JsonDeserializeObject<RequestJSON>(string.IsNullOrEmpty(rqst.request) ? "{}" : rqst.request));
             }
             catch (Exception e)
             {
-                PluginLogger.Write(rqst.command + " Error: " + e.Message + "\n" + e.StackTrace);
+                Plugin.Log(rqst.command + " Error: " + e.Message + "\n" + e.StackTrace);
                 return Error(51);
             }
         }

@@ -523,7 +523,7 @@ namespace SmartOrderPlugin
                     ThreadPool.QueueUserWorkItem(_ => Serve(client));
                 }
             }
-            catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { }   // stopped
         }
 
         private static void Serve(TcpClient client)
@@ -1010,6 +1010,7 @@ namespace SmartOrderPlugin
                 _listener?.Stop();
                 _listener = null;
                 
+                lock (_clients)
                 foreach (TcpClient client in _clients.Where(a => true))
                 {
                     client.Close();
