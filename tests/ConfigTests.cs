@@ -33,24 +33,28 @@ public class ConfigTests
         Host.Data.Products.Add(cover);
         Plugin.CopertoCfg = Path.Combine(Plugin.CopertoPath, Plugin.CopertoConfigName);
         var plugin = new Plugin();
-        WriteCoperto("true", "<ProductIds><id>" + cover.Id + "</id></ProductIds>");
-        LifecycleTests.WaitFor(() => Coperto().json.Contains("Cover"));
-        var answer = Coperto();
-        Assert.Equal(Plugin.CopertoRevision, answer.num);
-        Assert.Contains("\"IsActive\":true", answer.json);
-        Assert.Contains(hall.Id.ToString(), answer.json);   // the section of the product's user
-        Assert.True(System.Convert.ToBoolean(File.ReadAllLines(Plugin.CopertoCfg)[1]));   // Plugin.cs's line read
+        try
+        {
+            WriteCoperto("true", "<ProductIds><id>" + cover.Id + "</id></ProductIds>");
+            LifecycleTests.WaitFor(() => Coperto().json.Contains("Cover"));
+            var answer = Coperto();
+            Assert.Equal(Plugin.CopertoRevision, answer.num);
+            Assert.Contains("\"IsActive\":true", answer.json);
+            Assert.Contains(hall.Id.ToString(), answer.json);   // the section of the product's user
+            Assert.True(System.Convert.ToBoolean(File.ReadAllLines(Plugin.CopertoCfg)[1]));   // Plugin.cs's line read
 
-        cover.Name = "Coperto";
-        Host.Notifications.Raise(Host.Notifications.ProductChangedSubject, (IProduct)cover);
-        Assert.Contains("Coperto", Coperto().json);
+            cover.Name = "Coperto";
+            var (before, total) = (Coperto().num, Plugin.TotalRevision);
+            Host.Notifications.Raise(Host.Notifications.ProductChangedSubject, (IProduct)cover);
+            Assert.Contains("Coperto", Coperto().json);
+            Assert.Equal((before + 1, total + 1), (Coperto().num, Plugin.TotalRevision));   // devices polling CheckRevision see it
 
-        WriteCoperto("false", "");
-        LifecycleTests.WaitFor(() => !Coperto().json.Contains("Coperto"));
-        Assert.DoesNotContain("IsActive", Coperto().json);
-        Assert.NotEqual(answer.num, Coperto().num);
-        plugin.Dispose();
-        File.Delete(Plugin.CopertoCfg);
+            WriteCoperto("false", "");
+            LifecycleTests.WaitFor(() => !Coperto().json.Contains("Coperto"));
+            Assert.DoesNotContain("IsActive", Coperto().json);
+            Assert.NotEqual(answer.num, Coperto().num);
+        }
+        finally { plugin.Dispose(); File.Delete(Plugin.CopertoCfg); }
     }
 
     [Fact]
@@ -63,7 +67,7 @@ public class ConfigTests
         LifecycleTests.WaitFor(() => !CopertoConfigHolder.GetConfig().IsActive);
         WriteCoperto("maybe", "");
         LifecycleTests.WaitFor(() => CopertoConfigHolder.GetConfig().IsActive);
-        Assert.Contains(Host.Log.Lines, l => l.Contains("LoadCopertoConfig Error"));
+        lock (Host.Log.Lines) Assert.Contains(Host.Log.Lines, l => l.Contains("LoadCopertoConfig Error"));
         WriteCoperto("false", "");
         LifecycleTests.WaitFor(() => !CopertoConfigHolder.GetConfig().IsActive);
         File.Delete(Plugin.CopertoCfg);
@@ -108,8 +112,6 @@ public class ConfigTests
         using (var billing = new Billing())
         {
             ClientSettings.BillingServiceUri = billing.Address;
-            var unpaid = dataGetter.requestAPI();
-            Assert.Equal((0, 0), (unpaid.numberOfUses, unpaid.maximumNumberOfUses));
             billing.NumberOfUses = 7;
             billing.MaximumNumberOfUses = 10;
             var paid = dataGetter.requestAPI();

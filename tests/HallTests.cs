@@ -56,16 +56,19 @@ public class HallTests
     public void WaiterLogsInByPinAndGetsHisSectionsTablesAndReserves()
     {
         Start();
-        var order = new H.Order { Number = 7, Table = t1, Status = OrderStatus.Bill };
+        var order = new H.Order { Number = 7, Table = t1, Sum = 30, DiscountSum = 5, Guests = { new H.OrderGuest(), new H.OrderGuest() }, Items = { new H.OrderProductItem { WorkflowStatus = OrderItemStatus.Cooking } } };
         Host.Data.Orders.Add(order);
         Plugin.AllOrders.Add(new SmartOrderPlugin.Order(order));
-        Plugin.Banquets.AddRange(new[] { new H.Reserve { Contacts = new H.ReserveContacts { Name = "Rossi" } }, new H.Reserve() });
+        var at = new DateTime(2024, 5, 1, 20, 0, 0);
+        Plugin.Banquets.AddRange(new[] { new H.Reserve { Contacts = new H.ReserveContacts { Name = "Rossi" }, PreorderTime = at, Duration = TimeSpan.FromHours(2), Tables = { t1 } }, new H.Reserve() });
 
         var data = Read<WaiterData>(Tcp.Ask("GetSections", new RequestJSON { Text = "1111" }));
         Assert.Equal((anna.Id, "Anna", "Hall"), (data.Id, data.Name, data.Sections.Single().Name));
-        Assert.Equal(new[] { ("T1", TableStatus.Order_Bill, 7), ("T2", TableStatus.Empty, 0) }, data.Tables.Select(t => (t.Name, t.Type, t.Ordnumb)));
-        Assert.Equal(new[] { 3 }, data.Tables[0].Courses);   // a bill
+        Assert.Equal(new[] { ("T1", TableStatus.Order_Cooking, 7), ("T2", TableStatus.Empty, 0) }, data.Tables.Select(t => (t.Name, t.Type, t.Ordnumb)));
+        Assert.Equal(new[] { 1, 2, 2, 2 }, data.Tables[0].Courses);   // one course cooking
+        Assert.Equal((2, 25m, 30m), (data.Tables[0].Guests, data.Tables[0].Sum, data.Tables[0].FullSum));
         Assert.Equal(new[] { "Rossi", null }, data.Reserves.Select(r => r.Note));
+        Assert.Equal((at, TimeSpan.FromHours(2), t1.Id), (data.Reserves[0].ReservedAt, data.Reserves[0].HoldDuration, data.Reserves[0].ItemIds.Single()));
         Assert.Equal(136, Tcp.Ask("GetSections", new RequestJSON { Text = "9999" }).ErrorCode);
 
         Assert.Equal(new[] { ("Anna", true), ("Boris", false) }, Tcp.Ask("GetWaiters").Json<User[]>().Select(w => (w.Name, w.IsSessionOpen)));
@@ -81,8 +84,17 @@ public class HallTests
 
         var (a, b) = (new H.Order { Number = 1 }, new H.Order { Number = 2 });
         Host.Data.Orders.AddRange(new[] { a, b });
-        Plugin.AllOrders.AddRange(new[] { new SmartOrderPlugin.Order(a) { Revision = 4 }, new SmartOrderPlugin.Order(b) { Revision = 9 } });
-        Assert.Equal(9, Tcp.Ask("CheckRevision2", new RequestJSON { OrderId = b.Id }).num);
+        var plugin = new Plugin();
+        try
+        {
+            plugin.Subscription();
+            int Revision(H.Order o) => Tcp.Ask("CheckRevision2", new RequestJSON { OrderId = o.Id }).num;
+            var before = Revision(b);
+            Host.Operations.AddOrderGuest(b, "Ugo");
+            Host.Operations.AddOrderGuest(b, "Vera");
+            Assert.Equal((before + 2, 0), (Revision(b), Revision(a)));
+        }
+        finally { plugin.Dispose(); }
         var missing = Tcp.Ask("CheckRevision2", new RequestJSON { OrderId = Guid.NewGuid() });
         Assert.Equal((19, ClientRequestResult.OrderNotFound), (missing.ErrorCode, missing.ClientRequestResult));
     }
@@ -156,6 +168,7 @@ public class HallTests
             Addresses = new List<Address> { new Address { Street = new Street { Id = street.Id }, House = "5" } } }).Json<ClientElement>();
         Assert.Equal(("Dino", "d@x.it", "Rome", "5"), (dino.Name, dino.Emails.Single().Address, dino.Addresses[0].Street.City.Name, dino.Addresses[0].House));
 
+        Plugin.ClientElements.List[^1] = new H.Client { Id = dino.Id, Name = "Dino" };   // an older entity of Dino
         Edit(new ClientElement { Id = dino.Id, Name = "Dino B", Phones = new List<Phone> { new Phone { PhoneNumber = "1" }, new Phone { PhoneNumber = "2" } } });
         var all = Tcp.Ask("GetClients").Json<ClientElement[]>();
         Assert.Equal(new[] { ("Carla", 0, 0), ("Dino B", 2, 0) }, all.Select(c => (c.Name, c.Phones.Count, c.Addresses.Count)));

@@ -154,7 +154,16 @@ namespace CopertoConfigStorage
 			return new CompositeDisposable(watcher,
 				new[] { "Changed", "Created", "Deleted", "Renamed" }.Select(e => Observable.FromEventPattern(watcher, e)).Merge()
 					.Throttle(TimeSpan.FromMilliseconds(200)).Subscribe(e => CopertoConfigHandler(e.EventArgs)),
-				PluginContext.Notifications.ProductChanged.Subscribe(p => copertoConfig.CopertoChangeProduct(p.Entity)));
+				PluginContext.Notifications.ProductChanged.Subscribe(p => CopertoProductChanged(p.Entity)));
+		}
+
+		/// <summary>A product of the config changed: the refilled config gets a new revision.</summary>
+		private static void CopertoProductChanged(Resto.Front.Api.Data.Assortment.IProduct product)
+		{
+			var (config, cache) = (copertoConfig, copertoConfig.ApiProducts);
+			config.CopertoChangeProduct(product);
+			if (config.ApiProducts != cache)
+				Moved(config);
 		}
 
 		/// <summary>
@@ -162,8 +171,12 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static void ReloadCopertoConfig()
 		{
-			copertoConfig = LoadCopertoConfig();
-			Plugin.CopertoRevision++;
+			Moved(copertoConfig = LoadCopertoConfig());
+		}
+
+		private static void Moved(CopertoConfig config)
+		{
+			config.Revision = ++Plugin.CopertoRevision;
 			Plugin.GetRevisions();
 		}
 

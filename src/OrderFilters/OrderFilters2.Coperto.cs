@@ -1,17 +1,15 @@
 namespace OrderFilters
 {
     using CopertoConfigStorage;
-    using OrderSyncCore;
     using SmartOrderPlugin;
-    using System;
 
     internal partial class OrderFilters2
     {
-        internal ClientResponse GetCopertoConfig08(ClientRequest rqst)
+        internal ClientResponse GetCopertoConfig08(ClientRequest rqst) => Answer(rqst, _ =>
         {
-            var config = CopertoConfigHolder.GetConfig();
-            config.Revision = Plugin.CopertoRevision;
-            return new ClientResponse { num = Plugin.CopertoRevision, json = OrderDataExchange.JsonSerializeObject(config) };
-        }
+            var response = Reply(CopertoConfigHolder.GetConfig());
+            response.num = Plugin.CopertoRevision;
+            return response;
+        });
     }
 }

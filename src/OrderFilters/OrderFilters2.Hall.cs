@@ -5,7 +5,6 @@ namespace OrderFilters
     using Resto.Front.Api.Data.Organization.Sections;
     using System;
     using System.Collections.Generic;
-    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Net.Sockets;
@@ -18,13 +17,17 @@ namespace OrderFilters
         /// </summary>
         internal ClientResponse GetSections01(ClientRequest rqst) => Answer(rqst, request =>
         {
-            var cred = Plugin.waiterCreds.FirstOrDefault(c => c.Pin == request.Text);
-            if (cred == null)
+            WaiterCredentials cred;
+            lock (Plugin.waiterCreds)
             {
-                var credentials = PluginContext.Operations.AuthenticateByPin(request.Text);
-                if (credentials == null)
-                    return Error(136);
-                Plugin.waiterCreds.Add(cred = new WaiterCredentials { Credentials = credentials, Waiter = credentials.User, Pin = request.Text });
+                cred = Plugin.waiterCreds.FirstOrDefault(c => c.Pin == request.Text);
+                if (cred == null)
+                {
+                    var credentials = PluginContext.Operations.AuthenticateByPin(request.Text);
+                    if (credentials == null)
+                        return Error(136);
+                    Plugin.waiterCreds.Add(cred = new WaiterCredentials { Credentials = credentials, Waiter = credentials.User, Pin = request.Text });
+                }
             }
             cred.Connected = DateTime.Now;
             var sections = Plugin.Sections.Where(s => s.Waiters.Any(w => w.Id == cred.Waiter.Id)).ToList();
@@ -35,7 +38,10 @@ namespace OrderFilters
                 Revision = Plugin.TotalRevision,
                 Sections = sections.Select(s => new Sect { Id = s.SectionId, Name = s.SectionName, Menu = s.MenuRevision }).ToList(),
                 Tables = sections.SelectMany(s => s.Tables).Select(TableOf).ToList(),
-                Reserves = Plugin.Banquets.Select(b => new ReserveElement { Id = b.Id, ReservedAt = b.PreorderTime ?? b.ChangeDate, Note = b.Contacts?.Name }).ToList(),
+                Reserves = Plugin.Banquets.Select(b => new ReserveElement
+                {
+                    Id = b.Id, ReservedAt = b.PreorderTime ?? default, HoldDuration = b.Duration, ItemIds = b.Tables.Select(t => t.Id).ToList(), Note = b.Contacts?.Name
+                }).ToList(),
                 SousChef = Plugin.SousChef.FirstOrDefault(s => s.WaiterId == cred.Waiter.Id)?.SousChef,
                 Logo = Plugin.logo?.Url,
                 Como = Plugin.ComoConnected,
@@ -43,15 +49,20 @@ namespace OrderFilters
             });
         });
 
-        /// <summary>The table's tile: its open order's state, or empty.</summary>
+        /// <summary>The table's tile: its open order's state (read from the host order as GetOrder10 does), or empty.</summary>
         private static TableElement TableOf(ITable table)
         {
             var o = Plugin.AllOrders.FirstOrDefault(x => x.OrderIn != null && GetTable(x.OrderIn)?.Id == table.Id);
-            return o == null ? new TableElement { Guid = table.Id, Name = table.Name, Type = TableStatus.Empty } : new TableElement
+            if (o == null)
+                return new TableElement { Guid = table.Id, Name = table.Name, Type = TableStatus.Empty };
+            var h = o.OrderIn;
+            var v = new Order(h) { Courses = Threads.GetCoursesStatus(h) };
+            if (v.Status == OrdStatus.New) v.Status = Threads.GetOrderStatus(h);
+            return new TableElement
             {
-                Guid = table.Id, Name = table.Name, Type = MapTableStatus(o.Status), Orderid = o.Id, Ordnumb = o.Number,
-                Courses = (o.Courses ?? new List<int> { 0 }).Select(c => GetQuantity(o, c)).ToList(), Guests = o.GuestsCount,
-                Opened = o.OpenTime, Sum = o.ResultSum, FullSum = o.FullSum, Waiter = o.WaiterName, IsBanquet = o.IsBanquetOrder, BanquetTime = o.BanquetTime
+                Guid = table.Id, Name = table.Name, Type = MapTableStatus(v.Status), Orderid = o.Id, Ordnumb = o.Number,
+                Courses = v.Courses.Select(c => GetQuantity(v, c)).ToList(), Guests = h.Guests.Count,
+                Opened = o.OpenTime, Sum = h.Sum - h.DiscountSum, FullSum = h.Sum, Waiter = o.WaiterName, IsBanquet = o.IsBanquetOrder, BanquetTime = o.BanquetTime
             };
         }
 
@@ -76,8 +87,10 @@ namespace OrderFilters
         /// <summary>The plug-in's log of the day, zipped (json), with the device's licence bytes (Data).</summary>
         internal ClientResponse GetLogFile11(ClientRequest rqst, byte[] bytes) => Answer(rqst, request =>
         {
-            var name = "SmartOrder_" + Plugin._logDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".log";
-            var response = Reply(ZipMS(null, name, new MemoryStream(File.ReadAllBytes(Path.Combine(Plugin.PluginConfigsPath, name))), false).ToArray());
+            string file;
+            byte[] log;
+            lock (Plugin.LogLock) log = File.ReadAllBytes(file = Plugin.LogFile);
+            var response = Reply(ZipMS(null, Path.GetFileName(file), new MemoryStream(log), false).ToArray());
             response.Data = bytes;
             return response;
         });
@@ -88,7 +101,7 @@ namespace OrderFilters
         /// <summary>num: the order's revision.</summary>
         internal ClientResponse CheckRevision22(ClientRequest rqst) => Answer(rqst, request =>
             !OrderExists(request.OrderId) ? OrderNotFound(request.OrderId, 22)
-                : new ClientResponse { num = Plugin.AllOrders.FirstOrDefault(o => o.Id == request.OrderId)?.Revision ?? 0 });
+                : new ClientResponse { num = Plugin.OrderRevisions.TryGetValue(request.OrderId, out var n) ? n : 0 });
 
         /// <summary>
         /// The waiter (id) posts a notification when the request holds a Msg (to the waiter named in Waitername, or to all),
@@ -124,8 +137,7 @@ namespace OrderFilters
             string imageId;
             lock (InternalConfig.LockProduct)
                 imageId = InternalConfig.ProductsList.Find(p => p.Id == request.ProductId.ToString())?.Image;
-            var image = Plugin.ProdImageList.FirstOrDefault(i => i.Id.ToString() == imageId);
-            return image == null ? Error(60) : Write(netStream, File.ReadAllBytes(Path.Combine(Plugin.ImagesPath, image.Id.ToString())));
+            return Plugin.ProdImageList.Any(i => i.Id.ToString() == imageId) ? Write(netStream, File.ReadAllBytes(InternalConfig.ImagePath + imageId)) : Error(60);
         });
 
         /// <summary>Bytes a command sends before the answers; num is their length.</summary>
@@ -179,7 +191,7 @@ namespace OrderFilters
             Reply(Plugin.Sections.SelectMany(s => s.Waiters).GroupBy(w => w.Id).Select(g =>
             {
                 User user = GetUser(g.First());
-                user.IsSessionOpen = Plugin.waiterCreds.Any(c => c.Waiter?.Id == g.Key);
+                lock (Plugin.waiterCreds) user.IsSessionOpen = Plugin.waiterCreds.Any(c => c.Waiter?.Id == g.Key);
                 return user;
             }).ToList()));
 
@@ -194,6 +206,7 @@ namespace OrderFilters
             var element = JsonDeserializeObject<ClientElement>(rqst.request);
             var client = PluginContext.Operations.EditClient(element.Id, element.Name, element.Phones?.Select(p => p.PhoneNumber),
                 element.Emails?.Select(e => e.Address), element.Addresses?.Select(a => (a.Street?.Id ?? Guid.Empty, a.House, a.Building, a.Room, a.Comment)));
+            Plugin.ClientElements.List.RemoveAll(c => c.Id == client.Id);
             GetClients(Plugin.ClientElements.List);
             return Reply(GetClientElement(client));
         });

@@ -31,7 +31,7 @@ namespace SmartOrderPlugin
                 foreach (var s in Sections)
                     s.Waiters = users.Where(u => u.Profiles.Any(p => p.Section?.Id == s.SectionId)).ToList();
 
-                waiterCreds.RemoveAll(c => all || users.All(u => u.Id != c.Waiter?.Id));
+                lock (waiterCreds) waiterCreds.RemoveAll(c => all || users.All(u => u.Id != c.Waiter?.Id));
                 if (all || FixedWaiter != null && users.All(u => u.Id != FixedWaiter.Id))
                 {
                     FixedWaiter = null;

@@ -107,6 +107,8 @@ namespace SmartOrderPlugin
         public static List<Section> Sections;
         public static readonly List<WaiterCredentials> waiterCreds = new List<WaiterCredentials>();
         public static List<Order> AllOrders = new List<Order>();
+        /// <summary>Each order's revision: moves on every change the host reports (CheckRevision2).</summary>
+        public static readonly System.Collections.Concurrent.ConcurrentDictionary<Guid, int> OrderRevisions = new System.Collections.Concurrent.ConcurrentDictionary<Guid, int>();
         public static int randomValue = new Random().Next(1000, 9999);
 
         public static ArrayList ABPins = new ArrayList();
@@ -742,6 +744,7 @@ namespace SmartOrderPlugin
                     {
                         if (ord.Entity != null)
                         {
+                            var revision = OrderRevisions.AddOrUpdate(ord.Entity.Id, 1, (id, r) => r + 1);
                             if (AllOrders.Find(iord => iord.OrderId == ord.Entity.Id) != null)
                             {
                                 AllOrders.RemoveAll(tc => tc.OrderId == ord.Entity.Id);
@@ -752,6 +755,7 @@ namespace SmartOrderPlugin
                                      (ord.Entity.Status != OrderStatus.Deleted))
                             {
                                 Order newOrder = new Order(ord.Entity);
+                                newOrder.Revision = revision;
                                 AllOrders.Add(newOrder);
                             }
                         }
@@ -767,6 +771,7 @@ namespace SmartOrderPlugin
                     {
                         if (ord.Entity != null)
                         {
+                            var revision = OrderRevisions.AddOrUpdate(ord.Entity.Id, 1, (id, r) => r + 1);
                             if (AllOrders.Find(iord => iord.OrderId == ord.Entity.Id) != null)
                             {
                                 AllOrders.RemoveAll(tc => tc.OrderId == ord.Entity.Id);
@@ -777,6 +782,7 @@ namespace SmartOrderPlugin
                                      (ord.Entity.Status != OrderStatus.Deleted))
                             {
                                 Order newOrder = new Order(ord.Entity);
+                                newOrder.Revision = revision;
                                 AllOrders.Add(newOrder);
                             }
                         }
@@ -1064,7 +1070,10 @@ namespace SmartOrderPlugin
             }));
         }
 
-        private static readonly object LogLock = new object();
+        internal static readonly object LogLock = new object();
+
+        /// <summary>The day's log file (written under LogLock).</summary>
+        internal static string LogFile => Path.Combine(PluginConfigsPath, "SmartOrder_" + _logDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".log");
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Log(string message)
@@ -1079,7 +1088,7 @@ namespace SmartOrderPlugin
                 lock (LogLock)
                 {
                     Directory.CreateDirectory(PluginConfigsPath);
-                    File.AppendAllText(Path.Combine(PluginConfigsPath, "SmartOrder_" + _logDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + ".log"),
+                    File.AppendAllText(LogFile,
                         DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + message + Environment.NewLine);
                 }
             }
