@@ -112,6 +112,8 @@ public class ConfigTests
         using (var billing = new Billing())
         {
             ClientSettings.BillingServiceUri = billing.Address;
+            var unpaid = dataGetter.requestAPI();
+            Assert.Equal((0, 0), (unpaid.numberOfUses, unpaid.maximumNumberOfUses));   // unpaid by default
             billing.NumberOfUses = 7;
             billing.MaximumNumberOfUses = 10;
             var paid = dataGetter.requestAPI();
