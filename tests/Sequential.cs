@@ -11,7 +11,9 @@ static class TestFolders
     [ModuleInitializer]
     internal static void UseTemporaryAppData()
     {
-        var appData = Path.Combine(Path.GetTempPath(), "smart-order-tests");
+        // One folder a checkout, so that runs in two checkouts at once do not share it.
+        var checkout = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(AppContext.BaseDirectory)))[..8];
+        var appData = Path.Combine(Path.GetTempPath(), "smart-order-tests-" + checkout);
         if (Directory.Exists(appData)) Directory.Delete(appData, true);
         Directory.CreateDirectory(appData);   // GetFolderPath answers "" for a folder that does not exist
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
