@@ -25,7 +25,6 @@ namespace Resto.Front.Api.Data.Orders
         /// <summary>The line's total with its modifiers; nothing while deleted or inside a combo.</summary>
         decimal Sum { get; }
         bool Deleted { get; }
-        IRemovalType RemovalType { get; }
         IOrderCombo Combo { get; }
     }
 

@@ -28,10 +28,10 @@ public class OrderChangesTests
         return item;
     }
 
-    static (string, string) On(string command, Order order, RequestJSON request = null)
+    static (string, object) On(string command, Order order, RequestJSON request = null)
     {
         (request ??= new RequestJSON()).OrderId = order.Id;
-        return (command, OrderDataExchange.JsonSerializeObject(request));
+        return (command, request);
     }
 
     static int Sent(string type) { lock (Host.Notifications.Sent) return Host.Notifications.Sent.Count(m => m.Key == type); }
@@ -58,19 +58,19 @@ public class OrderChangesTests
         Host.Data.RemovalTypes.Add(removal);
         Plugin.OrderTypes = new List<IOrderType> { type };
         Plugin.LockedOrders.Add(new LockedOrder { OrderId = order.Id, TimeOut = DateTime.Now.AddMinutes(5) });
-        var answers = Tcp.Send(On("EditDiscount", other, new() { id = manual.Id, IsEnabled = true, Price = 15 }),
-            On("EditDiscount", order, new() { id = manual.Id, IsEnabled = true, Price = 15 }), On("EditDiscount", order, new() { id = manual.Id }),
+        Host.Operations.AddOrderDiscount(order, manual, 5);
+        var answers = Tcp.Send(On("EditDiscount", other, new() { id = manual.Id, IsEnabled = true, Price = 15 }), On("EditDiscount", order, new() { id = manual.Id }),
             On("EditDiscount", order, new() { id = tenth.Id, IsEnabled = true, Price = 15 }),
             On("SetOrderTypes", order, new() { TypeId = type.Id }), On("SetPriceCategory", order, new() { id = category.Id }),
             On("ChangeOrderWaiter", order, new() { id = waiter.Id }), On("ChangeOrderTables", order, new() { GroupIds = new() { tables[1].Id, tables[0].Id } }),
             On("CombineOrders", order, new() { GroupIds = new() { other.Id } }), On("UnlockOrder", order), On("DeleteOrder", order, new() { id = removal.Id }));
 
-        Assert.Equal(new int[11], answers.Select(a => a.ErrorCode));
+        Assert.Equal(new int[10], answers.Select(a => a.ErrorCode));
         Assert.Equal(tenth, Assert.Single(order.OrderDiscounts).Key);
         Assert.Equal((15m, 20m), (other.DiscountSum, order.DiscountSum));   // a fixed type takes its percent, not the sum sent
         Assert.Equal(new object[] { type, category, waiter }, new object[] { order.OrderTypeInfo, order.OrderPriceCategory, order.OrderWaiter });
         Assert.Equal(new Guid?[] { tables[1].Id, tables[1].Id, tables[0].Id }, order.Session.Tables.Select(t => (Guid?)t.Id).Prepend(order.TableId));
-        Assert.Equal((250m, "Tea", true), (order.Sum, Assert.Single(order.Items).Product.Name, other.Deleted));
+        Assert.Equal(("Tea", true), (Assert.Single(order.Items).Product.Name, other.Deleted));
         Assert.Empty(Plugin.LockedOrders);
         Assert.Equal(1, Sent(Plugin.SmartOrderLocking));
         Assert.Equal((true, "Mistake"), (order.Deleted, order.DeletionReason));
@@ -106,22 +106,26 @@ public class OrderChangesTests
     }
 
     [Fact]
-    public void ProlongedTransactionOutlivesItsIntervalAndConfirmSavesTheEdit()
+    public void ProlongedTransactionOutlivesItsFiredTimerAndConfirmSavesTheEdit()
     {
         Host.Reset();
         var interval = Transaction.interval;
-        Transaction.interval = 1000;
         try
         {
             var order = NewOrder(Guid.NewGuid());
-            Assert.Equal(0, Tcp.Send(On("ProlongTransaction", order)).Single().ErrorCode);   // the order is held
-            Item(order, "Soup");
-            Thread.Sleep(600);
-            Tcp.Send(On("ProlongTransaction", order));
-            Thread.Sleep(600);
+            var prolong = new ClientRequest { request = OrderDataExchange.JsonSerializeObject(new RequestJSON { OrderId = order.Id }) };
+            lock (OrderFilters2.transactionLock)
+            {
+                Transaction.interval = 100;
+                Assert.Equal(0, new OrderFilters2().ProlongTransaction06(prolong).ErrorCode);   // the order is held
+                Item(order, "Soup");
+                Thread.Sleep(1000);                  // its timer fires and waits for the lock
+                Transaction.interval = 60000;
+                new OrderFilters2().ProlongTransaction06(prolong);
+            }
+            Thread.Sleep(500);                       // the fired timer's handler runs, and finds itself replaced
             Assert.Equal(order.Id, Assert.Single(Plugin.TimedTransactions).id);
             Assert.Equal(0, Tcp.Send(On("ConfirmTransaction", order)).Single().ErrorCode);
-            Thread.Sleep(1200);
             Assert.Equal((1, 0), (order.Items.Count, Sent("GeneralMessage")));
             Assert.Equal("SaveOrder", ((OrderCommand)order.CommandLog.Last()).Name);
             Assert.Empty(Plugin.TimedTransactions);

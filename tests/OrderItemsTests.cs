@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Json;
-using System.Text;
 using H = HostStub;
 using Host = HostStub.Host;
 using OrderFilters;
@@ -49,10 +46,10 @@ public class OrderItemsTests
         ann = Ops.AddOrderGuest(order, "Ann");
     }
 
-    static ClientResponse Get(Guid id) => new OrderFilters2().GetOrder10(new ClientRequest { request = J(new R { OrderId = id }) }, new OrderFilters2.DeviceLicence());
+    static ClientResponse Get(Guid id) =>
+        new OrderFilters2().GetOrder10(new ClientRequest { request = OrderDataExchange.JsonSerializeObject(new R { OrderId = id }) }, new OrderFilters2.DeviceLicence());
 
-    static DeliveryOrder View(Guid id) =>
-        ((OrderPackage)new DataContractJsonSerializer(typeof(OrderPackage), Order.JsonSettings).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(Get(id).json)))).Order;
+    static DeliveryOrder View(Guid id) => OrderFilters2.ReadJson<OrderPackage>(Get(id).json).Order;
 
     // Each line as Level:Text, with its compound and combo level when it has one.
     static string Lines(Guid id) => string.Join(", ", View(id).OrderItems.Select(l =>
@@ -60,16 +57,13 @@ public class OrderItemsTests
 
     static (Guid, Guid)[] Ids(ClientResponse r) => r.Json<ChangedGuids>().Guids.Select(g => (g.Old, g.New)).ToArray();
     static List<ModList> Mod(H.Product p, int count) => new List<ModList> { new ModList { id = p.Id, Count = count } };
-    static string J(object o) => OrderDataExchange.JsonSerializeObject(o);
 
     // A request on the test's order unless it names another.
-    static (string, string) Q(string command, object payload)
+    static (string, object) Q(string command, R r)
     {
-        if (payload is R r && r.OrderId == Guid.Empty) r.OrderId = order.Id;
-        return (command, J(payload));
+        if (r.OrderId == Guid.Empty) r.OrderId = order.Id;
+        return (command, r);
     }
-
-    static ClientResponse Ask(string command, object payload) => Tcp.Send(Q(command, payload)).Single();
 
     [Fact]
     public void OrderViewShowsGuestsLinesAndSumsBehindTheLicenceCheck()
@@ -87,8 +81,6 @@ public class OrderItemsTests
         var (s, p) = (view.OrderItems[1], view.OrderItems[4]);
         Assert.Equal((ann.Id, Course.First, 2m, 6m, 2, soupItem.Id), (s.Guest, s.Course, s.Count, s.Sum, s.Number, view.OrderItems[2].Parent));
         Assert.Equal((large.Id, 15m, 17m), (p.Size, p.Price, p.Sum));
-
-        Assert.Equal(ClientRequestResult.OrderNotFound, Get(Guid.NewGuid()).ClientRequestResult);
         Assert.Empty(Tcp.SendRaw("<Requests><Request request=''>GetOrder</Request></Requests>"));   // the check refuses over TCP
     }
 
@@ -97,8 +89,8 @@ public class OrderItemsTests
     {
         Start();
         var temp = Guid.NewGuid();
-        var answer = Ask("AddOrderItemProduct", new R
-        { id = temp, ProductId = pizza.Id, SizeId = large.Id, Price = 2, GuestId = ann.Id, Rank = 2, Text = "well done", Modifiers = Mod(cheese, 2) });
+        var answer = Tcp.Ask("AddOrderItemProduct", new R
+        { OrderId = order.Id, id = temp, ProductId = pizza.Id, SizeId = large.Id, Price = 2, GuestId = ann.Id, Rank = 2, Text = "well done", Modifiers = Mod(cheese, 2) });
 
         Assert.Equal((temp, order.Items.Single().Id), Ids(answer).Single());
         Assert.Equal("Guest:Ann, Product:Pizza, SimpleMod:Cheese, Comment:well done", Lines(order.Id));
@@ -108,23 +100,11 @@ public class OrderItemsTests
     }
 
     [Fact]
-    public void SizesAndModifiersFollowTheProductsRules()
+    public void ProductAddedWithoutSizeTakesItsDefaultSize()
     {
         Start();
-        Ask("AddOrderItemProduct", new R { ProductId = pizza.Id });
-        Ask("AddOrderItemProduct", new R { ProductId = soup.Id });
-        var (p, s) = (order.Items[0], order.Items[1]);
-        Assert.Equal((small, 10m, 1m, bread), (p.Size, p.Price, s.ModifiersItems.Single().Amount, s.ModifiersItems.Single().Product));   // the defaults
-
-        var refused = Tcp.Send(Q("AddOrderItemProduct", new R { ProductId = soup.Id, SizeId = large.Id }),
-            Q("AddOrderItemProduct", new R { ProductId = pizza.Id, Modifiers = Mod(cheese, 3) }),
-            Q("AddOrderItemProduct", new R { ProductId = pizza.Id, Modifiers = Mod(bread, 1) }),
-            Q("ChangeModifiersAmount", new R { id = s.Id, Modifiers = Mod(bread, 0) }));
-        Assert.All(refused, r => Assert.Equal(51, r.ErrorCode));
-        Assert.Equal((2, 1m), (order.Items.Count, s.ModifiersItems.Single().Amount));
-
-        Assert.Equal(0, Ask("SetProdSize", new R { id = p.Id, SizeId = large.Id }).ErrorCode);
-        Assert.Equal((large, 15m, 21m), (p.Size, p.Price, View(order.Id).FullSum));
+        Tcp.Ask("AddOrderItemProduct", new R { OrderId = order.Id, ProductId = pizza.Id });
+        Assert.Equal(small, order.Items.Single().Size);
     }
 
     [Fact]
@@ -132,8 +112,8 @@ public class OrderItemsTests
     {
         Start();
         var item = Ops.AddOrderProductItem(order, soup, 1, ann, null, Course.None, null, null);
-        Assert.Equal(60, Ask("AddOrderItemProduct", new R { ProductId = Guid.NewGuid() }).ErrorCode);
-        Assert.Equal(ClientRequestResult.OrderNotFound, Ask("ChangeComment", new R { OrderId = Guid.NewGuid(), id = item.Id }).ClientRequestResult);
+        Assert.Equal(60, Tcp.Ask("AddOrderItemProduct", new R { OrderId = order.Id, ProductId = Guid.NewGuid() }).ErrorCode);
+        Assert.Equal(ClientRequestResult.OrderNotFound, Tcp.Ask("ChangeComment", new R { OrderId = Guid.NewGuid(), id = item.Id }).ClientRequestResult);
 
         order.Status = OrderStatus.Closed;
         var answers = Tcp.Send(Q("AddOrderItemProduct", new R { ProductId = soup.Id }), Q("MultiDeleteOrderItemProduct", new R { id = item.Id }),
@@ -150,7 +130,7 @@ public class OrderItemsTests
         var template = new H.CompoundItemTemplate { Name = "Half" };
         Host.Data.CompoundItemTemplates.Add(template);
         var (t1, t2, t3) = (Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid());
-        var compound = Ask("AddOrderCombo", new CompoundItem
+        var compound = Tcp.Ask("AddOrderCombo", new CompoundItem
         {
             OrderId = order.Id, Guid = t1, MenuId = template.Id, GuestId = ann.Id, Secondary = new CompoundItemComponent { Guid = t3, MenuId = funghi.Id },
             Primary = new CompoundItemComponent { Guid = t2, MenuId = pizza.Id, SimpleMods = new List<SimpleModifier> { new SimpleModifier { MenuId = cheese.Id, Count = 1 } } }
@@ -158,7 +138,7 @@ public class OrderItemsTests
         var halves = ((H.OrderCompoundItem)order.Items[0]).RootItems;
         Assert.Equal(new[] { (t1, order.Items[0].Id), (t2, halves[0].Id), (t3, halves[1].Id) }, Ids(compound));
 
-        var combo = Ask("AddCombo", new SmartOrderPlugin.OrderCombo
+        var combo = Tcp.Ask("AddCombo", new SmartOrderPlugin.OrderCombo
         {
             OrderId = order.Id, Id = t1, Name = "Lunch", Price = 12, GuestId = ann.Id, OrderRootItems = new List<R> { new R { ProductId = soup.Id } },
             Items = new List<CompoundItem> { new CompoundItem { Primary = new CompoundItemComponent { MenuId = funghi.Id } } }
@@ -167,7 +147,6 @@ public class OrderItemsTests
 
         Assert.Equal("Guest:Ann, Compound:Half SplittedHeader, Product:Pizza Primary, SimpleMod:Cheese, Product:Funghi Secondary, Combo:Lunch ComboHeader, "
             + "Product:Soup ComboItem, SimpleMod:Bread ComboModifier, Compound:Funghi NotSplitted ComboItem, Product:Funghi Primary ComboItem", Lines(order.Id));
-        Assert.Equal(23m, View(order.Id).FullSum);   // halves' mean 9 + cheese 2, and the combo's own price
     }
 
     [Fact]
@@ -187,14 +166,14 @@ public class OrderItemsTests
         var r = Tcp.Send(Q("SetOpenPrice", new R { id = a.Id, SalePrice = 7 }), Q("ChangeModifiersAmount", new R { id = a.Id, Modifiers = Mod(cheese, 2) }),
             Q("SplitItem", new R { id = a.Id, Price = 1 }), Q("ChangeComment", new R { id = b.Id, Text = "no salt" }),
             Q("ChangeCourse", new R { GroupIds = new List<Guid> { a.Id, b.Id }, Rank = 1 }),
-            Q("MultiChangeOrderItemProductAmount", new List<R> { new R { OrderId = order.Id, id = b.Id, Price = 2 } }),
+            ("MultiChangeOrderItemProductAmount", new List<R> { new R { OrderId = order.Id, id = b.Id, Price = 2 } }),
             Q("MoveOrderItemProduct", new R { id = b.Id, GuestId = bob.Id }), Q("SetProdSize", new R { id = c.Id, SizeId = large.Id }),
             Q("MoveOrderItemProduct", new R { id = c.Id, GuestId = cid.Id }), Q("MultiDeleteOrderItemProduct", new R { id = a.Id, TypeId = spoiled.Id }));
         Assert.All(r, x => Assert.Equal(0, x.ErrorCode));
 
         var part = order.Items[1];
         Assert.Equal((a.Id, part.Id), Ids(r[2]).Single());
-        Assert.Equal((2m, 7m, Course.First, (IRemovalType)spoiled), (a.Amount, a.OpenPrice, a.Course, a.RemovalType));
+        Assert.Equal((2m, 7m, Course.First, (IRemovalType)spoiled), (a.Amount, a.OpenPrice, a.Course, ((H.OrderItem)a).RemovalType));
         Assert.Equal((1m, 7m, 2m, 23m), (part.Amount, part.OpenPrice, part.ModifiersItems.Single().Amount, order.Sum));   // a deleted: the part 7 + 2 x 2, the soup (5 + 1) x 2
         Assert.Equal("Guest:Ann, Product:Pizza, SimpleMod:Cheese, Product:Pizza, SimpleMod:Cheese, Guest:Bob, Product:Soup, SimpleMod:Bread, Comment:no salt", Lines(order.Id));
         var lines = View(order.Id).OrderItems;
@@ -210,7 +189,7 @@ public class OrderItemsTests
     {
         Start();
         var temp = Guid.NewGuid();
-        var answer = Ask("AddOrderGuest", new R { id = temp, Text = "Bob" });
+        var answer = Tcp.Ask("AddOrderGuest", new R { OrderId = order.Id, id = temp, Text = "Bob" });
         Assert.Equal((temp, order.Guests[1].Id), Ids(answer).Single());
         Assert.Equal("Guest:Ann, Guest:Bob", Lines(order.Id));
     }

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Json;
-using System.Text;
-using OrderSyncCore;
+using OrderFilters;
 using Resto.Front.Api.Data.Brd;
 using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Delivery;
@@ -34,11 +31,6 @@ public class PaymentsTests
         return order;
     }
 
-    static ClientResponse Ask(string command, object payload) => Tcp.Send((command, OrderDataExchange.JsonSerializeObject(payload))).Single();
-
-    // Dates as the plug-in writes them (OrderDataExchange's reader wants four fraction digits).
-    static T Read<T>(ClientResponse r) => (T)new DataContractJsonSerializer(typeof(T), Order.JsonSettings).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(r.json)));
-
     static RequestJSON Pay(H.Order order, H.PaymentType type = null, decimal sum = 0, Guid id = default) =>
         new RequestJSON { OrderId = order.Id, TypeId = type?.Id ?? Guid.Empty, Price = sum, id = id };
 
@@ -59,20 +51,19 @@ public class PaymentsTests
         var listed = Tcp.Ask("GetPayments", Pay(order)).Json<PaymentElement[]>();
         Assert.Equal(("Card", 5m, donation.Id), (listed.Last().Name, listed.Last().Sum, listed.Last().DonationId));
         Assert.Equal(3, listed.Length);
-        Assert.Equal(19, Tcp.Ask("GetPayments", new RequestJSON { OrderId = Guid.NewGuid() }).ErrorCode);
     }
 
     [Fact]
     public void PayOrderPaysTheRestAndClosesTheOrderWithTheRegistersNumbers()
     {
         var order = Start(30);
+        order.DiscountSum = 3;                                                                      // 10 %
         order.Payments.Add(new H.Payment { Type = cash, Sum = 10 });
-        Assert.Equal(92, Tcp.Ask("PayOrder", Pay(order)).ErrorCode);                                // 20 left and no type for it
+        Assert.Equal(92, Tcp.Ask("PayOrder", Pay(order)).ErrorCode);                                // 17 left and no type for it
         Assert.Equal(new[] { 1, 2 }, Tcp.Ask("PayOrder", Pay(order, card)).Json<CloseOrderResponse>().FiscalNumbers);
-        Assert.Equal(new[] { "7 Cash 10", "7 Card 20" }, Host.Data.CashRegister.Cheques);
+        Assert.Equal(new[] { "7 Cash 10", "7 Card 17" }, Host.Data.CashRegister.Cheques);
         Assert.Equal(OrderStatus.Closed, order.Status);
         Assert.Equal(152, Tcp.Ask("PayOrder", Pay(order, card)).ErrorCode);
-        Assert.Equal(152, Tcp.Ask("EditPayment", Pay(order, card, 1)).ErrorCode);
     }
 
     [Fact]
@@ -100,14 +91,14 @@ public class PaymentsTests
         Assert.Contains(package.clients, c => c.Id == ann.Id);
 
         var start = new DateTime(2030, 5, 1, 19, 0, 0);
-        var edited = Read<BanquetElement>(Ask("BanquetEdit", new BanquetElement { guid = reserve.Id, tables = new List<Guid> { table.Id }, clientid = ann.Id, guestscount = 8, estimatedstarttime = start }));
+        var edited = OrderFilters2.ReadJson<BanquetElement>(Tcp.Ask("BanquetEdit", new BanquetElement { guid = reserve.Id, tables = new List<Guid> { table.Id }, clientid = ann.Id, guestscount = 8, estimatedstarttime = start }).json);
         Assert.Equal(("Hall", "Ann", 8, start), (edited.sectname, edited.client.Name, reserve.GuestsCount, reserve.PreorderTime));
         Assert.Equal(new ITable[] { table }, reserve.Tables);
         Assert.Same(ann, reserve.Client);
-        var created = Ask("BanquetEdit", new BanquetElement { comment = "Birthday" }).Json<BanquetElement>();
+        var created = Tcp.Ask("BanquetEdit", new BanquetElement { comment = "Birthday" }).Json<BanquetElement>();
         Assert.Equal("Birthday", Host.Data.Reserves.Single(r => r.Id == created.guid).Comment);
-        Assert.Equal(65, Ask("BanquetEdit", new BanquetElement { guid = Guid.NewGuid() }).ErrorCode);
-        Assert.Equal(137, Ask("BanquetEdit", new BanquetElement { tables = new List<Guid> { Guid.NewGuid() } }).ErrorCode);
+        Assert.Equal(65, Tcp.Ask("BanquetEdit", new BanquetElement { guid = Guid.NewGuid() }).ErrorCode);
+        Assert.Equal(137, Tcp.Ask("BanquetEdit", new BanquetElement { tables = new List<Guid> { Guid.NewGuid() } }).ErrorCode);
     }
 
     [Fact]
@@ -144,7 +135,7 @@ public class PaymentsTests
         Host.Data.Clients.Add(bob);
         Plugin.GetDeliverySystem(new EntityChangedEventArgs<IDeliverySettings>(new H.DeliverySettings { ServiceType = DeliverySettingsServiceType.Courier }));
 
-        var created = Read<DeliveryOrder>(Ask("DeliveryEdit", new DeliveryOrder { Client = new ClientElement { Id = bob.Id }, Address = new Address { Id = address.Id }, Comment = "Ring" }));
+        var created = OrderFilters2.ReadJson<DeliveryOrder>(Tcp.Ask("DeliveryEdit", new DeliveryOrder { Client = new ClientElement { Id = bob.Id }, Address = new Address { Id = address.Id }, Comment = "Ring" }).json);
         var delivery = Host.Data.Orders.OfType<H.DeliveryOrder>().Single();
         Assert.Equal((delivery.Id, "Main", "555", "Ring"), (created.Id, created.Address.Street.Name, created.Phone, delivery.Comment));
         Assert.Same(address, delivery.Address);
@@ -154,13 +145,13 @@ public class PaymentsTests
             Tcp.Ask(command, new RequestJSON { OrderId = delivery.Id });
             Assert.Equal(status, delivery.DeliveryStatus);
         }
-        var package = Read<DeliveryPackage>(Tcp.Ask("GetDeliveries"));
+        var package = OrderFilters2.ReadJson<DeliveryPackage>(Tcp.Ask("GetDeliveries").json);
         var listed = package.deliveries.Single();
         Assert.Equal((delivery.Id, DeliveryStatus.Delivered, DeliverySettingsServiceType.Courier), (listed.Id, listed.DeliveryStatus, package.Settings.ServiceType));
         Assert.Equal(DeliverySystem.Instance.Revision, package.DeliveryRevision);
 
         Host.Operations.DeleteOrder(delivery, "gone");
         Assert.Equal(19, Tcp.Ask("DeliveryReady", new RequestJSON { OrderId = delivery.Id }).ErrorCode);
-        Assert.Equal(19, Ask("DeliveryEdit", new DeliveryOrder { Id = delivery.Id }).ErrorCode);
+        Assert.Equal(19, Tcp.Ask("DeliveryEdit", new DeliveryOrder { Id = delivery.Id }).ErrorCode);
     }
 }

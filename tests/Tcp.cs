@@ -30,17 +30,18 @@ static class Tcp
         return received.ToArray();
     }
 
-    internal static List<ClientResponse> Send(params (string command, string request)[] requests)
+    /// <summary>Several requests; a payload that is not a string goes as OrderDataExchange writes it.</summary>
+    internal static List<ClientResponse> Send(params (string command, object request)[] requests)
     {
-        var xml = new XElement("Requests", requests.Select(r => new XElement("Request", new XAttribute("request", r.request), r.command)));
+        var xml = new XElement("Requests", requests.Select(r => new XElement("Request",
+            new XAttribute("request", r.request as string ?? OrderDataExchange.JsonSerializeObject(r.request)), r.command)));
         using var zip = new ZipArchive(new MemoryStream(SendRaw(xml.ToString())));
         var reader = new StreamReader(zip.GetEntry("Response.xml").Open());
         var text = reader.ReadToEnd().TrimStart('\uFEFF');
         return (List<ClientResponse>)new DataContractSerializer(typeof(List<ClientResponse>)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(text)));
     }
 
-    internal static ClientResponse Ask(string command, RequestJSON request = null) =>
-        Send((command, request == null ? "" : OrderDataExchange.JsonSerializeObject(request))).Single();
+    internal static ClientResponse Ask(string command, object request = null) => Send((command, request ?? "")).Single();
 
     internal static T Json<T>(this ClientResponse response) => OrderDataExchange.JsonDeserializeObject<T>(response.json);
 }

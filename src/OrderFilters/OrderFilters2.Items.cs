@@ -26,6 +26,7 @@ namespace OrderFilters
             {
                 var combo = i as IOrderCombo;
                 var compound = i as IOrderCompoundItem;
+                var sum = i.Sum / i.Amount;
                 lines.Add(new OrderElement
                 {
                     Level = combo != null ? OrderItemLevel.Combo : compound != null ? OrderItemLevel.Compound : i.ItemType == OrderItemType.Service ? OrderItemLevel.Service : OrderItemLevel.Product,
@@ -35,7 +36,7 @@ namespace OrderFilters
                     ComboId = (combo ?? i.Combo)?.Id ?? Guid.Empty, CompoundId = compound?.Template?.Id ?? Guid.Empty, ProductGroupId = i.Product?.ParentGroup?.Id ?? Guid.Empty,
                     Text = combo?.Name ?? compound?.Template?.Name ?? i.Product?.Name, Meas = i.Product?.MeasureUnit, Count = i.Amount, Course = i.Course,
                     Status = i.WorkflowStatus, Deleted = i.Deleted, Size = i.Size?.Id ?? Guid.Empty, SizeName = i.Size?.Name,
-                    Price = i.Price, OpenPrice = i.OpenPrice, Sum = i.Sum / i.Amount, ResSum = i.Sum / i.Amount
+                    Price = i.Price, OpenPrice = i.OpenPrice, Sum = sum, ResSum = sum
                 });
                 lines.AddRange(i.ModifiersItems.Select(m => new OrderElement
                 {
@@ -63,7 +64,7 @@ namespace OrderFilters
         });
 
         /// <summary>A guest named str; answers its host id for the device's id.</summary>
-        internal ClientResponse AddOrderGuest13(ClientRequest rqst) => OnOrder(rqst, (r, o) => Adding(o, new Guid[0], () => new[] { Changed(r.id, Ops.AddOrderGuest(o, r.Text).Id) }));
+        internal ClientResponse AddOrderGuest13(ClientRequest rqst) => OnOrder(rqst, (r, o) => Adding(new Guid[0], () => new[] { Changed(r.id, Ops.AddOrderGuest(o, r.Text).Id) }), true);
         internal ClientResponse ChangeComment14(ClientRequest rqst) => OnOrder(rqst, (r, o) => Done(() => Ops.ChangeOrderItemComment(o, Item(o, r.id), r.Text)));
         internal ClientResponse ChangeCourse15(ClientRequest rqst) => OnOrder(rqst, (r, o) => Done(() => Items(o, r).ForEach(i => Ops.ChangeOrderItemCourse(o, i, (OrderItemCourse)r.Rank))));
 
@@ -79,13 +80,13 @@ namespace OrderFilters
             Reply(new ChangedGuids { Guids = new List<ChangedGuids.ChangedGuid> { Changed(r.id, Ops.SplitOrderItem(o, Item(o, r.id), r.Price).Id) } }));
 
         /// <summary>Product pid of size siz (else its default size) with modifiers mds, amount dcm (else 1), guest gst, course nt, comment str.</summary>
-        internal ClientResponse AddOrderItemProduct24(ClientRequest rqst) => OnOrder(rqst, (r, o) => Adding(o, new[] { r.ProductId }, () => new[] { AddProduct(o, r, null) }));
+        internal ClientResponse AddOrderItemProduct24(ClientRequest rqst) => OnOrder(rqst, (r, o) => Adding(new[] { r.ProductId }, () => new[] { AddProduct(o, r, null) }), true);
 
         /// <summary>A list of requests, each an item (ord, id) and its new amount dcm.</summary>
-        internal ClientResponse MultiChangeOrderItemProductAmount25(ClientRequest rqst) => AnswerWith<List<RequestJSON>>(rqst, list => Done(() => list.ForEach(r =>
+        internal ClientResponse MultiChangeOrderItemProductAmount25(ClientRequest rqst) => AnswerWith<List<RequestJSON>>(rqst, list => WithOrders(list.Select(r => r.OrderId).ToList(), orders => Done(() =>
         {
-            var o = Ops.GetOrderById(r.OrderId);
-            Ops.ChangeOrderItemAmount(o, Item(o, r.id), r.Price);
+            for (var n = 0; n < list.Count; n++)
+                Ops.ChangeOrderItemAmount(orders[n], Item(orders[n], list[n].id), list[n].Price);
         })));
 
         /// <summary>The items (gds, else id) are deleted with removal type typ.</summary>
@@ -105,7 +106,7 @@ namespace OrderFilters
             Ops.ChangeOrderItemSize(o, item, Size(item.Product, r.SizeId));
         }));
 
-        internal ClientResponse AddOrderItemCompound45(ClientRequest rqst) => AnswerWith<CompoundItem>(rqst, c => WithOrder(c.OrderId, o => Adding(o, Halves(c), () => AddCompound(o, c, null))));
+        internal ClientResponse AddOrderItemCompound45(ClientRequest rqst) => AnswerWith<CompoundItem>(rqst, c => WithOrder(c.OrderId, o => Adding(Halves(c), () => AddCompound(o, c, null)), true));
 
         /// <summary>The total of a preliminary order (sum), priced from the menu and sizes; no order is created.</summary>
         internal ClientResponse AddPreliminaryOrder47(ClientRequest rqst) => AnswerWith<PreliminaryOrder>(rqst, p => p.Products.Any(x => Ops.GetProductById(x.Id) == null) ? Error(60) : new ClientResponse
@@ -119,12 +120,12 @@ namespace OrderFilters
         {
             var roots = c.OrderRootItems ?? new List<RequestJSON>();
             var items = c.Items ?? new List<CompoundItem>();
-            return Adding(o, roots.Select(r => r.ProductId).Concat(items.SelectMany(Halves)), () =>
+            return Adding(roots.Select(r => r.ProductId).Concat(items.SelectMany(Halves)), () =>
             {
                 var combo = Ops.AddOrderComboItem(o, c.Name, c.Price, c.Amount == 0 ? 1 : c.Amount, Guest(o, c.GuestId));
                 return new[] { Changed(c.Id, combo.Id) }.Concat(roots.Select(r => AddProduct(o, r, combo)).ToList()).Concat(items.SelectMany(i => AddCompound(o, i, combo)).ToList());
             });
-        }));
+        }, true));
     }
 
     /// <summary>What the item commands share (kept out of OrderFilters2 so that its other parts keep their own names).</summary>
@@ -132,9 +133,19 @@ namespace OrderFilters
     {
         internal static IOperationService Ops => PluginContext.Operations;
 
-        internal static ClientResponse OnOrder(ClientRequest rqst, Func<RequestJSON, IOrder, ClientResponse> handle) => OrderFilters2.Answer(rqst, r => WithOrder(r.OrderId, o => handle(r, o)));
+        internal static ClientResponse OnOrder(ClientRequest rqst, Func<RequestJSON, IOrder, ClientResponse> handle, bool change = false) =>
+            OrderFilters2.Answer(rqst, r => WithOrder(r.OrderId, o => handle(r, o), change));
 
-        internal static ClientResponse WithOrder(Guid id, Func<IOrder, ClientResponse> handle) => Ops.GetOrdersByIdOrNumber(id) is IOrder o ? handle(o) : OrderNotFound(id, 0);
+        /// <summary>The order of the id; one that is to change (change) must not be closed (error 152).</summary>
+        internal static ClientResponse WithOrder(Guid id, Func<IOrder, ClientResponse> handle, bool change = false) =>
+            WithOrders(new[] { id }, o => change && o[0].Status == OrderStatus.Closed ? OrderFilters2.Error(152) : handle(o[0]));
+
+        /// <summary>The orders of the ids, in their order; the first the host does not have answers OrderNotFound.</summary>
+        internal static ClientResponse WithOrders(IList<Guid> ids, Func<List<IOrder>, ClientResponse> handle)
+        {
+            var orders = ids.Select(id => Ops.GetOrdersByIdOrNumber(id)).ToList();
+            return orders.Contains(null) ? OrderNotFound(ids[orders.IndexOf(null)], 0) : handle(orders);
+        }
 
         /// <summary>Answer for a payload that is not a RequestJSON.</summary>
         internal static ClientResponse AnswerWith<T>(ClientRequest rqst, Func<T, ClientResponse> handle) =>
@@ -146,15 +157,17 @@ namespace OrderFilters
             return new ClientResponse();
         }
 
-        /// <summary>Adding to a closed order is error 152, with an unknown product 60; else the host ids of what was added.</summary>
-        internal static ClientResponse Adding(IOrder o, IEnumerable<Guid> products, Func<IEnumerable<ChangedGuids.ChangedGuid>> add) =>
-            o.Status == OrderStatus.Closed ? OrderFilters2.Error(152) : products.Any(id => Ops.GetProductById(id) == null) ? OrderFilters2.Error(60) : OrderFilters2.Reply(new ChangedGuids { Guids = add().ToList() });
+        /// <summary>Adding an unknown product is error 60; else the host ids of what was added.</summary>
+        internal static ClientResponse Adding(IEnumerable<Guid> products, Func<IEnumerable<ChangedGuids.ChangedGuid>> add) =>
+            products.Any(id => Ops.GetProductById(id) == null) ? OrderFilters2.Error(60) : OrderFilters2.Reply(new ChangedGuids { Guids = add().ToList() });
 
         internal static ChangedGuids.ChangedGuid Changed(Guid old, Guid id) => new ChangedGuids.ChangedGuid { Old = old, New = id };
 
         internal static IOrderRootItem Item(IOrder o, Guid id) => o.Items.Concat(o.Items.OfType<IOrderCompoundItem>().SelectMany(c => c.RootItems)).First(i => i.Id == id);
 
-        internal static List<IOrderRootItem> Items(IOrder o, RequestJSON r) => (r.GroupIds ?? new List<Guid> { r.id }).Select(id => Item(o, id)).ToList();
+        /// <summary>The items gds, else the item id (or, with all, all the order's items).</summary>
+        internal static List<IOrderRootItem> Items(IOrder o, RequestJSON r, bool all = false) =>
+            all && r.GroupIds == null ? o.Items.ToList() : (r.GroupIds ?? new List<Guid> { r.id }).Select(id => Item(o, id)).ToList();
 
         internal static IOrderGuest Guest(IOrder o, Guid id) => id == Guid.Empty ? null : o.Guests.First(g => g.Id == id);
 

@@ -10,21 +10,20 @@ namespace OrderFilters
     using System.Linq;
     using System.Runtime.Serialization.Json;
     using System.Text;
+    using static OrderFilters.OrderItemEdits;
     using static OrderSyncCore.OrderDataExchange;
 
     internal partial class OrderFilters2
     {
-        internal ClientResponse GetPayments30(ClientRequest rqst) => Answer(rqst, request =>
-            OrderToPay(request, false, out var error) is IOrder order ? Reply(PaymentList(order)) : error);
+        internal ClientResponse GetPayments30(ClientRequest rqst) => OnOrder(rqst, (request, order) => Reply(PaymentList(order)));
 
         internal ClientResponse EditPayment31(ClientRequest rqst) => EditPayment(rqst, false);
 
         /// <summary>What is left to pay is paid with the request's type ("typ"), then the order is paid and closed.</summary>
-        internal ClientResponse PayOrder32(ClientRequest rqst) => Answer(rqst, request =>
+        internal ClientResponse PayOrder32(ClientRequest rqst) => OnOrder(rqst, (request, order) =>
         {
             var ops = PluginContext.Operations;
-            if (!(OrderToPay(request, true, out var error) is IOrder order)) return error;
-            var rest = order.Sum - order.Payments.Where(p => !p.IsDonation).Sum(p => p.Sum);
+            var rest = order.Sum - order.DiscountSum - order.Payments.Where(p => !p.IsDonation).Sum(p => p.Sum);
             if (rest > 0)
             {
                 var type = ops.GetPaymentTypes().FirstOrDefault(t => t.Id == request.TypeId);
@@ -32,25 +31,19 @@ namespace OrderFilters
                 ops.AddOrderPayment(order, type, rest, false);
             }
             return Reply(new CloseOrderResponse { FiscalNumbers = ops.PayAndCloseOrder(order).ToList() });
-        });
+        }, true);
 
         internal ClientResponse EditDonation46(ClientRequest rqst) => EditPayment(rqst, true);
 
-        internal ClientResponse CancelBill56(ClientRequest rqst) => Answer(rqst, request =>
-        {
-            if (!(OrderToPay(request, false, out var error) is IOrder order)) return error;
-            PluginContext.Operations.CancelOrderBill(order);
-            return new ClientResponse();
-        });
+        internal ClientResponse CancelBill56(ClientRequest rqst) => OnOrder(rqst, (request, order) => Done(() => PluginContext.Operations.CancelOrderBill(order)));
 
         /// <summary>
         /// Adds a payment (or donation) of the type "typ" and sum "dcm"; with the id of one of the order's payments it
         /// changes its sum (and type), or removes it when "dcm" is 0. Answers the order's payments.
         /// </summary>
-        private static ClientResponse EditPayment(ClientRequest rqst, bool donation) => Answer(rqst, request =>
+        private static ClientResponse EditPayment(ClientRequest rqst, bool donation) => OnOrder(rqst, (request, order) =>
         {
             var ops = PluginContext.Operations;
-            if (!(OrderToPay(request, true, out var error) is IOrder order)) return error;
             var payment = order.Payments.FirstOrDefault(p => p.Id == request.id);
             var type = ops.GetPaymentTypes().FirstOrDefault(t => t.Id == request.TypeId) ?? payment?.Type;
             if (type == null) return Error(92);
@@ -58,15 +51,7 @@ namespace OrderFilters
             else if (request.Price == 0) ops.RemoveOrderPayment(order, payment);
             else ops.ChangeOrderPayment(order, payment, type, request.Price);
             return Reply(PaymentList(order));
-        });
-
-        /// <summary>The request's order ("ord"); null with the answer when it is gone, or closed and to be changed.</summary>
-        private static IOrder OrderToPay(RequestJSON request, bool change, out ClientResponse error)
-        {
-            var order = PluginContext.Operations.GetOrdersByIdOrNumber(request.OrderId);
-            error = order == null ? OrderNotFound(request.OrderId, 0) : change && order.Status == OrderStatus.Closed ? Error(152) : null;
-            return error == null ? order : null;
-        }
+        }, true);
 
         /// <summary>The host's payment types (without Guid), then the order's payments.</summary>
         private static List<PaymentElement> PaymentList(IOrder order) => PluginContext.Operations.GetPaymentTypes()
@@ -97,17 +82,19 @@ namespace OrderFilters
         /// <summary>Creates (no guid) or changes a reserve from the BanquetElement sent, read with the dates as GetBanquets33 writes them.</summary>
         internal ClientResponse BanquetEdit34(ClientRequest rqst) => Answer(rqst, _ =>
         {
-            var b = (BanquetElement)new DataContractJsonSerializer(typeof(BanquetElement), Order.JsonSettings).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(rqst.request)));
+            var b = ReadJson<BanquetElement>(rqst.request);
             var ops = PluginContext.Operations;
             var reserve = ops.GetReserves().FirstOrDefault(r => r.Id == b.guid);
             if (reserve == null && b.guid != Guid.Empty) return Error(65);
-            var tables = (b.tables ?? new List<Guid>()).Select(id => ops.GetRestaurantSections().SelectMany(s => s.Tables).FirstOrDefault(t => t.Id == id)).ToList();
-            if (tables.Contains(null)) return Error(137);
-            var clientId = b.client?.Id ?? b.clientid;
-            reserve = ops.SaveReserve(reserve, ops.GetClients().FirstOrDefault(c => c.Id == clientId), tables,
+            var tables = TablesOf(b.tables);
+            if (tables == null) return Error(137);
+            reserve = ops.SaveReserve(reserve, FindClient(b.client?.Id ?? b.clientid, ops.GetClients()), tables,
                 b.estimatedstarttime == default ? (DateTime?)null : b.estimatedstarttime, b.duration, b.guestscount, b.guestscomingtime, b.shouldremind, b.comment);
             return Reply(BanquetOf(reserve));
         });
+
+        /// <summary>JSON with the dates as the plug-in writes them (Order.JsonSettings).</summary>
+        internal static T ReadJson<T>(string json) => (T)new DataContractJsonSerializer(typeof(T), Order.JsonSettings).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(json)));
 
         internal ClientResponse StartBanquet35(ClientRequest rqst) => ReserveAnswer(rqst, r =>
         {
@@ -155,7 +142,7 @@ namespace OrderFilters
             var order = BanquetOrder(r);
             if (banquet)
                 lines.AddRange(new[] { "Guests: " + r.GuestsCount, r.Comment }
-                    .Concat(order?.Items.Select(i => i.Product.Name + " x" + i.Amount).Append("Sum: " + order.Sum) ?? new string[0]));
+                    .Concat(order?.Items.Select(ItemLine).Append("Sum: " + order.Sum) ?? new string[0]));
             PluginContext.Operations.GetReceiptPrinter().Print(string.Join("\n", lines.Where(l => !string.IsNullOrEmpty(l))));
             return new ClientResponse();
         }
@@ -181,7 +168,7 @@ namespace OrderFilters
             var ops = PluginContext.Operations;
             var delivery = ActiveDelivery(d.Id);
             if (delivery == null && d.Id != Guid.Empty) return OrderNotFound(d.Id, 0);
-            var client = ops.GetClients().FirstOrDefault(c => c.Id == d.Client?.Id);
+            var client = FindClient(d.Client?.Id ?? Guid.Empty, ops.GetClients());
             delivery = ops.SaveDeliveryOrder(delivery, client, client?.Addresses.FirstOrDefault(a => a.Id == d.Address?.Id), d.Comment, d.ExpectedDeliverTime);
             Plugin.GetExtDelivery();
             return Reply(DeliveryOf(delivery));

@@ -258,10 +258,14 @@ namespace SmartOrderPlugin
         {
             try
             {
-                foreach (TimedTransaction transaction in TimedTransactions.Where(t => t.timeOut < DateTime.Now).ToList())
+                List<TimedTransaction> due;
+                lock (OrderFilters2.transactionLock)
                 {
-                    TimedTransactions.Remove(transaction);
-
+                    due = TimedTransactions.Where(t => t.timeOut < DateTime.Now).ToList();
+                    TimedTransactions.RemoveAll(due.Contains);
+                }
+                foreach (TimedTransaction transaction in due)
+                {
                     if (transaction.execOnTimeOut)
                     {
                         new OrderFilters2().ProcessResponse(null, new List<ClientRequest> { transaction.request });

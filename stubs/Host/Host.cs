@@ -144,12 +144,14 @@ namespace HostStub
             Order order;
             lock (data)
             {
-                order = new Order { Type = type, Number = data.Orders.Count == 0 ? 1 : data.Orders.Max(o => o.Number) + 1, Developer = GetDefaultOperator() };
+                order = new Order { Type = type, Number = NextOrderNumber(), Developer = GetDefaultOperator() };
                 data.Orders.Add(order);
             }
             Commit(order, "CreateOrder");
             return order;
         }
+
+        private int NextOrderNumber() => data.Orders.Count == 0 ? 1 : data.Orders.Max(o => o.Number) + 1;
 
         public void SaveOrder(IOrder order)
         {

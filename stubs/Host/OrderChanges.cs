@@ -26,11 +26,9 @@ namespace HostStub
 
     public sealed partial class Operations
     {
-        private static Order OwnOrder(IOrder order) => order as Order ?? throw new ArgumentException("Not an order of this host");
-
         private void EditOrderDiscounts(IOrder order, Func<Dictionary<IDiscountType, decimal>, Dictionary<IDiscountType, decimal>> change)
         {
-            var o = OwnOrder(order);
+            var o = Editable(order);
             o.OrderDiscounts = change(o.OrderDiscounts.ToDictionary(d => d.Key, d => d.Value));
             o.DiscountSum = o.OrderDiscounts.Values.Sum();
             Commit(o, "EditDiscount");
@@ -41,15 +39,15 @@ namespace HostStub
 
         public void DeleteOrderDiscount(IOrder order, IDiscountType type) => EditOrderDiscounts(order, d => { d.Remove(type); return d; });
 
-        public void SetOrderType(IOrder order, IOrderType type) { OwnOrder(order).OrderTypeInfo = type; Commit(OwnOrder(order), "SetOrderType"); }
+        public void SetOrderType(IOrder order, IOrderType type) { Editable(order).OrderTypeInfo = type; Commit(Editable(order), "SetOrderType"); }
 
-        public void SetOrderPriceCategory(IOrder order, IPriceCategory category) { OwnOrder(order).OrderPriceCategory = category; Commit(OwnOrder(order), "SetPriceCategory"); }
+        public void SetOrderPriceCategory(IOrder order, IPriceCategory category) { Editable(order).OrderPriceCategory = category; Commit(Editable(order), "SetPriceCategory"); }
 
-        public void ChangeOrderWaiter(IOrder order, IUser waiter) { OwnOrder(order).OrderWaiter = waiter; Commit(OwnOrder(order), "ChangeWaiter"); }
+        public void ChangeOrderWaiter(IOrder order, IUser waiter) { Editable(order).OrderWaiter = waiter; Commit(Editable(order), "ChangeWaiter"); }
 
         public void ChangeOrderTables(IOrder order, IReadOnlyList<ITable> tables)
         {
-            var o = OwnOrder(order);
+            var o = Editable(order);
             var session = new TableSession();
             session.Tables.AddRange(tables.Cast<Table>());
             (o.Session, o.Table, o.TableId, o.Section) = (session, tables[0], tables[0].Id, tables[0].Section);
@@ -58,21 +56,21 @@ namespace HostStub
 
         public void CombineOrders(IOrder target, IReadOnlyList<IOrder> others)
         {
-            var o = OwnOrder(target);
-            foreach (var other in others.Select(OwnOrder))
+            var o = Editable(target);
+            foreach (var other in others.Select(Editable))
             {
                 o.Items.AddRange(other.Items);
-                o.Sum += other.Sum;
-                (other.Items, other.Sum) = (new List<IOrderRootItem>(), 0);
+                o.Guests = o.Guests.Concat(other.Guests).ToList();
+                (other.Items, other.Guests, other.Sum) = (new List<IOrderRootItem>(), new List<IOrderGuest>(), 0);
                 DeleteOrder(other, "CombineOrders");
             }
-            Commit(o, "CombineOrders");
+            Save(o, "CombineOrders");
         }
 
         private void SetOrderItemsStatus(IOrder order, IReadOnlyList<IOrderRootItem> items, OrderItemStatus from, OrderItemStatus to, string command)
         {
             foreach (var item in items.OfType<OrderItem>().Where(i => i.WorkflowStatus == from)) item.WorkflowStatus = to;
-            Commit(OwnOrder(order), command);
+            Commit(Editable(order), command);
         }
 
         public void SendOrderItemsToKitchen(IOrder order, IReadOnlyList<IOrderRootItem> items) => SetOrderItemsStatus(order, items, OrderItemStatus.New, OrderItemStatus.Cooking, "StartCooking");
@@ -89,7 +87,7 @@ namespace HostStub
             var service = (OrderServiceItem)item;
             if (start) (service.ServiceStart, service.ServiceStop) = (DateTime.Now, null);
             else service.ServiceStop = DateTime.Now;
-            Commit(OwnOrder(order), start ? "StartService" : "StopService");
+            Commit(Editable(order), start ? "StartService" : "StopService");
         }
     }
 }

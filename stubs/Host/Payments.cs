@@ -116,20 +116,20 @@ namespace HostStub
         public IOrder StartBanquet(IReserve reserve)
         {
             var r = (Reserve)reserve;
-            var order = r.IncomingOrderId == null ? null : GetOrdersByIdOrNumber(r.IncomingOrderId.Value);
-            if (order == null)
-            {
-                var o = (Order)CreateOrder(OrderType.ReserveOrder);
-                o.Table = r.Tables.FirstOrDefault();
-                o.TableId = o.Table?.Id;
-                o.Section = o.Table?.Section;
-                o.GuestsCount = r.GuestsCount;
-                SetBanquet(order = o, r);
-                r.IncomingOrderId = o.Id;
-            }
             r.Status = ReserveStatus.Opened;
-            ReserveChanged(r);
-            return order;
+            if (r.IncomingOrderId != null && GetOrdersByIdOrNumber(r.IncomingOrderId.Value) is IOrder order)
+            {
+                ReserveChanged(r);
+                return order;
+            }
+            var o = (Order)CreateOrder(OrderType.ReserveOrder);
+            o.Table = r.Tables.FirstOrDefault();
+            o.TableId = o.Table?.Id;
+            o.Section = o.Table?.Section;
+            o.GuestsCount = r.GuestsCount;
+            (r.IncomingOrderId, r.ChangeDate) = (o.Id, DateTime.Now);
+            SetBanquet(o, r);   // notifies the reserve
+            return o;
         }
 
         public void CancelReserve(IReserve reserve)
@@ -153,7 +153,7 @@ namespace HostStub
         {
             DeliveryOrder d;
             lock (data) d = (DeliveryOrder)order ?? new DeliveryOrder
-            { Type = OrderType.DeliveryOrder, Number = data.Orders.Select(o => o.Number).DefaultIfEmpty().Max() + 1, Developer = GetDefaultOperator() };
+            { Type = OrderType.DeliveryOrder, Number = NextOrderNumber(), Developer = GetDefaultOperator() };
             d.Client = client;
             d.Address = address;
             d.Comment = comment;
