@@ -36,14 +36,38 @@ public class ThreadsTests
         using var db = Start();
         var o1 = NewOrder();
         var o2 = NewOrder();
-        var combo = new H.OrderCompoundItem { Product = new H.Product(), WorkflowStatus = OrderItemStatus.Cooking };
-        combo.RootItems.Add(new H.OrderProductItem { Product = new H.Product { Name = "Soup" } });
-        o1.Items.Add(combo);
+        var (soup, size, guest) = (new H.Product { Name = "Soup" }, new H.ProductSize(), new H.OrderGuest());
+        var scale = new H.ProductScale { Product = soup };
+        scale.Sizes.Add(size);   // not the default: the first size is taken
+        Host.Data.Scales.Add(scale);
+        InternalConfig.ProductsList.Add(new Threads.Product { Id = soup.Id.ToString(), Image = "soup.png" });
+        foreach (var g in new[] { guest, null })   // the second compound's line is numbered on
+        {
+            var combo = new H.OrderCompoundItem { Product = new H.Product(), WorkflowStatus = OrderItemStatus.Cooking, Guest = g };
+            combo.RootItems.Add(new H.OrderProductItem { Product = soup });
+            o1.Items.Add(combo);
+        }
         Threads.EnqueueOrder(o1);
         Threads.EnqueueOrder(o2);
         LifecycleTests.WaitFor(() => { lock (db) return db.Orders.Count == 2 && Threads.OrdersStat == 1; });
         Assert.Contains(o2.Id.ToString(), db.Orders[1]);
         Assert.True(db.Orders[0].Contains(o1.Id.ToString()) && db.Orders[0].Contains("\"Courses\":[1,2,2,2]") && db.Orders[0].Contains("\"Text\":\"Soup\""));
+        Assert.True(db.Orders[0].Contains("\"Images\":[\"soup.png\"]") && db.Orders[0].Contains("\"Size\":\"" + size.Id) && db.Orders[0].Contains("\"Guest\":\"" + guest.Id) && db.Orders[0].Contains("\"N\":1"));
+        var closed = NewOrder();
+        closed.CloseTime = DateTimeOffset.Now;   // a closed order new to the list is counted, not sent
+        Assert.NotNull(Threads.GetOrder(closed.Id));
+        Assert.Equal(2, db.Orders.Count);
+    }
+
+    [Fact]
+    public void ExportingAnOrderAgainSendsItOnce()
+    {
+        using var db = Start();
+        var o = NewOrder();
+        Threads.GetOrder(o.Id);
+        Threads.GetOrder(o.Id);
+        Assert.Equal(2, db.Orders.Count);
+        Assert.Single(Plugin.AllOrders);
     }
 
     [Fact]

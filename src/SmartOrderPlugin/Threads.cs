@@ -665,8 +665,6 @@ namespace SmartOrderPlugin
 				TableGuid = table_id,
 				BillId = guid,
 				RnD = rnd.Next(1, 100),
-				Courses = GetCoursesStatus(order),
-				OrderItems = order.Items.OfType<IOrderCompoundItem>().SelectMany(c => CompoundComponent(c, true, c.WorkflowStatus, Guid.Empty, c.Id, 0)).ToList(),
 			};
 			DeliveryOrder ord7;
 			// An existing entry is copied through a JSON round trip, so its stored fields such as
@@ -683,7 +681,6 @@ namespace SmartOrderPlugin
 				ord7.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
 				ord7.Voided = order.CloseTime.UtcDateTime.Year < 1900;
 				ord7.TableGuid = table_id;
-				ord7.Courses = ord1.Courses; ord7.OrderItems = ord1.OrderItems;
 			}
 			else
 			{
@@ -701,8 +698,10 @@ namespace SmartOrderPlugin
 					return null;
 				}
 			}
+			ord7.Courses = GetCoursesStatus(order);
+			ord7.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
 			lock(InternalConfig.LockOrders)
-				InternalConfig.OrdersList.Add(ord7);
+			{ InternalConfig.OrdersList.RemoveAll(i => i.Id == orderId); InternalConfig.OrdersList.Add(ord7); }
 			ord = ord ?? ord7;
 
 			// Orders without ReadyPayTime, and preliminary orders, go through the checks below.
@@ -1084,8 +1083,9 @@ namespace SmartOrderPlugin
 			{
 				try
 				{
-					var image = client.DownloadData(self.MyBaseUrl + "/ProdImage/" + id);
-					var url = SaveImage(Guid.Parse(id), image, new List<string>(), self.MyBaseUrl + "/ProdImage/" + id);
+					var uri = self.MyBaseUrl + "/ProdImage/" + id;
+					var image = client.DownloadData(uri);
+					var url = SaveImage(Guid.Parse(id), image, new List<string>(), uri);
 					if (url != null)
 						self.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
 				}
@@ -1121,7 +1121,7 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Guid OrderElementSizes(IProduct product, IReadOnlyList<IOrderModifierItem> modifiers)
 		{
-			return OrderElementSizes(product.Id);
+			return OrderFilters.OrderItemEdits.Size(product, Guid.Empty)?.Id ?? Guid.Empty;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -21,13 +21,9 @@ namespace HostStub.Servers
         public Dictionary<string, JObject> Orders { get; } = new Dictionary<string, JObject>();
 
         /// <summary>A guest with one wallet per balance.</summary>
-        public JObject AddGuest(string name, string phone, string card, params decimal[] balances)
-        {
-            var guest = JObject.FromObject(new { cardNumber = card, cardTrack = "T" + card, userData = new { name, phone },
-                userWallets = balances.Select((b, i) => new { id = Guid.NewGuid(), name = "Wallet " + (i + 1), balance = b }) });
-            Guests.Add(guest);
-            return guest;
-        }
+        public void AddGuest(string name, string phone, string card, params decimal[] balances) =>
+            Guests.Add(JObject.FromObject(new { cardNumber = card, cardTrack = "T" + card, userData = new { name, phone },
+                userWallets = balances.Select((b, i) => new { id = Guid.NewGuid(), name = "Wallet " + (i + 1), balance = b }) }));
 
         protected override (int, object) Handle(HttpListenerRequest request, JObject body)
         {

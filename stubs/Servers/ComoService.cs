@@ -9,7 +9,7 @@ namespace HostStub.Servers
 {
     public sealed class ComoService
     {
-        public List<JObject> Members { get; } = new List<JObject>();
+        private List<JObject> Members { get; } = new List<JObject>();
         private readonly Dictionary<string, JObject> orders = new Dictionary<string, JObject>();
 
         /// <summary>Registers the service with the current host under its name.</summary>

@@ -12,7 +12,7 @@ namespace HostStub.Servers
     public sealed class CustomLoyaltyService : JsonServer
     {
         public HashSet<string> WaiterPins { get; } = new HashSet<string>();
-        public Dictionary<string, JObject> Guests { get; } = new Dictionary<string, JObject>();
+        private Dictionary<string, JObject> Guests { get; } = new Dictionary<string, JObject>();
         /// <summary>The checked-in guest's code, by order.</summary>
         public Dictionary<Guid, string> CheckIns { get; } = new Dictionary<Guid, string>();
 

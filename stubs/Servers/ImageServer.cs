@@ -7,7 +7,7 @@ namespace HostStub.Servers
 {
     public partial class ImageServer : HttpStandIn
     {
-        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+        private Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
         /// <summary>Every request received, as "METHOD /path".</summary>
         public List<string> Requests { get; } = new List<string>();
 
