@@ -55,7 +55,7 @@ public class LifecycleTests
     }
 
     [Fact]
-    public void OpenOrdersEnterAllOrdersAndAChangedOneLeaves()
+    public void OpenOrdersEnterAllOrdersAChangedOpenOneStaysAndAClosedOneLeaves()
     {
         Host.Reset();
         Plugin.AllOrders.Clear();
@@ -66,8 +66,11 @@ public class LifecycleTests
         plugin.Subscription();
         Assert.Equal(new[] { open.Id }, Plugin.AllOrders.Select(o => o.OrderId));
 
-        Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)open);
+        Host.Operations.AddOrderGuest(open, "Ugo");
+        Assert.Equal(new[] { (open.Id, 1) }, Plugin.AllOrders.Select(o => (o.OrderId, o.Revision)));   // replaced, not dropped
         Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)closed);
+        open.Status = OrderStatus.Closed;
+        Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)open);
         Assert.Empty(Plugin.AllOrders);
 
         var created = Host.Operations.CreateOrder(Resto.Front.Api.Data.Orders.OrderType.Regular);

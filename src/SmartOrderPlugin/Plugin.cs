@@ -753,7 +753,7 @@ namespace SmartOrderPlugin
                             {
                                 AllOrders.RemoveAll(tc => tc.OrderId == ord.Entity.Id);
                             }
-                            else if ((ord.Entity.DeletedWithWriteoff == DeletionType.NotDeleted) &&
+                            if ((ord.Entity.DeletedWithWriteoff == DeletionType.NotDeleted) &&
                                      (ord.Entity.PrechequeInfo.PrechequePrintDate == null) &&
                                      (ord.Entity.Status != OrderStatus.Closed) &&
                                      (ord.Entity.Status != OrderStatus.Deleted))
@@ -780,7 +780,7 @@ namespace SmartOrderPlugin
                             {
                                 AllOrders.RemoveAll(tc => tc.OrderId == ord.Entity.Id);
                             }
-                            else if ((ord.Entity.DeletedWithWriteoff == DeletionType.NotDeleted) &&
+                            if ((ord.Entity.DeletedWithWriteoff == DeletionType.NotDeleted) &&
                                      (ord.Entity.PrechequeInfo.PrechequePrintDate == null) &&
                                      (ord.Entity.Status != OrderStatus.Closed) &&
                                      (ord.Entity.Status != OrderStatus.Deleted))
