@@ -61,12 +61,13 @@ public class HallTests
         Plugin.AllOrders.Add(new SmartOrderPlugin.Order(order));
         var at = new DateTime(2024, 5, 1, 20, 0, 0);
         Plugin.Banquets.AddRange(new[] { new H.Reserve { Contacts = new H.ReserveContacts { Name = "Rossi" }, PreorderTime = at, Duration = TimeSpan.FromHours(2), Tables = { t1 } }, new H.Reserve() });
+        order.Reserve = Plugin.Banquets[0];   // the banquet's order
 
         var data = Read<WaiterData>(Tcp.Ask("GetSections", new RequestJSON { Text = "1111" }));
         Assert.Equal((anna.Id, "Anna", "Hall"), (data.Id, data.Name, data.Sections.Single().Name));
         Assert.Equal(new[] { ("T1", TableStatus.Order_Cooking, 7), ("T2", TableStatus.Empty, 0) }, data.Tables.Select(t => (t.Name, t.Type, t.Ordnumb)));
         Assert.Equal(new[] { 1, 2, 2, 2 }, data.Tables[0].Courses);   // one course cooking
-        Assert.Equal((2, 25m, 30m), (data.Tables[0].Guests, data.Tables[0].Sum, data.Tables[0].FullSum));
+        Assert.Equal((2, 25m, 30m, true, at), (data.Tables[0].Guests, data.Tables[0].Sum, data.Tables[0].FullSum, data.Tables[0].IsBanquet, data.Tables[0].BanquetTime));
         Assert.Equal(new[] { "Rossi", null }, data.Reserves.Select(r => r.Note));
         Assert.Equal((at, TimeSpan.FromHours(2), t1.Id), (data.Reserves[0].ReservedAt, data.Reserves[0].HoldDuration, data.Reserves[0].ItemIds.Single()));
         Assert.Equal(136, Tcp.Ask("GetSections", new RequestJSON { Text = "9999" }).ErrorCode);

@@ -6,7 +6,10 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using HostStub;
+using OrderFilters;
+using OrderSyncCore;
 using Resto.Front.Api.Data.Orders;
+using OrderType = Resto.Front.Api.Data.Orders.OrderType;
 using SmartOrderPlugin;
 using Xunit;
 
@@ -139,20 +142,29 @@ public class LifecycleTests
     }
 
     [Fact]
-    public void ExpiredOrReleasedLocksAreDroppedAndTheClientsTold()
+    public void DeviceOpeningAnOrderLocksItUntilItUnlocksOrTheLockExpires()
     {
         Host.Reset();
+        Plugin.LockedOrders.Clear();
         var plugin = new Plugin();
-        Guid kept = Guid.NewGuid(), expired = Guid.NewGuid();
-        Plugin.LockedOrders.Add(new LockedOrder { OrderId = kept, UnlockDateTime = DateTime.Now.AddMinutes(5) });
-        Plugin.LockedOrders.Add(new LockedOrder { OrderId = expired, UnlockDateTime = DateTime.Now.AddMinutes(-1) });
-        plugin.LockingOrdersTimerElapsed(null, null);
-        Assert.Equal(new[] { kept }, Plugin.LockedOrders.Select(o => o.OrderId));
-        Assert.Equal(new KeyValuePair<string, string>(Plugin.SmartOrderLocking, "[\"" + kept + "\"]"), Host.Notifications.Sent.Last());
+        IOrder kept = Host.Operations.CreateOrder(OrderType.Regular), expired = Host.Operations.CreateOrder(OrderType.Regular);
+        var device = new OrderFilters2.DeviceLicence { id = Guid.NewGuid() };
+        string Open(IOrder o)   // GetOrder behind the licence check
+        {
+            new OrderFilters2().GetOrder10(new ClientRequest { request = OrderDataExchange.JsonSerializeObject(new RequestJSON { OrderId = o.Id }) }, device);
+            return Host.Notifications.Sent.Last().Value;
+        }
+        var interval = Transaction.interval;
+        Transaction.interval = -1000;
+        Open(expired);
+        Transaction.interval = interval;
+        Open(kept);
+        Assert.Equal($"[\"{expired.Id}\",\"{kept.Id}\"]", Open(kept));   // renewed, not doubled
+        Assert.Equal(device.id, Plugin.LockedOrders.Last().License);
 
-        Plugin.UnlockOrder(expired);
-        Assert.Single(Host.Notifications.Sent);
-        Plugin.UnlockOrder(kept);
+        plugin.LockingOrdersTimerElapsed(null, null);
+        Assert.Equal(new KeyValuePair<string, string>(Plugin.SmartOrderLocking, $"[\"{kept.Id}\"]"), Host.Notifications.Sent.Last());
+        Assert.Equal(0, Tcp.Ask("UnlockOrder", new RequestJSON { OrderId = kept.Id }).ErrorCode);
         Assert.Empty(Plugin.LockedOrders);
         Assert.Equal("[]", Host.LegacyNotifications.Sent.Last().Value);
         plugin.Dispose();

@@ -62,7 +62,7 @@ namespace OrderFilters
             {
                 Guid = table.Id, Name = table.Name, Type = MapTableStatus(v.Status), Orderid = o.Id, Ordnumb = o.Number,
                 Courses = v.Courses.Select(c => GetQuantity(v, c)).ToList(), Guests = h.Guests.Count,
-                Opened = o.OpenTime, Sum = h.Sum - h.DiscountSum, FullSum = h.Sum, Waiter = o.WaiterName, IsBanquet = o.IsBanquetOrder, BanquetTime = o.BanquetTime
+                Opened = o.OpenTime, Sum = h.Sum - h.DiscountSum, FullSum = h.Sum, Waiter = o.WaiterName, IsBanquet = Toolz.OrderIsBanquet(h), BanquetTime = h.Reserve?.PreorderTime
             };
         }
 

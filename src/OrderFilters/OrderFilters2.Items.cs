@@ -17,10 +17,14 @@ namespace OrderFilters
         /// <summary>
         /// The order a waiter sees: each guest with its lines (a combo's items and a compound's halves after them, modifiers and
         /// comment after their line), sums and the stop list; num is the order's state (GetQuantity). devLic is the licence
-        /// check's result that ProcessResponse hands over once the check has passed.
+        /// check's result that ProcessResponse hands over once the check has passed: the device takes (or renews) the order's lock.
         /// </summary>
         internal ClientResponse GetOrder10(ClientRequest rqst, DeviceLicence devLic) => OnOrder(rqst, (r, o) =>
         {
+            var held = Plugin.LockedOrders.FirstOrDefault(l => l.OrderId == o.Id);
+            if (held == null) Plugin.LockedOrders.Add(held = new LockedOrder { OrderId = o.Id });
+            (held.License, held.TimeOut) = (devLic.id, DateTime.Now.AddMilliseconds(Transaction.interval));
+            Plugin.OrdCloToAll();
             var lines = new List<OrderElement>();
             void Add(IOrderRootItem i, Guid parent, CompoundLevel half)
             {

@@ -28,6 +28,7 @@ namespace OrderFilters
 
         internal class DeviceLicence
         {
+            public System.Guid id;
             public byte[] bytes;
         }
     }
