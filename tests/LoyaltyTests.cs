@@ -3,6 +3,8 @@ using System.Linq;
 using System.Net;
 using HostStub;
 using HostStub.Servers;
+using OrderFilters;
+using OrderSyncCore;
 using Newtonsoft.Json.Linq;
 using SmartOrderPlugin;
 using Xunit;
@@ -97,6 +99,29 @@ public class LoyaltyTests
         Assert.Equal(("Bob", "C2", 5m), (bob.Name, bob.CardNumber, bob.Wallets.Single().balance));
         Assert.Equal(2, Tcp.Ask("GuestCardData", new RequestJSON { OrderId = Guid.NewGuid(), Text = "+1" }).Json<Customer>().Wallets.Count);
         Assert.Equal(51, Tcp.Ask("GuestCardData", new RequestJSON { OrderId = Guid.NewGuid(), Text = "+9" }).ErrorCode);
+    }
+
+    [Fact]
+    public void OrderViewCarriesTheCardResultsOfAnAuthorizedGuestAndOncePaidTheReplyKeptAtPayOrder()
+    {
+        using var cards = Cards();
+        var cash = new PaymentType { Name = "Cash" };
+        Host.Data.PaymentTypes.Add(cash);
+        HostStub.Order a = new() { Sum = 12, Items = { new OrderProductItem { Product = new Product(), Name = "Soup", Amount = 1, RealSum = 12 } } }, b = new() { Sum = 5 };
+        Host.Data.Orders.AddRange(new[] { a, b });
+        iikoCard.UpdateResponse Card(HostStub.Order o) => OrderFilters2.ReadJson<OrderPackage>(new OrderFilters2().GetOrder10(   // behind the licence check
+            new ClientRequest { request = OrderDataExchange.JsonSerializeObject(new RequestJSON { OrderId = o.Id }) }, new OrderFilters2.DeviceLicence()).json).iikoCard;
+
+        Tcp.Ask("GuestCardData", new RequestJSON { OrderId = a.Id, Text = "+1" });
+        Assert.Equal(2, Card(a).loyaltyResults.Length);   // unpaid: the card service calculates the items
+        Assert.Null(cards.Orders["C1"]["orderSum"]);
+        Assert.Equal(0, Tcp.Ask("PayOrder", new RequestJSON { OrderId = a.Id, TypeId = cash.Id }).ErrorCode);
+        Assert.Equal(12, (int)cards.Orders["C1"]["orderSum"]);   // updated before it was paid
+        cards.Orders.Clear();
+        Assert.Equal(2, Card(a).loyaltyResults.Length);
+        Assert.Empty(cards.Orders);   // paid: the reply kept, no call
+        Assert.Null(Card(b));   // no card
+        Assert.Empty(cards.Orders);
     }
 
     [Fact]

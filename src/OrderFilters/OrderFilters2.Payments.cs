@@ -23,6 +23,7 @@ namespace OrderFilters
         internal ClientResponse PayOrder32(ClientRequest rqst) => OnOrder(rqst, (request, order) =>
         {
             var ops = PluginContext.Operations;
+            if (TempData.Read(order.Id.ToString()) != null) iikoCard.UpdateOrder(order);   // the reply GetOrder shows once paid
             var rest = order.Sum - order.DiscountSum - order.Payments.Where(p => !p.IsDonation).Sum(p => p.Sum);
             if (rest > 0)
             {
