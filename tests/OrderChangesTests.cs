@@ -34,6 +34,14 @@ public class OrderChangesTests
         return (command, request);
     }
 
+    // A product of the host, added to the order by the device.
+    static (string, object) Add(Order order, string name, decimal price = 0)
+    {
+        var product = new HostStub.Product { Name = name, DefaultPrice = price };
+        Host.Data.Products.Add(product);
+        return On("AddOrderItemProduct", order, new() { ProductId = product.Id });
+    }
+
     static int Sent(string type) { lock (Host.Notifications.Sent) return Host.Notifications.Sent.Count(m => m.Key == type); }
 
     [Fact]
@@ -41,9 +49,8 @@ public class OrderChangesTests
     {
         Host.Reset();
         var order = NewOrder();
-        order.Sum = 200;
         var other = NewOrder();
-        Item(other, "Tea");
+        Item(other, "Tea").Price = 50;
         other.Sum = 50;
         var manual = new DiscountType { Name = "Manual" };
         var tenth = new DiscountType { Name = "Tenth", Fixed = true, Percent = 10 };
@@ -56,7 +63,8 @@ public class OrderChangesTests
         Host.Data.Users.Add(waiter);
         Host.Data.PriceCategories.Add(category);
         Host.Data.RemovalTypes.Add(removal);
-        Plugin.OrderTypes = new List<IOrderType> { type };
+        Host.Data.OrderTypes.Add(type);
+        Plugin.OrderTypes = new List<IOrderType>();   // as a start leaves it, before any GetOrderTypes
         Plugin.LockedOrders.Add(new LockedOrder { OrderId = order.Id, TimeOut = DateTime.Now.AddMinutes(5) });
         Host.Operations.AddOrderDiscount(order, manual, 5);
         var answers = Tcp.Send(On("EditDiscount", other, new() { id = manual.Id, IsEnabled = true, Price = 15 }), On("EditDiscount", order, new() { id = manual.Id }),
@@ -67,7 +75,7 @@ public class OrderChangesTests
 
         Assert.Equal(new int[10], answers.Select(a => a.ErrorCode));
         Assert.Equal(tenth, Assert.Single(order.OrderDiscounts).Key);
-        Assert.Equal((15m, 20m), (other.DiscountSum, order.DiscountSum));   // a fixed type takes its percent, not the sum sent
+        Assert.Equal((15m, 5m), (other.DiscountSum, order.DiscountSum));   // a fixed type takes its percent (of the Tea's 50), not the sum sent
         Assert.Equal(new object[] { type, category, waiter }, new object[] { order.OrderTypeInfo, order.OrderPriceCategory, order.OrderWaiter });
         Assert.Equal(new Guid?[] { tables[1].Id, tables[1].Id, tables[0].Id }, order.Session.Tables.Select(t => (Guid?)t.Id).Prepend(order.TableId));
         Assert.Equal(("Tea", true), (Assert.Single(order.Items).Product.Name, other.Deleted));
@@ -118,7 +126,7 @@ public class OrderChangesTests
             {
                 Transaction.interval = 100;
                 Assert.Equal(0, new OrderFilters2().ProlongTransaction06(prolong).ErrorCode);   // the order is held
-                Item(order, "Soup");
+                Tcp.Send(Add(order, "Soup"));
                 Thread.Sleep(1000);                  // its timer fires and waits for the lock
                 Transaction.interval = 60000;
                 new OrderFilters2().ProlongTransaction06(prolong);
@@ -142,13 +150,12 @@ public class OrderChangesTests
         Transaction.interval = 300;
         try
         {
-            var (atTable, qr) = (NewOrder(Guid.NewGuid()), NewOrder());
-            Item(atTable, "Soup");                           // not saved yet
-            Tcp.Send(On("ProlongTransaction", atTable), On("ProlongTransaction", qr));
-            LifecycleTests.WaitFor(() => Sent("GeneralMessage") == 2 && OrderFilters2.order_transac1 == null && OrderFilters2.order_transac2 == null);
+            var (atTable, qr, qr2) = (NewOrder(Guid.NewGuid()), NewOrder(), NewOrder());
+            Tcp.Send(On("ProlongTransaction", atTable), Add(atTable, "Soup"), On("ProlongTransaction", qr), On("ProlongTransaction", qr2));   // the Soup is not saved
+            LifecycleTests.WaitFor(() => Sent("GeneralMessage") == 3 && new[] { OrderFilters2.order_transac1, OrderFilters2.order_transac2, OrderFilters2.order_transac3 }.All(o => o == null));
             Assert.Equal((0, OrderStatus.Bill), (atTable.Items.Count, atTable.Status));
-            Assert.Equal((true, "QR"), (qr.Deleted, qr.DeletionReason));
-            Assert.Equal(2, Host.LegacyNotifications.Sent.Count(m => m.Key == "GeneralMessage"));
+            Assert.All(new[] { qr, qr2 }, o => Assert.Equal((true, "QR"), (o.Deleted, o.DeletionReason)));   // each QR order its own
+            Assert.Equal(3, Host.LegacyNotifications.Sent.Count(m => m.Key == "GeneralMessage"));
             Assert.Empty(Plugin.TimedTransactions);
         }
         finally { Transaction.interval = interval; }
@@ -159,15 +166,31 @@ public class OrderChangesTests
     {
         Host.Reset();
         var order = NewOrder();
-        (order.Sum, order.DiscountSum) = (12.5m, 2.5m);
-        Item(order, "Soup").Amount = 2;
+        var soup = Item(order, "Soup");
+        (soup.Amount, soup.Price) = (2, 6.25m);
+        var tea = Item(order, "Tea");
         var billiards = (OrderServiceItem)Item(order, "Billiards", new OrderServiceItem());
-        var summary = Tcp.Send(On("CustomScript", order)).Single();
+        Host.Operations.AddOrderDiscount(order, new DiscountType(), 2.5m);
+        var summary = Tcp.Send(On("MultiDeleteOrderItemProduct", order, new() { id = tea.Id }), On("CustomScript", order))[1];   // a removed Tea is not listed
         Assert.Equal((order.Number, 10m, "Soup x2\nBilliards x1"), (summary.num, summary.sum, summary.Text));
 
         Tcp.Send(On("StartStopService", order, new() { id = billiards.Id, IsEnabled = true }));
         Assert.Equal((true, false), (billiards.ServiceStart != null, billiards.ServiceStop != null));
         Tcp.Send(On("StartStopService", order, new() { id = billiards.Id }));
         Assert.True(billiards.ServiceStop >= billiards.ServiceStart);
+    }
+
+    [Fact]
+    public void PercentDiscountFollowsTheOrdersSumAndAGivenSumStays()
+    {
+        Host.Reset();
+        var order = NewOrder();
+        var (tenth, manual) = (new DiscountType { Name = "Tenth", Fixed = true, Percent = 10 }, new DiscountType { Name = "Manual" });
+        Host.Data.DiscountTypes.AddRange(new[] { tenth, manual });
+        Tcp.Send(Add(order, "Tea", 22), On("EditDiscount", order, new() { id = tenth.Id, IsEnabled = true }),
+            On("EditDiscount", order, new() { id = manual.Id, IsEnabled = true, Price = 3 }), Add(order, "Coffee", 25));
+        var view = OrderFilters2.ReadJson<OrderPackage>(new OrderFilters2().GetOrder10(new ClientRequest
+        { request = OrderDataExchange.JsonSerializeObject(new RequestJSON { OrderId = order.Id }) }, new OrderFilters2.DeviceLicence()).json).Order;
+        Assert.Equal((4.7m, 3m, 39.3m), (view.Discounts[0].DiscountSum, view.Discounts[1].DiscountSum, view.ResultSum));   // 10 % of 47, and 3
     }
 }

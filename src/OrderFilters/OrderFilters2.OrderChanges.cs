@@ -61,8 +61,6 @@ namespace OrderFilters
 
         private static void OpenTransaction(int n, IOrder order)
         {
-            if (order.TableId == null)
-                Transaction.order75 = order.Id.ToString();
             var timer = new Timer(Transaction.interval) { AutoReset = false };
             timer.Elapsed += (s, e) =>
             {
@@ -70,6 +68,7 @@ namespace OrderFilters
                 {
                     if (TransactionSlot(n).timer != timer)
                         return;
+                    Transaction.order75 = order.Id.ToString();   // the order TransactionTimerTimer deletes when it has no table
                     TransactionTimerTimer(n, e);
                     SetTransactionSlot(n, null, null);
                     Plugin.TimedTransactions.RemoveAll(t => t.id == order.Id);
@@ -129,7 +128,7 @@ namespace OrderFilters
             Done(() => Operations.SendOrderItemsToKitchen(order, Items(order, request, true))));
 
         internal ClientResponse SetOrderTypes39(ClientRequest rqst) => OnOrder(rqst, (request, order) =>
-            Done(() => Operations.SetOrderType(order, Plugin.OrderTypes.First(t => t.Id == request.TypeId))));
+            Done(() => Operations.SetOrderType(order, Operations.GetOrderTypes().First(t => t.Id == request.TypeId))));
 
         /// <summary>
         /// Moves the order to the tables gds, the first being its main table.
@@ -160,13 +159,13 @@ namespace OrderFilters
         });
 
         /// <summary>
-        /// The order's number, its sum after discounts and one line per item, for the client's custom script.
+        /// The order's number, its sum after discounts and one line per item not removed, for the client's custom script.
         /// </summary>
         internal ClientResponse GetOrderSummary(ClientRequest rqst) => OnOrder(rqst, (request, order) => new ClientResponse
         {
             num = order.Number,
             sum = order.Sum - order.DiscountSum,
-            Text = string.Join("\n", order.Items.Select(ItemLine))
+            Text = string.Join("\n", order.Items.Where(i => !i.Deleted).Select(ItemLine))
         });
 
         /// <summary>

@@ -147,7 +147,7 @@ namespace HostStub
                 order = new Order { Type = type, Number = NextOrderNumber(), Developer = GetDefaultOperator() };
                 data.Orders.Add(order);
             }
-            Commit(order, "CreateOrder");
+            Commit(order, "CreateOrder", true);
             return order;
         }
 
@@ -161,7 +161,7 @@ namespace HostStub
                 var i = data.Orders.FindIndex(x => x.Id == o.Id);
                 if (i < 0) data.Orders.Add(o); else data.Orders[i] = o;
             }
-            Commit(o, "SaveOrder");
+            Commit(o, "SaveOrder", true);
         }
 
         /// <summary>Puts back the order as it was last created or saved.</summary>
@@ -211,13 +211,13 @@ namespace HostStub
             else Notices.Raise(Notices.OrderChangedSubject, order);
         }
 
-        /// <summary>Logs the command on the order, keeps a copy for CancelOrderChanges and notifies.</summary>
-        private void Commit(Order order, string command)
+        /// <summary>Logs the command on the order, keeps a copy for CancelOrderChanges when it creates or saves the order (saved), and notifies.</summary>
+        private void Commit(Order order, string command, bool saved = false)
         {
             lock (data)
             {
                 order.CommandLog.Add(new OrderCommand { Name = command });
-                data.Saved[order.Id] = order.Copy();
+                if (saved) data.Saved[order.Id] = order.Copy();
             }
             Changed(order);
         }

@@ -11,8 +11,10 @@ namespace HostStub
 {
     public partial class Order
     {
-        /// <summary>Replaced, never changed in place, so the copies CancelOrderChanges keeps stay as they were.</summary>
-        public IReadOnlyDictionary<IDiscountType, decimal> OrderDiscounts { get; set; } = new Dictionary<IDiscountType, decimal>();
+        /// <summary>Each discount with the sum it was added with, null for its percent of the order's sum.
+        /// Replaced, never changed in place, so the copies CancelOrderChanges keeps stay as they were.</summary>
+        public IReadOnlyDictionary<IDiscountType, decimal?> AddedDiscounts { get; set; } = new Dictionary<IDiscountType, decimal?>();
+        public IReadOnlyDictionary<IDiscountType, decimal> OrderDiscounts => AddedDiscounts.ToDictionary(d => d.Key, d => d.Value ?? Math.Round(Sum * d.Key.Percent / 100, 2));
         public IOrderType OrderTypeInfo { get; set; }
         public IPriceCategory OrderPriceCategory { get; set; }
         public IUser OrderWaiter { get; set; }
@@ -26,16 +28,16 @@ namespace HostStub
 
     public sealed partial class Operations
     {
-        private void EditOrderDiscounts(IOrder order, Func<Dictionary<IDiscountType, decimal>, Dictionary<IDiscountType, decimal>> change)
+        private void EditOrderDiscounts(IOrder order, Func<Dictionary<IDiscountType, decimal?>, Dictionary<IDiscountType, decimal?>> change)
         {
             var o = Editable(order);
-            o.OrderDiscounts = change(o.OrderDiscounts.ToDictionary(d => d.Key, d => d.Value));
+            o.AddedDiscounts = change(o.AddedDiscounts.ToDictionary(d => d.Key, d => d.Value));
             o.DiscountSum = o.OrderDiscounts.Values.Sum();
             Commit(o, "EditDiscount");
         }
 
         public void AddOrderDiscount(IOrder order, IDiscountType type, decimal? flexibleSum) =>
-            EditOrderDiscounts(order, d => { d[type] = flexibleSum ?? Math.Round(order.Sum * type.Percent / 100, 2); return d; });
+            EditOrderDiscounts(order, d => { d[type] = flexibleSum; return d; });
 
         public void DeleteOrderDiscount(IOrder order, IDiscountType type) => EditOrderDiscounts(order, d => { d.Remove(type); return d; });
 

@@ -197,10 +197,11 @@ namespace HostStub
             Save(o, command);
         }
 
-        /// <summary>The order's sum follows its lines; then the change is committed and notified.</summary>
+        /// <summary>The order's sum, and with it its percent discounts, follow its lines; then the change is committed and notified.</summary>
         private void Save(Order o, string command)
         {
             o.Sum = o.Items.OfType<OrderItem>().Sum(i => i.Sum);
+            o.DiscountSum = o.OrderDiscounts.Values.Sum();
             Commit(o, command);
         }
     }
