@@ -65,6 +65,7 @@ public class OrderChangesTests
         Host.Data.RemovalTypes.Add(removal);
         Host.Data.OrderTypes.Add(type);
         Plugin.OrderTypes = new List<IOrderType>();   // as a start leaves it, before any GetOrderTypes
+        Plugin.LockedOrders.Clear();
         Plugin.LockedOrders.Add(new LockedOrder { OrderId = order.Id, TimeOut = DateTime.Now.AddMinutes(5) });
         Host.Operations.AddOrderDiscount(order, manual, 5);
         var answers = Tcp.Send(On("EditDiscount", other, new() { id = manual.Id, IsEnabled = true, Price = 15 }), On("EditDiscount", order, new() { id = manual.Id }),
