@@ -56,11 +56,18 @@ data.Reserves.Add(new Reserve { Status = ReserveStatus.New, PreorderTime = DateT
 using var cardService = new HostStub.Servers.CardService();
 using var loyaltyService = new HostStub.Servers.CustomLoyaltyService();
 new HostStub.Servers.ComoService();
+// The orders database (self.MyBaseUrl), the host's image addresses and the update service (AutoUpdate is on; it offers no newer build).
+using var ordersDb = new HostStub.Servers.OrdersDatabase();
+using var images = new HostStub.Servers.ImageServer();
+using var updates = new HostStub.Servers.Updates();
+(SmartOrderPlugin.self.MyBaseUrl, SmartOrderPlugin.Common.UpdateServiceUri) = (ordersDb.Address, updates.Address);
+var png = Encoding.Latin1.GetBytes("\u0089PNG\r\n\u001a\n\0\0\0\rIHDR\0\0\0\u0009\0\0\0\u0010");   // a 9x16 PNG's header
+coffee.Images.Add(new Image { Bytes = png, Url = images.Put("/coffee.png", png) });
 
 // The plug-in's config files, as its setup would leave them (CopertoConfig.xml is read as lines and as XML).
 Directory.CreateDirectory(Plugin.PluginConfigsPath);
 if (!File.Exists(Plugin.ConfigPath))
-    File.WriteAllLines(Plugin.ConfigPath, new[] { "True", "False", "True", "866", "0", "60", "120", "0" });
+    File.WriteAllLines(Plugin.ConfigPath, new[] { "True", "False", "True", "866", "0", "60", "1", "1" });
 
 var plugin = new Plugin();
 Thread.Sleep(1500); // the host starts the plug-in through StartTimer, whose STA thread cannot start here
@@ -96,6 +103,8 @@ using (var device = new TcpClient("127.0.0.1", Plugin.PluginPort))
 }
 
 Console.WriteLine("Popups: " + string.Join("; ", vm.Popups.Select(p => p.Key + ": " + p.Value)));
+lock (ordersDb) Console.WriteLine("Orders database received: " + string.Join(", ", ordersDb.Orders.Select(o => "#" + SmartOrderPlugin.DeliveryOrder.FromJSON(o).Number)));
+Console.WriteLine("Product images stored by Threads' timer: " + Plugin.ProdImageList.Count + "; update service asked " + updates.Calls.Count + " time(s)");
 Console.WriteLine("Open orders held: " + string.Join(", ", Plugin.AllOrders.Select(o => "#" + o.Number)));
 Console.WriteLine("Sections: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName)));
 Console.WriteLine("Waiters by section: " + string.Join(", ", Plugin.Sections.Select(s => s.SectionName + ": " + string.Join("/", s.Waiters.Select(w => w.Name)))));

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using CopertoConfigStorage;
 using HostStub;
 using HostStub.Servers;
@@ -11,6 +12,17 @@ using SmartOrder.Plugin.Base.Util;
 using SmartOrderPlugin;
 using SmartPlugin.Utils;
 using Xunit;
+
+// No test reaches an outside address: the orders database and the update service are stand-ins on 127.0.0.1 unless a test starts its own.
+static class StandIns
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Start()
+    {
+        TestFolders.UseTemporaryAppData();   // first: the plug-in reads its folders once
+        (self.MyBaseUrl, Common.UpdateServiceUri) = (new OrdersDatabase().Address, new Updates().Address);
+    }
+}
 
 // Cover-charge config, INI files, the menu window's usage counters and the update check.
 public class ConfigTests
@@ -138,5 +150,21 @@ public class ConfigTests
             Assert.Equal(Host.Data.Restaurant.Id.ToString(), (string)updates.Calls.Last().Elements().First());
             File.Delete(Plugin.new_plugin);
         }
+    }
+
+    [Fact]
+    public async Task TheStartAsksForAnUpdateOnlyWithAutoUpdateOn()
+    {
+        Host.Reset();
+        using var updates = new Updates { Build = new byte[] { 4, 5 }, Version = 1 };
+        Common.UpdateServiceUri = updates.Address;
+        try
+        {
+            (await ThreadsTests.StartPlugin("0")).Dispose();
+            (await ThreadsTests.StartPlugin("1")).Dispose();
+            LifecycleTests.WaitFor(() => File.Exists(Plugin.new_plugin) && File.ReadAllBytes(Plugin.new_plugin).SequenceEqual(new byte[] { 4, 5 }));
+            Assert.Single(updates.Calls);
+        }
+        finally { File.Delete(Plugin.new_plugin); }
     }
 }

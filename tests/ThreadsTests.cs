@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using HostStub.Servers;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Orders;
@@ -164,6 +165,58 @@ public class ThreadsTests
         Plugin.AllOrders.Add(new SmartOrderPlugin.Order());
         Threads.StopListThread();
         Assert.Equal(2, Plugin.StopList.Amounts.Count);
+    }
+
+    // The plug-in's own start (MainAsync): menu period a second, AutoUpdate as given.
+    internal static async Task<Plugin> StartPlugin(string autoUpdate = "0")
+    {
+        var plugin = new Plugin();
+        File.WriteAllLines(Plugin.ConfigPath, new[] { "False", "False", "False", "866", "0", "60", "1", autoUpdate });
+        await (Task)LifecycleTests.Call(plugin, "MainAsync");
+        File.Delete(Plugin.ConfigPath);
+        return plugin;
+    }
+
+    [Fact]
+    public async Task AfterTheStartTheTimersPassStoresProductImagesForDevicesAndFollowsTheStopList()
+    {
+        using var db = Start();
+        using var images = new ImageServer();
+        InternalConfig.ProductsList.Clear();
+        var (png, tea, stop) = (Png(9, 16), new H.Product { Name = "Tea" }, new H.StopList());
+        tea.Images.Add(new H.Image { Bytes = png, Url = images.Put("/tea", png) });
+        Host.Data.Products.Add(tea); Host.Data.StopLists.Add(stop);
+        NewOrder();   // with open orders every pass refreshes the stop list
+        var plugin = await StartPlugin();
+        try
+        {
+            var revision = Plugin.StopListRevision;
+            stop.Nomenclature.Add(tea);
+            LifecycleTests.WaitFor(() => Tcp.Ask("CheckRevision", new RequestJSON { Rank = 1 }).Json<Dictionary<string, int>>()["StopList"] > revision);
+            Assert.Equal(png, Tcp.SendRaw("<Requests><Request request='{\"pid\":\"" + tea.Id + "\"}'>GetProdImage</Request></Requests>")[..png.Length]);
+        }
+        finally { plugin.Dispose(); }
+    }
+
+    [Fact]
+    public async Task HostOrderChangesReachTheOrdersDatabaseAndTheHallKeepsOpenOrdersOnly()
+    {
+        using var db = Start();
+        var (order, delivery) = (NewOrder(), new H.DeliveryOrder { Number = 2 });
+        Host.Data.Orders.Add(delivery);
+        var plugin = await StartPlugin();
+        try
+        {
+            Host.Operations.AddOrderGuest(order, "Ugo");
+            Host.Operations.AddOrderGuest(delivery, "Vera");
+            LifecycleTests.WaitFor(() => { lock (db) return db.Orders.Count == 2 && Threads.OrdersStat == 1; });
+            Assert.True(db.Orders[0].Contains(order.Id.ToString()) && db.Orders[1].Contains(delivery.Id.ToString()));
+            order.Status = OrderStatus.Closed;
+            Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)order);
+            LifecycleTests.WaitFor(() => Threads.OrdersStat == 1);
+            Assert.Equal(new[] { delivery.Id }, Plugin.AllOrders.Select(o => o.Id));
+        }
+        finally { plugin.Dispose(); }
     }
 
     [Fact]

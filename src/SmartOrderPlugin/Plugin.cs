@@ -417,6 +417,8 @@ namespace SmartOrderPlugin
                     Log("Could not find configuration file. Please contact with support...");
                 }
                 #endregion Read Config file
+
+                if (AutoUpdate) Task.Run(() => Common.CheckForUpdate());   // off the start path: a slow update service holds nothing back
                 
                 DynamicQRcodeType = 0;
                 if (BillQRcode == "Dynamic") DynamicQRcodeType = 2;
@@ -484,6 +486,7 @@ namespace SmartOrderPlugin
                 TransactionTimer.Start();
                 BlockingTimer.Start();
                 LockingOrdersTimer.Start();
+                Threads.StartRefsTimer(MenuUpdatePeriod);
                 onIdle(() =>
                 {
                     ObservableTimer = Observable
@@ -746,6 +749,7 @@ namespace SmartOrderPlugin
                 _subscription = PluginContext.Notifications.OrderChanged.Subscribe(
                     ord =>
                     {
+                        lock (InternalConfig.LockOrders)
                         if (ord.Entity != null)
                         {
                             var revision = OrderRevisions.AddOrUpdate(ord.Entity.Id, 1, (id, r) => r + 1);
@@ -762,6 +766,7 @@ namespace SmartOrderPlugin
                                 newOrder.Revision = revision;
                                 AllOrders.Add(newOrder);
                             }
+                            Threads.EnqueueOrder(ord.Entity);
                         }
                         else
                         {
@@ -773,6 +778,7 @@ namespace SmartOrderPlugin
                 _subscription = PluginContext.Notifications.DeliveryOrderChanged.Subscribe(
                     ord =>
                     {
+                        lock (InternalConfig.LockOrders)
                         if (ord.Entity != null)
                         {
                             var revision = OrderRevisions.AddOrUpdate(ord.Entity.Id, 1, (id, r) => r + 1);
@@ -789,6 +795,7 @@ namespace SmartOrderPlugin
                                 newOrder.Revision = revision;
                                 AllOrders.Add(newOrder);
                             }
+                            Threads.EnqueueOrder(ord.Entity);
                         }
                         else
                         {
@@ -1013,6 +1020,8 @@ namespace SmartOrderPlugin
                 RefsTimer.AutoReset = false;
                 LockingOrdersTimer.AutoReset = false;
                 RefsTimer.Stop();
+                Threads.StopRefsTimer();
+                SpinWait.SpinUntil(() => Threads.OrdersStat == 1);   // the orders handed to Threads are sent
                 TransactionTimer.Stop();
                 BlockingTimer.Stop();
                 _subscriptions.Dispose();

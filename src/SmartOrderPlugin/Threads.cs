@@ -315,6 +315,36 @@ namespace SmartOrderPlugin
         {
 			RefsThread();
         }
+		/// <summary>
+		/// RefsTimer every period: RefsThread1, then StopListThread1 (errors logged); a stopped timer runs no further pass
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void StartRefsTimer(double period)
+		{
+			StopRefsTimer();
+			var timer = RefsTimer = new System.Timers.Timer(period) { AutoReset = false };
+			timer.Elapsed += (s, e) =>
+			{
+				lock (timer)
+				{
+					if (RefsTimer != timer) return;
+					try { RefsThread1(); StopListThread1(); }
+					catch (Exception x) { Logging.Error("Threads RefsTimer " + x); }
+					timer.Start();
+				}
+			};
+			timer.Start();
+		}
+		/// <summary>
+		/// Stops RefsTimer, waiting for a pass under way
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void StopRefsTimer()
+		{
+			var timer = RefsTimer;
+			RefsTimer = null;
+			if (timer != null) lock (timer) timer.Dispose();
+		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void RefsThread(IProduct prod = null)
 		{
@@ -700,8 +730,10 @@ namespace SmartOrderPlugin
 			}
 			ord7.Courses = GetCoursesStatus(order);
 			ord7.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
+			// OrdersList is Plugin.AllOrders: by its rule it holds open orders only.
 			lock(InternalConfig.LockOrders)
-			{ InternalConfig.OrdersList.RemoveAll(i => i.Id == orderId); InternalConfig.OrdersList.Add(ord7); }
+			{ InternalConfig.OrdersList.RemoveAll(i => i.Id == orderId); if (order.DeletedWithWriteoff == DeletionType.NotDeleted && order.PrechequeInfo.PrechequePrintDate == null
+				&& order.Status != OrderStatus.Closed && order.Status != OrderStatus.Deleted) InternalConfig.OrdersList.Add(ord7); }
 			ord = ord ?? ord7;
 
 			// Orders without ReadyPayTime, and preliminary orders, go through the checks below.
@@ -930,9 +962,9 @@ namespace SmartOrderPlugin
 				GetOrder(order.Id);
 				lock (LockUploadQueue)
 				{
-					// The order is removed from the queue only when OrdersList holds something.
-					// Otherwise the same order is tried again.
-					if (InternalConfig.OrdersList != null && InternalConfig.OrdersList.Count > 0)
+					// The order is removed from the queue once GetOrder has run: OrdersList is the hall's
+					// list of open orders (Plugin.AllOrders) and may rightly be empty.
+					if (InternalConfig.OrdersList != null)
 					{
 						Threads.OrdersQueue.Dequeue();
 					}
