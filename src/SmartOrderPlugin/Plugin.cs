@@ -1021,7 +1021,7 @@ namespace SmartOrderPlugin
                 LockingOrdersTimer.AutoReset = false;
                 RefsTimer.Stop();
                 Threads.StopRefsTimer();
-                SpinWait.SpinUntil(() => Threads.OrdersStat == 1);   // the orders handed to Threads are sent
+                SpinWait.SpinUntil(() => Threads.OrdersStat == 1, 10000);   // the orders handed to Threads are sent
                 TransactionTimer.Stop();
                 BlockingTimer.Stop();
                 _subscriptions.Dispose();
