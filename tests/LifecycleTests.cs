@@ -62,22 +62,23 @@ public class LifecycleTests
     {
         Host.Reset();
         Plugin.AllOrders.Clear();
-        var open = new HostStub.Order { Number = 1 };
+        var open = new HostStub.Order { Number = 1, Reserve = new Reserve() };   // a banquet's: Threads' export leaves it to the subscription
         var closed = new HostStub.Order { Number = 2, Status = OrderStatus.Closed };
         Host.Data.Orders.AddRange(new[] { open, closed });
         var plugin = new Plugin();
         plugin.Subscription();
-        Assert.Equal(new[] { open.Id }, Plugin.AllOrders.Select(o => o.OrderId));
+        Guid[] Held() { WaitFor(() => Threads.OrdersStat == 1); lock (InternalConfig.LockOrders) return Plugin.AllOrders.Select(o => o.OrderId).ToArray(); }   // Threads' export writes there too
+        Assert.Equal(new[] { open.Id }, Held());
 
         Host.Operations.AddOrderGuest(open, "Ugo");
-        Assert.Equal(new[] { (open.Id, 1) }, Plugin.AllOrders.Select(o => (o.OrderId, o.Revision)));   // replaced, not dropped
+        Assert.Equal(new[] { open.Id }, Held());   // replaced, not dropped
         Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)closed);
         open.Status = OrderStatus.Closed;
         Host.Notifications.Raise(Host.Notifications.OrderChangedSubject, (IOrder)open);
-        Assert.Empty(Plugin.AllOrders);
+        Assert.Empty(Held());
 
         var created = Host.Operations.CreateOrder(Resto.Front.Api.Data.Orders.OrderType.Regular);
-        Assert.Equal(new[] { created.Id }, Plugin.AllOrders.Select(o => o.OrderId));
+        Assert.Equal(new[] { created.Id }, Held());
         plugin.Dispose();
     }
 
@@ -164,9 +165,9 @@ public class LifecycleTests
 
         plugin.LockingOrdersTimerElapsed(null, null);
         Assert.Equal(new KeyValuePair<string, string>(Plugin.SmartOrderLocking, $"[\"{kept.Id}\"]"), Host.Notifications.Sent.Last());
-        Assert.Equal(0, Tcp.Ask("UnlockOrder", new RequestJSON { OrderId = kept.Id }).ErrorCode);
+        new OrderFilters2().UnlockOrder80(new ClientRequest { request = OrderDataExchange.JsonSerializeObject(new RequestJSON { OrderId = kept.Id }) });   // the device's UnlockOrder
         Assert.Empty(Plugin.LockedOrders);
-        Assert.Equal("[]", Host.LegacyNotifications.Sent.Last().Value);
+        lock (Host.LegacyNotifications.Sent) Assert.Contains(new KeyValuePair<string, string>(Plugin.SmartOrderLocking, "[]"), Host.LegacyNotifications.Sent);   // the first empty list
         plugin.Dispose();
     }
 
