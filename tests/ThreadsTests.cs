@@ -220,6 +220,26 @@ public class ThreadsTests
     }
 
     [Fact]
+    public async Task AComboADeviceAddsReachesTheOrdersDatabase()
+    {
+        using var db = Start();
+        var (order, tea) = (NewOrder(), new H.Product { Name = "Tea", DefaultPrice = 2 });
+        Host.Data.Products.Add(tea);
+        var guest = Host.Operations.AddOrderGuest(order, "Ugo");
+        var plugin = await StartPlugin();
+        try
+        {
+            Assert.Equal(0, Tcp.Ask("AddCombo", new SmartOrderPlugin.OrderCombo { OrderId = order.Id, Id = Guid.NewGuid(), Name = "Lunch", Price = 5, GuestId = guest.Id,
+                OrderRootItems = new List<RequestJSON> { new RequestJSON { ProductId = tea.Id } } }).ErrorCode);
+            LifecycleTests.WaitFor(() => { lock (db) return db.Orders.Count > 0 && Threads.OrdersStat == 1; });
+            lock (db) Assert.Contains(order.Id.ToString(), db.Orders.Last());
+            order.Status = OrderStatus.Closed;   // the item commands after it still answer
+            Assert.Equal(152, Tcp.Ask("AddOrderItemProduct", new RequestJSON { OrderId = order.Id, ProductId = tea.Id }).ErrorCode);
+        }
+        finally { plugin.Dispose(); }
+    }
+
+    [Fact]
     public void LoggingWritesThroughThePluginLog()
     {
         Host.Reset();

@@ -89,8 +89,9 @@ namespace HostStub
             return Added(order, compound, nameof(AddOrderCompoundItem));
         }
 
+        /// <summary>A combo comes from no menu product: its line's product has no id (Guid.Empty) and the combo's name.</summary>
         public IOrderCombo AddOrderComboItem(IOrder order, string name, decimal price, decimal amount, IOrderGuest guest) =>
-            Added(order, new OrderCombo { Name = name, Price = price, Amount = amount, Guest = guest }, nameof(AddOrderComboItem));
+            Added(order, new OrderCombo { Name = name, Product = new Product { Id = Guid.Empty, Name = name }, Price = price, Amount = amount, Guest = guest }, nameof(AddOrderComboItem));
 
         public void ChangeOrderItemModifiers(IOrder order, IOrderRootItem item, IEnumerable<(IProduct modifier, int amount)> modifiers) =>
             Edit(order, item, nameof(ChangeOrderItemModifiers), (o, i) => SetModifiers(i, i.ModifiersItems.Select(m => (m.Product, (int)m.Amount)).Concat(modifiers)));
