@@ -45,7 +45,7 @@ public class LifecycleTests
             Assert.Equal(90000, Plugin.MenuUpdatePeriod);
             Assert.False(Plugin.AutoUpdate);
             Assert.Equal((2, ""), (Plugin.DynamicQRcodeType, Plugin.BillQRcode));
-            Assert.Equal(new[] { "False", "True", "False", "866", "1", "30", "90", "0", "" }, File.ReadAllLines(Plugin.ConfigPath));
+            Assert.Equal(new[] { "False", "True", "False", "866", "0", "30", "90", "0", "" }, File.ReadAllLines(Plugin.ConfigPath));   // PayOnWaiter as read
             Assert.True(plugin.LockingOrdersTimer.Enabled && plugin.TransactionTimer.Enabled);
             Assert.True(Logged("SmartOrderPlugin Main Error: Could not load file or assembly 'PresentationFramework"));   // onIdle needs WPF
 
@@ -55,6 +55,22 @@ public class LifecycleTests
             Assert.Equal(("", 0), (Plugin.BillQRcode, Plugin.DynamicQRcodeType));
         }
         finally { plugin.Dispose(); File.Delete(Plugin.ConfigPath); File.Delete(Plugin.CopertoCfg); }
+    }
+
+    [Fact]
+    public async Task FirstStartWithoutConfigWritesTheDefaultMenuPeriodInSeconds()
+    {
+        Host.Reset();
+        // The host loads the plug-in afresh, so its settings hold their defaults.
+        var type = new System.Runtime.Loader.AssemblyLoadContext("fresh").LoadFromAssemblyPath(typeof(Plugin).Assembly.Location).GetType(typeof(Plugin).FullName);
+        var plugin = (IDisposable)Activator.CreateInstance(type);
+        File.Delete(Plugin.ConfigPath);
+        try
+        {
+            await (Task)type.GetMethod("MainAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+            Assert.Equal("120", File.ReadAllLines(Plugin.ConfigPath)[6]);   // two minutes, read back as 120000 ms
+        }
+        finally { plugin.Dispose(); File.Delete(Plugin.ConfigPath); }
     }
 
     [Fact]

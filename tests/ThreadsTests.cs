@@ -101,13 +101,25 @@ public class ThreadsTests
     public void AnOrderOver8MiBIsRecordedAndResentLight()
     {
         using var db = Start();
-        var o = NewOrder();
-        Plugin.AllOrders.Add(new SmartOrderPlugin.DeliveryOrder { Id = o.Id, OpenTime = DateTime.Now, Content = new string('x', 4200000), Items = new List<IOrderRootItem>() });
-        InternalConfig.DevStoped.Add(new DevIssues { Element = "other" });   // the size is checked only while an issue is recorded
+        var o = NewOrder();   // new to the list, and no issue recorded yet
+        var compound = new H.OrderCompoundItem { Product = new H.Product() };
+        compound.RootItems.Add(new H.OrderProductItem { Product = new H.Product { Name = new string('x', 4200000) } });
+        o.Items.Add(compound);
         Threads.GetOrder(o.Id);
         Assert.Contains(InternalConfig.DevStoped, d => d.Element == "GetOrder" + o.Id + "//NumberLarge");
         var sent = Assert.Single(db.Orders);
         Assert.True(sent.Contains(o.Id.ToString()) && sent.Length < 1000);
+    }
+
+    [Fact]
+    public void AnOrderWithSixCoursesIsSentWithItsFirstFour()
+    {
+        using var db = Start();
+        var o = NewOrder();
+        for (var course = 0; course < 6; course++)
+            o.Items.Add(new H.OrderProductItem { Product = new H.Product(), TrainingGroup = course, WorkflowStatus = (OrderItemStatus)(course % 4) });
+        Threads.GetOrder(o.Id);
+        Assert.Contains("\"Courses\":[0,1,2,3]", Assert.Single(db.Orders));
     }
 
     [Fact]

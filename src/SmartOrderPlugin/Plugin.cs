@@ -142,7 +142,7 @@ namespace SmartOrderPlugin
         
         public static CultureInfo culture = new CultureInfo("en-US");
         public static int OrdersUpdatePeriod = 60;
-        public static int MenuUpdatePeriod = 120;
+        public static int MenuUpdatePeriod = 120000;
 
         public static bool CommonMenu;
         public static string iikoCardAddress = "";
@@ -449,7 +449,7 @@ namespace SmartOrderPlugin
                     File.WriteAllLines(ConfigPath, new[]
                     {
                         DebugMode.ToString(), DisplayRelativeNumberOfModifiers.ToString(), GetBanquets.ToString(), 
-                        PrintCodePage, Convert.ToInt32(PayOnWaiter).ToString(), OrdersUpdatePeriod.ToString(), 
+                        PrintCodePage, Convert.ToInt32(!PayOnWaiter).ToString(), OrdersUpdatePeriod.ToString(), 
                         ((int)MenuUpdatePeriod/1000).ToString(),Convert.ToInt32(AutoUpdate).ToString(),BillQRcode
                     });
                 }
@@ -698,6 +698,9 @@ namespace SmartOrderPlugin
                         _refTime = DateTime.Now;
 
                         _subscription.Dispose();
+                        _subscription = PluginContext.Notifications.DeliverySettingsChanged.Subscribe(   // the one disposed above, anew
+                            ds => { GetExtDelivery(); GetDeliverySystem(ds); },
+                            e => { Log("OnDeliverySettingsChanged Error: " + e.Message + "\n" + e.StackTrace); });
 
                         if (Banquets == null)
                             Banquets = new List<IReserve>();
@@ -1019,6 +1022,8 @@ namespace SmartOrderPlugin
             {
                 RefsTimer.AutoReset = false;
                 LockingOrdersTimer.AutoReset = false;
+                LockingOrdersTimer.Stop();
+                ObservableTimer?.Dispose();
                 RefsTimer.Stop();
                 Threads.StopRefsTimer();
                 SpinWait.SpinUntil(() => Threads.OrdersStat == 1, 10000);   // the orders handed to Threads are sent

@@ -509,8 +509,8 @@ namespace SmartOrderPlugin
 			var guestList = order.Items.GroupBy(p => p.TrainingGroup);
 			if (list.Count < guestList.Count())
 			{
-				var indx = new int[list.Count - guestList.Count() + 1];
-				for (int i = 0; i < list.Count - guestList.Count() + 1; i++)
+				var indx = new int[guestList.Count()];
+				for (int i = 0; i < list.Count; i++)
 				{
 					indx[i] = list[i];
 				}
@@ -575,7 +575,7 @@ namespace SmartOrderPlugin
 			var list = new List<int> { 2, 2, 2, 2 };
 			var guestList = order.Items.GroupBy(p => p.TrainingGroup);
 			var coursesList = order.Items.GroupBy(p => p.TrainingGroup).Select(g => g.GroupBy(p => p.WorkflowStatus).Min(p => p.Key)).ToList();
-			for (int i = 0; i < coursesList.Count; i++)
+			for (int i = 0; i < Math.Min(coursesList.Count, list.Count); i++)
 			{
 				list[i] = (int)coursesList[i];
 			}
@@ -759,6 +759,7 @@ namespace SmartOrderPlugin
 				int l = 1;
 				int multi = 0;
 				int reMark = 0;
+				if (bytes.Length >= 8388608) { multi = -1; l = 0; }
 				for (int i = 0; i < InternalConfig.DevStoped.Count; i++)
 				{
 					// 8388608 bytes is 8 MiB. Larger orders are not sent normally.
@@ -847,6 +848,7 @@ namespace SmartOrderPlugin
 			}
 			else
 			{
+				lock (InternalConfig.LockOrders)
 				for (int k = 0; k < InternalConfig.OrdersList.Count; k++)
 				{
 					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == ord.Id)
@@ -934,15 +936,17 @@ namespace SmartOrderPlugin
 			Logging.Diag("EnqueueOrder " + order.Number + " " + Toolz.OrderIsBanquet(order) + " " + Toolz.OrderIsDelivery(order));
 			if (!Toolz.OrderIsBanquet(order))
 			{
-				// Only the enqueue is locked. The OrdersStat check after it is not.
+				// The enqueue and the OrdersStat check are locked together, so one uploader starts.
 				lock(LockUploadQueue)
-					Threads.OrdersQueue.Enqueue(order);
-				if (OrdersStat == 1)
 				{
-					// 10 marks the uploader as running, so later calls only add to the queue until
-					// it sets 1 again.
-					OrdersStat = 10;
-					new Thread(UploadQueue) { Name = nameof(UploadQueue) }.Start();
+					Threads.OrdersQueue.Enqueue(order);
+					if (OrdersStat == 1)
+					{
+						// 10 marks the uploader as running, so later calls only add to the queue until
+						// it sets 1 again.
+						OrdersStat = 10;
+						new Thread(UploadQueue) { Name = nameof(UploadQueue) }.Start();
+					}
 				}
 			}
 			else
@@ -1078,7 +1082,7 @@ namespace SmartOrderPlugin
 				}
 			} catch(Exception e)
 			{
-
+				Logging.Error("OnOrderSplitByCashRegisters " + e);
 			}
 		}
 		/// <summary>

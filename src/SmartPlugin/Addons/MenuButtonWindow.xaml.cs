@@ -65,7 +65,7 @@ namespace SmartPlugin.Addons
             // the URL short.
             if(QR.Length>260)
                 QR = QR.Replace("\",\"owner\":\"Агент\"","");
-            QR = Uri.EscapeUriString(QR);
+            QR = Uri.EscapeDataString(QR);
             string url = "https://storage.example/i/qr-design-main";
             // A billing URI containing "stage" selects the staging QR design.
             if (ClientSettings.BillingServiceUri != null && ClientSettings.BillingServiceUri.ToLowerInvariant().Contains("stage"))
@@ -82,6 +82,8 @@ namespace SmartPlugin.Addons
             CountTimer.Interval = 10000;
             CountTimer.Elapsed += CountTimer_Elapsed;
             CountTimer.Start();
+            // However the window closes, the timer goes with it.
+            Closed += (s, e) => CountTimer.Dispose();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
