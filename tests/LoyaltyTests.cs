@@ -70,7 +70,7 @@ public class LoyaltyTests
         Assert.Equal(2, cards.Tokens.Count);
         cards.Tokens.Clear();
         cards.Login = "other";
-        Assert.Throws<WebException>(() => iikoCard.UserWallets("C1"));
+        Assert.Throws<WebException>(() => iikoCard.UserWallets("C1"));   // the token request's own 401 is not retried
     }
 
     [Fact]

@@ -185,7 +185,7 @@ namespace SmartOrderPlugin
             if (needUpdate || !valid)
             {
                 var request = new iikoCard.AccessTokenRequest() { apiLogin = Plugin.iikoCardLogin };
-                string response = PostRequest(AccessTokenUrl, request);
+                string response = PostRequest(AccessTokenUrl, request, false);   // a refused token request is not retried with a new token
 
                 var SerializerAccessToken = new DataContractJsonSerializer(typeof(iikoCard.AccessToken), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
                 cachedAccessToken = (iikoCard.AccessToken)SerializerAccessToken.ReadObject(new

@@ -30,7 +30,7 @@ namespace HostStub.Servers
             var path = request.Url.AbsolutePath;
             if (path == "/access_token")
             {
-                if ((string)body["apiLogin"] != Login) return Fault(400, "Unknown apiLogin");
+                if ((string)body["apiLogin"] != Login) return Fault(401, "Unknown apiLogin");
                 var token = Guid.NewGuid().ToString("N");
                 Tokens[token] = DateTime.Now.AddHours(1);
                 return (200, new { token, validTill = Tokens[token] });
