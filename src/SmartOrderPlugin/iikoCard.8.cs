@@ -12,10 +12,15 @@ namespace SmartOrderPlugin
         [DataContract]
         public enum SearchScope
         {
+            [EnumMember]
             phone = 1,
+            [EnumMember]
             cardNumber = 2,
+            [EnumMember]
             cardTrack = 4,
+            [EnumMember]
             idfindface = 32,
+            [EnumMember]
             Internal = 8
         }
         /// <summary>
