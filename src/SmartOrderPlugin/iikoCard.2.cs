@@ -147,6 +147,7 @@ namespace SmartOrderPlugin
 				[DataContract]
 				public sealed class Delivery
 				{
+					[DataMember(EmitDefaultValue = false)]
 					public Guid id
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
@@ -161,6 +162,7 @@ namespace SmartOrderPlugin
 						}
 					}
 
+					[DataMember(EmitDefaultValue = false)]
 					public DateTime dateString
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
@@ -175,6 +177,7 @@ namespace SmartOrderPlugin
 						}
 					}
 
+					[DataMember(EmitDefaultValue = false)]
 					public UpdateRequest.Request.DeliveryType type
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,6 +192,7 @@ namespace SmartOrderPlugin
 						}
 					}
 
+					[DataMember(EmitDefaultValue = false)]
 					public UpdateRequest.Request.Address address
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
@@ -203,6 +207,7 @@ namespace SmartOrderPlugin
 						}
 					}
 
+					[DataMember(EmitDefaultValue = false)]
 					public string sourceKey
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,6 +222,7 @@ namespace SmartOrderPlugin
 						}
 					}
 
+					[DataMember(EmitDefaultValue = false)]
 					public string marketingSource
 					{
 						[MethodImpl(MethodImplOptions.NoInlining)]
