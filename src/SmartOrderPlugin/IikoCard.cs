@@ -243,7 +243,8 @@ namespace SmartOrderPlugin
                     System.IO.Stream s = e.Response.GetResponseStream();
                     using (s)
                     {
-                        var error = oSerializerError.ReadObject(s) as ErrorResponse;
+                        ErrorResponse error = null;
+                        try { error = oSerializerError.ReadObject(s) as ErrorResponse; } catch (SerializationException) { }
                         // firstTry limits recovery to one token refresh and one resend. A second
                         // 401–403 on the retry falls through to the rethrow instead of looping.
                         if (firstTry && error != null)
