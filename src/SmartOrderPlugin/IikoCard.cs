@@ -443,13 +443,15 @@ namespace SmartOrderPlugin
                     // Deposit entries are stored with type 0. Anything reading DepositPrograms
                     // must not expect to see 2 there.
                     appMCampCopy.giftofferdiscountratetype = 0;
-                    // BonusPrograms and DepositPrograms are static and only ever appended to here.
+                    // BonusPrograms and DepositPrograms are static and only filled here.
                     // They must be assigned before the first update response is processed, and
-                    // entries accumulate across calls.
+                    // a campaign of a wallet seen again replaces its earlier entry.
+                    DepositPrograms.RemoveAll(p => p.id == amc.id && p.walletId == amc.walletId);
                     DepositPrograms.Add(appMCampCopy);
                 }
                 else
                 {
+                    BonusPrograms.RemoveAll(p => p.id == amc.id && p.walletId == amc.walletId);
                     BonusPrograms.Add(appMCampCopy);
                 }
                 appMNew.Add(amc.DeepCopy());
