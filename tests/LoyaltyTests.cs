@@ -56,7 +56,7 @@ public class LoyaltyTests
         Assert.Single(iikoCard.GetPayments(b).loyaltyResults);   // no payments: Bob's order is updated, items only
         Assert.Null(cards.Orders["C2"]["orderSum"]);
         b.Payments.Add(new Payment { Sum = 5 });
-        Assert.Equal(2, iikoCard.GetPayments(b).loyaltyResults.Length);   // paid: the reply UpdateOrder kept
+        Assert.Null(iikoCard.GetPayments(b));   // paid: no reply was kept for Bob's order (not Ann's)
         Assert.Single(cards.Tokens);   // got after the first call's 401, then reused
     }
 

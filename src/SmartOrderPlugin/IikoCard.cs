@@ -356,7 +356,7 @@ namespace SmartOrderPlugin
             try
             {
                 updateResponse = ProcessUpdateResponse((iikoCard.UpdateResponse)SerializerUpdate.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(responseText))));
-                TempData.Write(UpdateResponseKey, responseText);
+                TempData.Write(UpdateResponseKey + order.Id, responseText);
             }
             catch (Exception ex)
             {
@@ -499,7 +499,7 @@ namespace SmartOrderPlugin
             {
                 try
                 {
-                    string jsonUpdateResponse = TempData.Read(UpdateResponseKey);
+                    string jsonUpdateResponse = TempData.Read(UpdateResponseKey + order.Id);
                     // A missing saved response gives null, while an unreadable one becomes a
                     // PluginException.
                     if (jsonUpdateResponse == null)
