@@ -185,7 +185,7 @@ namespace SmartOrderPlugin
             if (needUpdate || !valid)
             {
                 var request = new iikoCard.AccessTokenRequest() { apiLogin = Plugin.iikoCardLogin };
-                string response = PostRequest(AccessTokenUrl, request);
+                string response = PostRequest(AccessTokenUrl, request, false);   // a refused token request is not retried with a new token
 
                 var SerializerAccessToken = new DataContractJsonSerializer(typeof(iikoCard.AccessToken), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
                 cachedAccessToken = (iikoCard.AccessToken)SerializerAccessToken.ReadObject(new
@@ -243,7 +243,8 @@ namespace SmartOrderPlugin
                     System.IO.Stream s = e.Response.GetResponseStream();
                     using (s)
                     {
-                        var error = oSerializerError.ReadObject(s) as ErrorResponse;
+                        ErrorResponse error = null;
+                        try { error = oSerializerError.ReadObject(s) as ErrorResponse; } catch (SerializationException) { }
                         // firstTry limits recovery to one token refresh and one resend. A second
                         // 401–403 on the retry falls through to the rethrow instead of looping.
                         if (firstTry && error != null)
@@ -355,7 +356,7 @@ namespace SmartOrderPlugin
             try
             {
                 updateResponse = ProcessUpdateResponse((iikoCard.UpdateResponse)SerializerUpdate.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(responseText))));
-                TempData.Write(UpdateResponseKey, responseText);
+                TempData.Write(UpdateResponseKey + order.Id, responseText);
             }
             catch (Exception ex)
             {
@@ -442,13 +443,15 @@ namespace SmartOrderPlugin
                     // Deposit entries are stored with type 0. Anything reading DepositPrograms
                     // must not expect to see 2 there.
                     appMCampCopy.giftofferdiscountratetype = 0;
-                    // BonusPrograms and DepositPrograms are static and only ever appended to here.
+                    // BonusPrograms and DepositPrograms are static and only filled here.
                     // They must be assigned before the first update response is processed, and
-                    // entries accumulate across calls.
+                    // a campaign of a wallet seen again replaces its earlier entry.
+                    DepositPrograms.RemoveAll(p => p.id == amc.id && p.walletId == amc.walletId);
                     DepositPrograms.Add(appMCampCopy);
                 }
                 else
                 {
+                    BonusPrograms.RemoveAll(p => p.id == amc.id && p.walletId == amc.walletId);
                     BonusPrograms.Add(appMCampCopy);
                 }
                 appMNew.Add(amc.DeepCopy());
@@ -496,7 +499,7 @@ namespace SmartOrderPlugin
             {
                 try
                 {
-                    string jsonUpdateResponse = TempData.Read(UpdateResponseKey);
+                    string jsonUpdateResponse = TempData.Read(UpdateResponseKey + order.Id);
                     // A missing saved response gives null, while an unreadable one becomes a
                     // PluginException.
                     if (jsonUpdateResponse == null)
