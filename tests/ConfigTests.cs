@@ -70,6 +70,28 @@ public class ConfigTests
     }
 
     [Fact]
+    public void CopertoPairsWaitForTheirSectionAndShareIt()
+    {
+        Host.Reset();
+        var hall = new HostStub.Section { Name = "Hall" };   // not in the host yet
+        var (cover, kids) = (new HostStub.Product { Name = "Cover" }, new HostStub.Product { Name = "Kids" });
+        Host.Data.Products.AddRange(new[] { cover, kids });
+        Plugin.CopertoCfg = Path.Combine(Plugin.CopertoPath, Plugin.CopertoConfigName);
+        var plugin = new Plugin();
+        try
+        {
+            string Pair(HostStub.Product p) => "<i><SectionId>" + hall.Id + "</SectionId><ProductId>" + p.Id + "</ProductId></i>";
+            WriteCoperto("true", "<ProductIds><id>" + cover.Id + "</id><id>" + kids.Id + "</id></ProductIds><SectionIdsToProductIds>" + Pair(cover) + Pair(kids) + "</SectionIdsToProductIds>");
+            LifecycleTests.WaitFor(() => Coperto().json.Contains("Kids"));
+            Assert.Contains(hall.Id.ToString(), Coperto().json);   // kept for when the section comes
+            Host.Data.Restaurant.Sections.Add(hall);
+            Host.Notifications.Raise(Host.Notifications.ProductChangedSubject, (IProduct)cover);
+            Assert.True(CopertoConfigHolder.GetConfig().IsValid);   // one section, two products
+        }
+        finally { plugin.Dispose(); File.Delete(Plugin.CopertoCfg); }
+    }
+
+    [Fact]
     public void MissingOrBrokenCopertoConfigGivesTheDefault()
     {
         Host.Reset();

@@ -189,8 +189,8 @@ namespace Resto.Front.Api.Coperto
                     // partSectionProduct is a lazy query, so each of these two lines runs the
                     // lookups again.
                     HostSections = partSectionProduct.Select(x => x.Item1).ToList();
-                    // ToDictionary throws if two resolved pairs share the same section.
-                    SectionsToProducts = partSectionProduct.ToDictionary(x => x.Item1, x => x.Item2);
+                    // Two resolved pairs may share a section: the section keeps the first pair's product.
+                    SectionsToProducts = partSectionProduct.GroupBy(x => x.Item1).ToDictionary(g => g.Key, g => g.First().Item2);
                 }
                 else
                 {
@@ -207,9 +207,9 @@ namespace Resto.Front.Api.Coperto
                             Product = PluginContext.Operations.GetProducts().FirstOrDefault(product => product.Name == item.ProductId.ToString())
                         }).Where(x => x.Section != null && x.Product != null).Select(x => new Tuple<IRestaurantSection, IProduct>(x.Section, x.Product)).ToList();
 
-                    // The pairs are cleared after the name lookup has read them. The resolved
-                    // sections and products stay only in HostSections and SectionsToProducts.
-                    SectionIdsToProductIds.Clear();
+                    // The pairs are cleared once the name lookup has resolved some of them. The resolved
+                    // sections and products then stay only in HostSections and SectionsToProducts.
+                    if (itemSectionsNames.Any()) SectionIdsToProductIds.Clear();
                     HostSections = itemSectionsNames.Select(x => x.Item1).ToList();
                     SectionsToProducts = itemSectionsNames.ToDictionary(x => x.Item1, x => x.Item2);
                 }
