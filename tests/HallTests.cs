@@ -181,7 +181,8 @@ public class HallTests
     public void NotificationsReachTheirWaiterOnce()
     {
         Start();
-        string Post(Guid from, string msg, string to) => $"{{\"id\":\"{from}\",\"Msg\":\"{msg}\"" + (to == null ? "}" : $",\"Waitername\":\"{to}\"}}");
+        // The device sends a date as the plug-in writes it (milliseconds).
+        string Post(Guid from, string msg, string to) => $"{{\"id\":\"{from}\",\"DateTime\":\"2026-01-01T10:00:00.123\",\"Msg\":\"{msg}\"" + (to == null ? "}" : $",\"Waitername\":\"{to}\"}}");
         Tcp.Send(("SendNotification", Post(anna.Id, "T1 wants the bill", "Boris")), ("SendNotification", Post(anna.Id, "Kitchen closes", null)));
         List<Notification> Fetch(Guid waiter) => Read<List<Notification>>(Tcp.Ask("SendNotification", new RequestJSON { id = waiter }));
 

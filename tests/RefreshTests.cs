@@ -91,6 +91,7 @@ public class RefreshTests
         Host.Notifications.Raise(Host.Notifications.MenuChangedSubject, Host.Data.QuickMenu);
 
         Assert.Equal(soup.Id, Plugin.StopList.Amounts.Single().Id);
+        Assert.Equal(new[] { hall, terrace }, soup.ExcludedSections);   // off every section's menu
         Assert.Equal(revision + 1, Plugin.StopListRevision);
         Assert.Equal(Plugin.StopListRevision, Plugin.StopList.Revision);
     }

@@ -95,8 +95,8 @@ namespace OrderSyncCore
                 {
                     foreach (var s in sections)
                     {
-                        if (!i.ExcludedSections.Contains(s)) continue;
-                        i.ExcludedSections.Remove(s);
+                        if (i.ExcludedSections.Contains(s)) continue;
+                        i.ExcludedSections.Add(s);
                         PluginContext.Log.Info(i.Name + " excluded from "+s.Name);
                     }
                 }
@@ -104,16 +104,16 @@ namespace OrderSyncCore
                 {
                     foreach (var s in sections)
                     {
-                        if (!i.Key.ExcludedSections.Contains(s)) continue;
-                        i.Key.ExcludedSections.Remove(s);
+                        if (i.Key.ExcludedSections.Contains(s)) continue;
+                        i.Key.ExcludedSections.Add(s);
                         PluginContext.Log.Info(i.Key.Name + " excluded from "+s.Name);
                     }
                     foreach (var p in i.Value)
                     {
                         foreach (var s in sections)
                         {
-                            if (!p.ExcludedSections.Contains(s)) continue;
-                            p.ExcludedSections.Remove(s);
+                            if (p.ExcludedSections.Contains(s)) continue;
+                            p.ExcludedSections.Add(s);
                             PluginContext.Log.Info(p.Name +" of "+i.Key.Name+" excluded from "+s.Name);
                         }
                     }
@@ -1049,8 +1049,7 @@ namespace OrderSyncCore
         
         /// <summary>
         /// With httpdate, the reader expects seven fraction digits and an offset. Without it, the
-        /// reader expects four fraction digits. That pattern differs from the writer's three, so a
-        /// value this class writes may not read back in that mode.
+        /// reader expects three fraction digits, as the writer writes them.
         /// </summary>
         private static T JsonDeserializer<T>(dynamic ms, bool httpdate)
         {
@@ -1065,7 +1064,7 @@ namespace OrderSyncCore
             else
             {
                 var settings = new DataContractJsonSerializerSettings() {
-                    DateTimeFormat = new DateTimeFormat("yyyy-MM-dd'T'HH:mm:ss.ffff")
+                    DateTimeFormat = new DateTimeFormat("yyyy-MM-dd'T'HH:mm:ss.fff")
                 };
                 var ser = new DataContractJsonSerializer(typeof(T), settings);
                 return ((T)ser.ReadObject(ms));
