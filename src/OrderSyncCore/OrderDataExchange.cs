@@ -65,9 +65,9 @@ namespace OrderSyncCore
         }
         
         /// <summary>
-        /// Walks the group tree and returns true only when every product at every depth lists the
-        /// section in ExcludedSections. The first product that does not list it gives false. An
-        /// empty group gives true, and so does a group whose subgroups are all empty.
+        /// Walks the group tree and returns true as soon as a product at any depth does not list the
+        /// section in ExcludedSections. An empty group gives false, and so does a group whose
+        /// products are all excluded from the section.
         /// </summary>
         private static bool GroupHaveProd(dynamic productGroup, dynamic section)
         {
@@ -75,14 +75,14 @@ namespace OrderSyncCore
             {
                 if (j is IProductGroup)
                 {
-                    if (!GroupHaveProd(j, section)) return false;
+                    if (GroupHaveProd(j, section)) return true;
                 }
                 else
                 {
-                    if (!(j as IProduct).ExcludedSections.Contains(section)) return false;
+                    if (!(j as IProduct).ExcludedSections.Contains(section)) return true;
                 }
             }
-            return true;
+            return false;
         }
         
         public static void StopList()
@@ -208,8 +208,8 @@ namespace OrderSyncCore
                         Price = 0
                     });
                 }
-                // When some product under the group is not excluded from the section, Children
-                // keeps only the non-product child ids. When every product is excluded, Children
+                // When every product under the group is excluded from the section, Children keeps
+                // only the non-product child ids. When some product is not excluded, Children
                 // comes from the quick menu instead if the group name matches the quick-menu name,
                 // and from a walk of the group otherwise.
                 groups.Add(new Group {
@@ -225,12 +225,14 @@ namespace OrderSyncCore
                 });
             }
             var r = new List<Group>();
+            // Each page keeps the ids of the quick menu that its own items hold.
+            var menu = GetProdInQuickMenu(section.Mods, section.RestaurantSection, section.Allergens).Children;
             foreach (var j in section.QuickMenu.Pages)
                 if (j.Children.Count(x => !x.IsDefaultFiller) > 0)
                     r.Add(new Group {
                         Id = Guid.NewGuid(),
                         Name = j.Name,
-                        Children = GetProdInQuickMenu(section.Mods, section.RestaurantSection, section.Allergens).Children
+                        Children = menu.Where(id => j.Children.Any(x => ((x as IQuickMenuProductItem)?.Product ?? (x as IQuickMenuProductItem)?.ProductScale?.Product ?? (IProductNode)(x as IQuickMenuGroupItem)?.ProductGroup)?.Id == id)).ToList()
                     }
                     );
             // Pages are walked in the order of the SortIndex of the live quick-menu page with the
@@ -285,20 +287,21 @@ namespace OrderSyncCore
                         // is skipped.
                         if (!section.ProductPriceCategories.ContainsKey(((item as IQuickMenuProductItem).ProductScale == null ? (item as IQuickMenuProductItem).Product : (item as IQuickMenuProductItem).ProductScale.Product)))
                         {
-                            PluginContext.Log.Debug((item as IQuickMenuProductItem).Product.Name+" removed from quick menu (section price category "+section.Name+")");
+                            PluginContext.Log.Debug(((item as IQuickMenuProductItem).Product ?? (item as IQuickMenuProductItem).ProductScale.Product).Name+" removed from quick menu (section price category "+section.Name+")");
                             continue;
                         }
                         if (section.ProductPriceCategories[((item as IQuickMenuProductItem).ProductScale == null ? (item as IQuickMenuProductItem).Product : (item as IQuickMenuProductItem).ProductScale.Product)].Count == 0)
                         {
-                            PluginContext.Log.Debug((item as IQuickMenuProductItem).Product.Name+" removed from quick menu (0 price categories)");
+                            PluginContext.Log.Debug(((item as IQuickMenuProductItem).Product ?? (item as IQuickMenuProductItem).ProductScale.Product).Name+" removed from quick menu (0 price categories)");
                             continue;
                         }
                         // A modifier placed directly, with no scale, is left out. A scale whose
                         // product is a modifier is kept.
                         if ((item as IQuickMenuProductItem).ProductScale is null && (item as IQuickMenuProductItem).Product.ProductType == ProductType.MODIFIER) continue;
-                        // Each product id is added once, even when it sits on several pages.
-                        if (!dr.Children.Contains((item as IQuickMenuProductItem).Product.Id))
-                            dr.Children.Add((item as IQuickMenuProductItem).Product.Id);
+                        // Each product id is added once, even when it sits on several pages. A scale
+                        // item with no product of its own adds its scale's product.
+                        if (!dr.Children.Contains(((item as IQuickMenuProductItem).Product ?? (item as IQuickMenuProductItem).ProductScale.Product).Id))
+                            dr.Children.Add(((item as IQuickMenuProductItem).Product ?? (item as IQuickMenuProductItem).ProductScale.Product).Id);
                     }
                 }
                 return dr;
@@ -318,7 +321,7 @@ namespace OrderSyncCore
                     if ((item as IQuickMenuGroupItem) is null) continue;
                     if ((item as IQuickMenuGroupItem).ProductGroup is null) {PluginContext.Log.Debug(item.Caption+" -- product group is null"); continue;}
                     if ((item as IQuickMenuGroupItem).IsDefaultFiller) continue;
-                    PluginContext.Log.Debug(" - "+item.Caption+" -- group item -- "+(item as IQuickMenuGroupItem).ProductGroup.Name+" of "+(item as IQuickMenuGroupItem).ProductGroup.Parent.Name);
+                    PluginContext.Log.Debug(" - "+item.Caption+" -- group item -- "+(item as IQuickMenuGroupItem).ProductGroup.Name+" of "+(item as IQuickMenuGroupItem).ProductGroup.Parent?.Name);
                     var prodGroup = (item as IQuickMenuGroupItem).ProductGroup;
                     if (prodGroup != null)
                     {
@@ -334,8 +337,8 @@ namespace OrderSyncCore
                             else
                             {
                                 if ((p as IProduct).ExcludedSections.Contains(section)) {PluginContext.Log.Debug((p as IProduct).Name+" excluded from section "+section.Name); continue;}
-                                // The indexer is used here with no ContainsKey check before it.
-                                if (section.ProductPriceCategories[(p as IProduct)].Count == 0) {PluginContext.Log.Debug((p as IProduct).Name+" removed from quick menu (0 price categories)"); continue;}
+                                // A product with no entry in the section's price categories is skipped too.
+                                if (!section.ProductPriceCategories.ContainsKey((p as IProduct)) || section.ProductPriceCategories[(p as IProduct)].Count == 0) {PluginContext.Log.Debug((p as IProduct).Name+" removed from quick menu (0 price categories)"); continue;}
                                 section.FindQuickMenuItem((p as IProduct));
                             }
                         }
@@ -371,7 +374,7 @@ namespace OrderSyncCore
                         IsMandatory = mandComp.IsMandatory,
                         Components = new List<Component>()
                     };
-                    foreach (var comp in mandComp.Components.OrderBy(x => x.Product.SortIndex))
+                    foreach (var comp in mandComp.Components.OrderBy(x => x.Product != null ? x.Product.SortIndex : x.ProductGroup.SortIndex))
                     {
                         var rr = new Component
                         {
@@ -398,7 +401,7 @@ namespace OrderSyncCore
                         IsMandatory = mandComp.IsMandatory,
                         Components = new List<Component>()
                     };
-                    foreach (var comp in mandComp.Components.OrderBy(x => x.Product.SortIndex))
+                    foreach (var comp in mandComp.Components.OrderBy(x => x.Product != null ? x.Product.SortIndex : x.ProductGroup.SortIndex))
                     {
                         var rr = new Component
                         {
@@ -429,7 +432,7 @@ namespace OrderSyncCore
         
         /// <summary>
         /// Looks for groups in refGroups that list modId among their children. When modId has no
-        /// product entry yet, it recurses with the same modId, passing the found group's id.
+        /// product entry yet, ProcessModProducts is given the found group's id and leaves it as it is.
         /// Otherwise the modifier product's Group is set to that group's product entry and then,
         /// through ProcessModProducts, to the entry for groupId.
         /// </summary>
@@ -438,7 +441,7 @@ namespace OrderSyncCore
             foreach (var modGroup in refGroups.Where(g => g.Children.Contains(modId)))
             {
                 if (!refProducts.Exists(p => p.Id == modId))
-                    ProcessModGroups(refGroups, refProducts, modGroup.Id, modId);
+                    ProcessModProducts(refProducts, modGroup.Id, modId);
                 else
                 {
                     refProducts.FirstOrDefault(p => p.Id == modId).Group = refProducts.FirstOrDefault(p => p.Id == modGroup.Id);
@@ -527,7 +530,7 @@ namespace OrderSyncCore
                 Id = product.Id,
                 Name = product.Name,
                 DefaultPrice = product.DefaultPrice,
-                Price = product.ProductType != ProductType.MODIFIER && priceCategory != null ? product.Prices.FirstOrDefault(x => x.PriceCategoryId == priceCategory.Id).Price : product.DefaultPrice,
+                Price = product.ProductType != ProductType.MODIFIER && priceCategory != null ? product.Prices.FirstOrDefault(x => x.PriceCategoryId == priceCategory.Id)?.Price ?? product.DefaultPrice : product.DefaultPrice,
                 Prices = product.ProductType != ProductType.MODIFIER && product.Prices.Count > 0 ? product.Prices.Where(x => x.Price != 0).Select(x => new ProductPrice { Id = x.Id, Price = x.Price }).ToList() : new List<ProductPrice>(),
                 IsHidden = product.IsHidden,
                 IsDeleted = product.IsDeleted,
@@ -579,8 +582,8 @@ namespace OrderSyncCore
         
         /// <summary>
         /// Builds a group from prodGroup's children. A child already in refProducts is only
-        /// referenced. A subgroup is recursed into and added to refGroups, but only when every
-        /// product beneath it lists the section in ExcludedSections. Products excluded from the
+        /// referenced. A subgroup is recursed into and added to refGroups, but only when some
+        /// product beneath it does not list the section in ExcludedSections. Products excluded from the
         /// section are skipped. Other products are added in a short form that carries only id,
         /// name, prices, mods, parents and allergens.
         /// </summary>
@@ -613,7 +616,7 @@ namespace OrderSyncCore
                     Id = product.Id,
                     Name = product.Name,
                     DefaultPrice = product.DefaultPrice,
-                    Price = product.ProductType != ProductType.MODIFIER ? product.Prices.FirstOrDefault().Price : product.DefaultPrice,
+                    Price = product.ProductType != ProductType.MODIFIER ? product.Prices.FirstOrDefault()?.Price ?? product.DefaultPrice : product.DefaultPrice,
                     Mods = mods.Where(g => g.Children.Contains(product.Id)).Select(g => g.Id).ToList(),
                     Parents = new List<Guid> { prodGroup.Id },
                     Allergens = allergens.Where(a => a.Products.Contains(product.Id)).Select(a => a.Id).ToList()
@@ -633,7 +636,7 @@ namespace OrderSyncCore
                     Id = product.Id,
                     Name = product.Name,
                     DefaultPrice = product.DefaultPrice,
-                    Price = product.ProductType != ProductType.MODIFIER && priceCategory != null ? product.Prices.FirstOrDefault(x => x.PriceCategoryId == priceCategory.Id).Price : product.DefaultPrice,
+                    Price = product.ProductType != ProductType.MODIFIER && priceCategory != null ? product.Prices.FirstOrDefault(x => x.PriceCategoryId == priceCategory.Id)?.Price ?? product.DefaultPrice : product.DefaultPrice,
                     Prices = product.ProductType != ProductType.MODIFIER && product.Prices.Count > 0 ? product.Prices.Where(x => x.Price != 0).Select(x => new ProductPrice { Id = x.Id, Price = x.Price }).ToList() : new List<ProductPrice>(),
                     DefaultIncrement = product.DefaultIncrement,
                     DefaultGramsAmount = product.DefaultGramsAmount,
