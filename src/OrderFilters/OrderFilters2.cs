@@ -65,17 +65,17 @@ namespace OrderFilters
             }
         }
 
-        public static MemoryStream ZipXml(object filename, object ms)
+        public static MemoryStream ZipXml(string filename, string xml)
         {
-            using (dynamic stream = new MemoryStream())
+            using (var stream = new MemoryStream())
             {
-                using (dynamic archive = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                using (var archive = new ZipArchive(stream, ZipArchiveMode.Create, true))
                 {
-                    var readmeEntry = archive.CreateEntry($"{filename}.xml");
-                    using (dynamic entryStream = readmeEntry.Open())
-                    using (dynamic streamWriter = new StreamWriter(entryStream, Encoding.UTF8))
+                    var entry = archive.CreateEntry($"{filename}.xml");
+                    using (var entryStream = entry.Open())
+                    using (var streamWriter = new StreamWriter(entryStream, Encoding.UTF8))
                     {
-                        streamWriter.Write(ms);
+                        streamWriter.Write(xml);
                     }
                 }
                 MemoryStream ms_zip = new MemoryStream(stream.ToArray());
