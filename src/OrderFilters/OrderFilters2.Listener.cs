@@ -20,12 +20,12 @@ namespace OrderFilters
             var message = ReadMessage(stream);
             if (message.StartsWith("GET "))
             {
-                HttResponse2(stream);
+                WriteInfoPage(stream);
                 return;
             }
             if (message.StartsWith("POST "))
             {
-                HttResponse(stream);
+                WriteHttpHeader(stream);
                 message = message.Substring(message.IndexOf("\r\n\r\n") + 4);
             }
             ProcessMsg(stream, message);

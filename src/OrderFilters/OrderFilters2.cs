@@ -83,7 +83,7 @@ namespace OrderFilters
             }
         }
 
-        private void HttResponse(NetworkStream _stream)
+        private void WriteHttpHeader(NetworkStream _stream)
         {
             var response = "";
             response += "HTTP/1.1 200 OK\r\n";
@@ -95,7 +95,7 @@ namespace OrderFilters
             _stream.Write(respBuff, 0, respBuff.Length);
         }
 
-        private void HttResponse2(NetworkStream _stream)
+        private void WriteInfoPage(NetworkStream _stream)
         {
             var response = "";
             response += "HTTP/1.1 200 OK\r\n";
