@@ -68,7 +68,7 @@ namespace OrderFilters
                 {
                     if (TransactionSlot(n).timer != timer)
                         return;
-                    Transaction.order75 = order.Id.ToString();   // the order TransactionTimerTimer deletes when it has no table
+                    Transaction.orderId = order.Id.ToString();   // the order TransactionTimerTimer deletes when it has no table
                     TransactionTimerTimer(n, e);
                     SetTransactionSlot(n, null, null);
                     Plugin.TimedTransactions.RemoveAll(t => t.id == order.Id);

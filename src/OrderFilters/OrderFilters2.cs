@@ -463,8 +463,8 @@ namespace OrderFilters
             }
             else
             {
-                if (!string.IsNullOrEmpty(Transaction.order75))
-                    PluginContext.Operations.DeleteOrder(PluginContext.Operations.GetOrderById(new Guid(Transaction.order75)), "QR");
+                if (!string.IsNullOrEmpty(Transaction.orderId))
+                    PluginContext.Operations.DeleteOrder(PluginContext.Operations.GetOrderById(new Guid(Transaction.orderId)), "QR");
             }
 
             order_transac.Status = OrderStatus.Bill;

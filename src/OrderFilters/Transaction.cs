@@ -5,7 +5,7 @@ namespace OrderFilters
         /// <summary>
         /// Id of the order a timed transaction created without a table; TransactionTimerTimer deletes it.
         /// </summary>
-        public static string order75;
+        public static string orderId;
 
         /// <summary>
         /// Milliseconds an order stays held before TransactionTimerTimer ends its transaction: five minutes.
