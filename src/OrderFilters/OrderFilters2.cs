@@ -65,17 +65,17 @@ namespace OrderFilters
             }
         }
 
-        public static MemoryStream ZipXml(object filename, object ms)
+        public static MemoryStream ZipXml(string filename, string xml)
         {
-            using (dynamic stream = new MemoryStream())
+            using (var stream = new MemoryStream())
             {
-                using (dynamic archive = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                using (var archive = new ZipArchive(stream, ZipArchiveMode.Create, true))
                 {
-                    var readmeEntry = archive.CreateEntry($"{filename}.xml");
-                    using (dynamic entryStream = readmeEntry.Open())
-                    using (dynamic streamWriter = new StreamWriter(entryStream, Encoding.UTF8))
+                    var entry = archive.CreateEntry($"{filename}.xml");
+                    using (var entryStream = entry.Open())
+                    using (var streamWriter = new StreamWriter(entryStream, Encoding.UTF8))
                     {
-                        streamWriter.Write(ms);
+                        streamWriter.Write(xml);
                     }
                 }
                 MemoryStream ms_zip = new MemoryStream(stream.ToArray());
@@ -83,7 +83,7 @@ namespace OrderFilters
             }
         }
 
-        private void HttResponse(NetworkStream _stream)
+        private void WriteHttpHeader(NetworkStream _stream)
         {
             var response = "";
             response += "HTTP/1.1 200 OK\r\n";
@@ -95,7 +95,7 @@ namespace OrderFilters
             _stream.Write(respBuff, 0, respBuff.Length);
         }
 
-        private void HttResponse2(NetworkStream _stream)
+        private void WriteInfoPage(NetworkStream _stream)
         {
             var response = "";
             response += "HTTP/1.1 200 OK\r\n";
@@ -463,8 +463,8 @@ namespace OrderFilters
             }
             else
             {
-                if (!string.IsNullOrEmpty(Transaction.order75))
-                    PluginContext.Operations.DeleteOrder(PluginContext.Operations.GetOrderById(new Guid(Transaction.order75)), "QR");
+                if (!string.IsNullOrEmpty(Transaction.orderId))
+                    PluginContext.Operations.DeleteOrder(PluginContext.Operations.GetOrderById(new Guid(Transaction.orderId)), "QR");
             }
 
             order_transac.Status = OrderStatus.Bill;
