@@ -14,7 +14,7 @@ namespace CopertoConfigStorage
 	/// </summary>
 	internal abstract class CopertoConfigHolder
 	{
-		private static readonly object serializer;
+		private static readonly XmlSerializer serializer;
 		private static CopertoConfig copertoConfig;
 
 		/// <summary>
@@ -53,7 +53,7 @@ namespace CopertoConfigStorage
 			var (config, cache) = (copertoConfig, copertoConfig.ApiProducts);
 			config.CopertoChangeProduct(product);
 			if (config.ApiProducts != cache)
-				Moved(config);
+				NewRevision(config);
 		}
 
 		/// <summary>
@@ -61,10 +61,10 @@ namespace CopertoConfigStorage
 		/// </summary>
 		private static void ReloadCopertoConfig()
 		{
-			Moved(copertoConfig = LoadCopertoConfig());
+			NewRevision(copertoConfig = LoadCopertoConfig());
 		}
 
-		private static void Moved(CopertoConfig config)
+		private static void NewRevision(CopertoConfig config)
 		{
 			config.Revision = ++Plugin.CopertoRevision;
 			Plugin.GetRevisions();
@@ -77,7 +77,7 @@ namespace CopertoConfigStorage
 		{
 			try
 			{
-				return FileSystemContext(Plugin.CopertoCfg);
+				return ReadCopertoConfig(Plugin.CopertoCfg);
 			}
 			catch (Exception e)
 			{
@@ -87,13 +87,13 @@ namespace CopertoConfigStorage
 		}
 
 		/// <summary>
-		/// Начинаем наблюдать за папкой 
+		/// Чтение файла конфигурации
 		/// </summary>
-		private static CopertoConfig FileSystemContext(object args)
+		private static CopertoConfig ReadCopertoConfig(string path)
 		{
-			using (var stream = File.OpenRead((string)args))
+			using (var stream = File.OpenRead(path))
 			{
-				var config = (CopertoConfig)((XmlSerializer)serializer).Deserialize(stream);
+				var config = (CopertoConfig)serializer.Deserialize(stream);
 				config.CopertoFillCache();
 				return config;
 			}

@@ -15,7 +15,7 @@ namespace IniFiles
 		/// The path is read once per instance from PKJManager under the key "IniManager_CONFIGS";
 		/// the constructor argument, when given, replaces it.
 		/// </summary>
-		private readonly object filePath = PKJManager.GetValueOrDefault<string>("IniManager_CONFIGS");
+		private readonly string filePath = PKJManager.GetValueOrDefault<string>("IniManager_CONFIGS");
 
 		/// <summary>
 		/// WritePrivateProfileString in kernel32 takes a null key to remove a whole section and a
@@ -45,7 +45,7 @@ namespace IniFiles
 		/// </summary>
 		private List<string> Find(string section, string key, out int start, out int end, out int at)
 		{
-			var lines = File.Exists((string)filePath) ? File.ReadAllLines((string)filePath).ToList() : new List<string>();
+			var lines = File.Exists(filePath) ? File.ReadAllLines(filePath).ToList() : new List<string>();
 			start = end = at = -1;
 			for (int i = 0; i < lines.Count && end < 0; i++)
 			{
@@ -83,7 +83,7 @@ namespace IniFiles
 			else if (at >= 0) lines[at] = key + "=" + value;
 			else if (start >= 0) lines.Insert(end, key + "=" + value);
 			else lines.AddRange(new[] { "[" + section + "]", key + "=" + value });
-			File.WriteAllLines((string)filePath, lines);
+			File.WriteAllLines(filePath, lines);
 		}
 
 		/// <summary>
