@@ -75,7 +75,7 @@ public class OrderItemsTests
 
         var view = View(order.Id);
         Assert.Equal(("Staff", 4m, 25m), (view.Discounts.Single().Name, view.Discounts.Single().DiscountSum, view.ResultSum));
-        Assert.Equal(1, Get(order.Id).num);   // GetQuantity: nothing cooking yet
+        Assert.Equal(1, Get(order.Id).num);   // GetCourseStatus: nothing cooking yet
         Assert.Equal((order.Id, 1, 29m, OrdStatus.Create), (view.Id, view.GuestsCount, view.FullSum, view.Status));
         Assert.Equal("Guest:Ann, Product:Soup, SimpleMod:Bread, Comment:hot, Product:Pizza, SimpleMod:Cheese", Lines(order.Id));
         var (s, p) = (view.OrderItems[1], view.OrderItems[4]);

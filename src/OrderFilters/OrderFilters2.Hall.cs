@@ -61,7 +61,7 @@ namespace OrderFilters
             return new TableElement
             {
                 Guid = table.Id, Name = table.Name, Type = MapTableStatus(v.Status), Orderid = o.Id, Ordnumb = o.Number,
-                Courses = v.Courses.Select(c => GetQuantity(v, c)).ToList(), Guests = h.Guests.Count,
+                Courses = v.Courses.Select(c => GetCourseStatus(v, c)).ToList(), Guests = h.Guests.Count,
                 Opened = o.OpenTime, Sum = h.Sum - h.DiscountSum, FullSum = h.Sum, Waiter = o.WaiterName, IsBanquet = Toolz.OrderIsBanquet(h), BanquetTime = h.Reserve?.PreorderTime
             };
         }

@@ -16,7 +16,7 @@ namespace OrderFilters
 
         /// <summary>
         /// The order a waiter sees: each guest with its lines (a combo's items and a compound's halves after them, modifiers and
-        /// comment after their line), sums, the stop list and, for a guest card, the card service's results; num is the order's state (GetQuantity). devLic is the licence
+        /// comment after their line), sums, the stop list and, for a guest card, the card service's results; num is the order's state (GetCourseStatus). devLic is the licence
         /// check's result that ProcessResponse hands over once the check has passed: the device takes (or renews) the order's lock.
         /// </summary>
         internal ClientResponse GetOrder10(ClientRequest rqst, DeviceLicence devLic) => OnOrder(rqst, (r, o) =>
@@ -64,7 +64,7 @@ namespace OrderFilters
                 ProcessedPaymentsSum = o.Payments.Where(p => p.Status == PaymentStatus.Processed).Sum(p => p.Sum), Tables = o.Session?.Tables.Select(t => t.Id).ToList()
             }.ToJSON());
             if (view.Status == OrdStatus.New) view.Status = Threads.GetOrderStatus(o);
-            return new ClientResponse { json = JsonSerializeObject(new OrderPackage { Order = view, StopList = Plugin.StopList, iikoCard = TempData.Read(o.Id.ToString()) == null ? null : iikoCard.GetPayments(o) }), num = GetQuantity(view, 0) };
+            return new ClientResponse { json = JsonSerializeObject(new OrderPackage { Order = view, StopList = Plugin.StopList, iikoCard = TempData.Read(o.Id.ToString()) == null ? null : iikoCard.GetPayments(o) }), num = GetCourseStatus(view, 0) };
         });
 
         /// <summary>A guest named str; answers its host id for the device's id.</summary>

@@ -1113,15 +1113,15 @@ namespace OrderSyncCore
         }
         
         /// <summary>
-        /// Any b other than 0 or 4 is returned unchanged. Otherwise the code comes from the order
+        /// Any status other than 0 or 4 is returned unchanged. Otherwise the code comes from the order
         /// status: Create or Cooking gives 1, Ready 2, Bill 3, Payment or Close 0, and any other
         /// status 5.
         /// </summary>
-        public static int GetQuantity(dynamic a, int b)
+        public static int GetCourseStatus(dynamic order, int status)
         {
-            if (b != 0 && b != 4)
-                return b;
-            switch (a.Status)
+            if (status != 0 && status != 4)
+                return status;
+            switch (order.Status)
             {
                 case OrdStatus.Create:
                 case OrdStatus.Cooking:
