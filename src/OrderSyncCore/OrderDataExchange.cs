@@ -163,9 +163,9 @@ namespace OrderSyncCore
         /// Gives ":N min" followed by the suffix. For example, 5 gives ":5 min: ". Zero or a
         /// negative value gives an empty string.
         /// </summary>
-        public static string FormatMinutes(int a, string b = ": ")
+        public static string FormatMinutes(int minutes, string suffix = ": ")
         {
-            return a > 0 ? ":"+a.ToString()+" min"+b : "";
+            return minutes > 0 ? ":"+minutes.ToString()+" min"+suffix : "";
         }
         
         public References GetReferences(Section section)
@@ -911,10 +911,10 @@ namespace OrderSyncCore
             return a.Table;
         }
 
-        public static string JoinTableNames(IReadOnlyList<ITable> a)
+        public static string JoinTableNames(IReadOnlyList<ITable> tables)
         {
             var sb = new StringBuilder();
-            foreach (ITable t in a)sb.AppendLine(PluginContext.Operations.GetNameTemplateForTable(t));
+            foreach (ITable t in tables)sb.AppendLine(PluginContext.Operations.GetNameTemplateForTable(t));
             return sb.ToString();
         }
 
@@ -972,9 +972,9 @@ namespace OrderSyncCore
         /// OrdStatus.Unknown and OrdStatus.Error both map to Order_Error. Any other value gives the
         /// enum's zero value.
         /// </summary>
-        public static TableStatus MapTableStatus(OrdStatus a)
+        public static TableStatus MapTableStatus(OrdStatus status)
         {
-            switch (a)
+            switch (status)
             {case OrdStatus.Payment: return TableStatus.Order_Payment;
              case OrdStatus.Bill: return TableStatus.Order_Bill;
              case OrdStatus.Cancel: return TableStatus.Order_Cancel;
@@ -987,9 +987,9 @@ namespace OrderSyncCore
              default: return 0;}
         }
 
-        public static bool OrderExists(Guid a)
+        public static bool OrderExists(Guid orderId)
         {
-            if (PluginContext.Operations.GetOrdersByIdOrNumber(a) != null)
+            if (PluginContext.Operations.GetOrdersByIdOrNumber(orderId) != null)
                 return true;
             else 
                 return false;
@@ -1139,13 +1139,13 @@ namespace OrderSyncCore
             }
         }
         
-        public static ClientResponse OrderNotFound(dynamic request, int n)
+        public static ClientResponse OrderNotFound(dynamic orderId, int n)
         {
             return new ClientResponse {
                 ErrorCode = 19,
                 Version = 6,
                 RequestType = ClientRequestType.GetOrder,
-                SchedulerItemUid = request,
+                SchedulerItemUid = orderId,
                 ClientRequestResult = ClientRequestResult.OrderNotFound
             };
         }
@@ -1188,9 +1188,9 @@ namespace OrderSyncCore
             };
         }
         
-        public static IOperationService GetOperationService(Guid a, Guid b)
+        public static IOperationService GetOperationService(Guid userId, Guid terminalId)
         {
-            return PluginContext.Operations.AsAnotherUser(a, b);
+            return PluginContext.Operations.AsAnotherUser(userId, terminalId);
         }
         
         /// <summary>

@@ -172,9 +172,9 @@ namespace Resto.Front.Api.Coperto
         {
                 // The lookup by ID is used when at least one pair has both its section and its
                 // product found. Otherwise every pair goes to the lookup by name.
-                if (this.SectionIdsToProductIds.Any(id =>
-                    PluginContext.Operations.GetSectionById(id.SectionId.ToString()) != null &&
-                    PluginContext.Operations.GetProductById(id.ProductId.ToString()) != null))
+                if (this.SectionIdsToProductIds.Any(pair =>
+                    PluginContext.Operations.GetSectionById(pair.SectionId.ToString()) != null &&
+                    PluginContext.Operations.GetProductById(pair.ProductId.ToString()) != null))
                 {
                     // если нашлась хоть 1 секция по ID, обновляем кэш секций, и добавляем в кэш найденные продукты
                     var partSectionProduct = SectionIdsToProductIds.Select(sectionProduct =>
