@@ -747,18 +747,17 @@ namespace OrderSyncCore
             return result;
         }
         
-        public static IClient FindClient(dynamic id, dynamic clnt)
+        public static IClient FindClient(Guid id, IEnumerable<IClient> clients)
         {
-            return ((IEnumerable<IClient>)clnt).FirstOrDefault(x => x.Id == (Guid)id);
+            return clients.FirstOrDefault(x => x.Id == id);
         }
         
         /// <summary>
         /// Appends to the passed list every client from the operations service whose Id it does not
-        /// already hold. The cast expects a List&lt;IClient&gt;.
+        /// already hold.
         /// </summary>
-        public static void GetClients(dynamic clnt)
+        public static void GetClients(List<IClient> clients)
         {
-            var clients = (List<IClient>)clnt;
             foreach (var client in PluginContext.Operations.GetClients().Where(c => !clients.Exists(x => x.Id == c.Id)))
             {
                 clients.Add(client);
@@ -826,9 +825,8 @@ namespace OrderSyncCore
         /// of these has a preorder time between the stored "SmartOrderRenewed" time and the session
         /// start time, it is also recorded in RsrvRenewTime.
         /// </summary>
-        public static void GetReserves(dynamic rsrv)
+        public static void GetReserves(List<IReserve> reserves)
         {
-            var reserves = (List<IReserve>)rsrv;
             foreach (var banq in PluginContext.Operations.GetReserves())
             {
                 if (!reserves.Exists(x => x.Id == banq.Id))
