@@ -163,9 +163,9 @@ namespace OrderSyncCore
         /// Gives ":N min" followed by the suffix. For example, 5 gives ":5 min: ". Zero or a
         /// negative value gives an empty string.
         /// </summary>
-        public static string FormatMinutes(int a, string b = ": ")
+        public static string FormatMinutes(int minutes, string suffix = ": ")
         {
-            return a > 0 ? ":"+a.ToString()+" min"+b : "";
+            return minutes > 0 ? ":"+minutes.ToString()+" min"+suffix : "";
         }
         
         public References GetReferences(Section section)
@@ -747,18 +747,17 @@ namespace OrderSyncCore
             return result;
         }
         
-        public static IClient FindClient(dynamic id, dynamic clnt)
+        public static IClient FindClient(Guid id, IEnumerable<IClient> clients)
         {
-            return ((IEnumerable<IClient>)clnt).FirstOrDefault(x => x.Id == (Guid)id);
+            return clients.FirstOrDefault(x => x.Id == id);
         }
         
         /// <summary>
         /// Appends to the passed list every client from the operations service whose Id it does not
-        /// already hold. The cast expects a List&lt;IClient&gt;.
+        /// already hold.
         /// </summary>
-        public static void GetClients(dynamic clnt)
+        public static void GetClients(List<IClient> clients)
         {
-            var clients = (List<IClient>)clnt;
             foreach (var client in PluginContext.Operations.GetClients().Where(c => !clients.Exists(x => x.Id == c.Id)))
             {
                 clients.Add(client);
@@ -826,9 +825,8 @@ namespace OrderSyncCore
         /// of these has a preorder time between the stored "SmartOrderRenewed" time and the session
         /// start time, it is also recorded in RsrvRenewTime.
         /// </summary>
-        public static void GetReserves(dynamic rsrv)
+        public static void GetReserves(List<IReserve> reserves)
         {
-            var reserves = (List<IReserve>)rsrv;
             foreach (var banq in PluginContext.Operations.GetReserves())
             {
                 if (!reserves.Exists(x => x.Id == banq.Id))
@@ -911,10 +909,10 @@ namespace OrderSyncCore
             return a.Table;
         }
 
-        public static string JoinTableNames(IReadOnlyList<ITable> a)
+        public static string JoinTableNames(IReadOnlyList<ITable> tables)
         {
             var sb = new StringBuilder();
-            foreach (ITable t in a)sb.AppendLine(PluginContext.Operations.GetNameTemplateForTable(t));
+            foreach (ITable t in tables)sb.AppendLine(PluginContext.Operations.GetNameTemplateForTable(t));
             return sb.ToString();
         }
 
@@ -972,9 +970,9 @@ namespace OrderSyncCore
         /// OrdStatus.Unknown and OrdStatus.Error both map to Order_Error. Any other value gives the
         /// enum's zero value.
         /// </summary>
-        public static TableStatus MapTableStatus(OrdStatus a)
+        public static TableStatus MapTableStatus(OrdStatus status)
         {
-            switch (a)
+            switch (status)
             {case OrdStatus.Payment: return TableStatus.Order_Payment;
              case OrdStatus.Bill: return TableStatus.Order_Bill;
              case OrdStatus.Cancel: return TableStatus.Order_Cancel;
@@ -987,9 +985,9 @@ namespace OrderSyncCore
              default: return 0;}
         }
 
-        public static bool OrderExists(Guid a)
+        public static bool OrderExists(Guid orderId)
         {
-            if (PluginContext.Operations.GetOrdersByIdOrNumber(a) != null)
+            if (PluginContext.Operations.GetOrdersByIdOrNumber(orderId) != null)
                 return true;
             else 
                 return false;
@@ -1113,15 +1111,15 @@ namespace OrderSyncCore
         }
         
         /// <summary>
-        /// Any b other than 0 or 4 is returned unchanged. Otherwise the code comes from the order
+        /// Any status other than 0 or 4 is returned unchanged. Otherwise the code comes from the order
         /// status: Create or Cooking gives 1, Ready 2, Bill 3, Payment or Close 0, and any other
         /// status 5.
         /// </summary>
-        public static int GetQuantity(dynamic a, int b)
+        public static int GetCourseStatus(dynamic order, int status)
         {
-            if (b != 0 && b != 4)
-                return b;
-            switch (a.Status)
+            if (status != 0 && status != 4)
+                return status;
+            switch (order.Status)
             {
                 case OrdStatus.Create:
                 case OrdStatus.Cooking:
@@ -1139,13 +1137,13 @@ namespace OrderSyncCore
             }
         }
         
-        public static ClientResponse OrderNotFound(dynamic request, int n)
+        public static ClientResponse OrderNotFound(dynamic orderId, int n)
         {
             return new ClientResponse {
                 ErrorCode = 19,
                 Version = 6,
                 RequestType = ClientRequestType.GetOrder,
-                SchedulerItemUid = request,
+                SchedulerItemUid = orderId,
                 ClientRequestResult = ClientRequestResult.OrderNotFound
             };
         }
@@ -1188,9 +1186,9 @@ namespace OrderSyncCore
             };
         }
         
-        public static IOperationService GetOperationService(Guid a, Guid b)
+        public static IOperationService GetOperationService(Guid userId, Guid terminalId)
         {
-            return PluginContext.Operations.AsAnotherUser(a, b);
+            return PluginContext.Operations.AsAnotherUser(userId, terminalId);
         }
         
         /// <summary>
