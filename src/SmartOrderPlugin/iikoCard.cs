@@ -77,7 +77,7 @@ namespace SmartOrderPlugin
         }
         public iikoCard.AuthorizeResponse Authorize(string phone, Guid orderId)
         {
-            string responseText = PostRequest(GetCertificateInfo, new iikoCard.GetCertificateInfoRequest() { request = new GetCertificateInfoRequest.Request() { orderId = orderId, phoneNumber = phone } });
+            string responseText = PostRequest(CertificateInfoUrl, new iikoCard.GetCertificateInfoRequest() { request = new GetCertificateInfoRequest.Request() { orderId = orderId, phoneNumber = phone } });
 
             var SerializerShort = new DataContractJsonSerializer(typeof(iikoCard.AuthorizeResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
             try
@@ -165,9 +165,9 @@ namespace SmartOrderPlugin
         }
 
         public static string AccessTokenUrl => Plugin.iikoCardAddress + "/access_token";
-        public static string GetCertificateInfo => Plugin.iikoCardAddress + "/get_certificate_info";
+        public static string CertificateInfoUrl => Plugin.iikoCardAddress + "/get_certificate_info";
         public static string UserWalletsUrl => Plugin.iikoCardAddress + "/user_wallets";
-        public static string Update => Plugin.iikoCardAddress + "/update";
+        public static string UpdateUrl => Plugin.iikoCardAddress + "/update";
         public static Guid OrderIikoCardTypeGuid;
         public const string UpdateResponseKey = "UpdateResponse";
 
@@ -347,7 +347,7 @@ namespace SmartOrderPlugin
                 income = !isRefund
             };
 
-            var responseText = PostRequest(Update, request);
+            var responseText = PostRequest(UpdateUrl, request);
             var SerializerUpdate = new DataContractJsonSerializer(typeof(iikoCard.UpdateResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
 
             UpdateResponse updateResponse = null;
@@ -489,7 +489,7 @@ namespace SmartOrderPlugin
                     orderTypeId = OrderIikoCardTypeGuid
                 };
 
-                var responseText = PostRequest(Update, request);
+                var responseText = PostRequest(UpdateUrl, request);
                 var SerializerUpdate = new DataContractJsonSerializer(typeof(iikoCard.UpdateResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
 
                 // This path has no catch. Network and parse errors reach the caller.
