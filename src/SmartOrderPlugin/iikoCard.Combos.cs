@@ -23,7 +23,7 @@ namespace SmartOrderPlugin
 						[DataContract]
 						public class ComboProduct
 						{
-							private string productCode2;
+							private string codeValue;
 
 							private string[] sizeList;
 
@@ -33,12 +33,12 @@ namespace SmartOrderPlugin
 								[MethodImpl(MethodImplOptions.NoInlining)]
 								get
 								{
-									return this.productCode2;
+									return this.codeValue;
 								}
 								[MethodImpl(MethodImplOptions.NoInlining)]
 								set
 								{
-									this.productCode2 = value;
+									this.codeValue = value;
 								}
 							}
 

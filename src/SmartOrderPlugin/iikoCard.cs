@@ -79,10 +79,10 @@ namespace SmartOrderPlugin
         {
             string responseText = PostRequest(CertificateInfoUrl, new iikoCard.GetCertificateInfoRequest() { request = new GetCertificateInfoRequest.Request() { orderId = orderId, phoneNumber = phone } });
 
-            var SerializerShort = new DataContractJsonSerializer(typeof(iikoCard.AuthorizeResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
+            var SerializerAuthorize = new DataContractJsonSerializer(typeof(iikoCard.AuthorizeResponse), new System.Runtime.Serialization.Json.DataContractJsonSerializerSettings() { UseSimpleDictionaryFormat = true });
             try
             {
-                var response = (iikoCard.AuthorizeResponse)SerializerShort.ReadObject(new
+                var response = (iikoCard.AuthorizeResponse)SerializerAuthorize.ReadObject(new
                 MemoryStream(Encoding.UTF8.GetBytes(responseText)));
                 // The guest's card is the credential of the order's later updates.
                 TempData.Write(orderId.ToString(), response.cardNumber);
@@ -322,22 +322,22 @@ namespace SmartOrderPlugin
             // Item amounts are truncated the same way, so 1.5 portions count as 1.
             int iOrderSum = (int)order.Sum;
 
-            var itemsTemp = from item in order.Items.OfType<IOrderProductItem>()
-                            select new OrderItem()
-                            {
-                                id = item.Product.Id,
-                                name = item.Name,
-                                amount = (int)item.Amount,
-                                price = item.RealSum
-                            };
-            OrderItem[] servicesTemp = BuildOrderItems(order.Items.OfType<IOrderProductItem>(), order.Items.OfType<IOrderCombo>().ToArray());
+            var productItems = from item in order.Items.OfType<IOrderProductItem>()
+                               select new OrderItem()
+                               {
+                                   id = item.Product.Id,
+                                   name = item.Name,
+                                   amount = (int)item.Amount,
+                                   price = item.RealSum
+                               };
+            OrderItem[] comboItems = BuildOrderItems(order.Items.OfType<IOrderProductItem>(), order.Items.OfType<IOrderCombo>().ToArray());
             // Plain product lines come first, followed by the items derived from combos. The
             // combos array itself is always sent empty.
-            var orderItems = (itemsTemp.Concat(servicesTemp)).ToArray();
+            var orderItems = (productItems.Concat(comboItems)).ToArray();
 
             request.request.order = new UpdateRequest.RequestObject.RequestOrder()
             {
-                discount = (decimal?)order.DiscountSum - order.ChangeSum,
+                discount = order.DiscountSum - order.ChangeSum,
                 combos = new OrderItem[0],
                 items = orderItems,
                 preliminaryCalculated = !isRefund,
@@ -376,11 +376,11 @@ namespace SmartOrderPlugin
             {
                 authData = authData
             };
-            iikoCard.UserWalletsRequest request2 = new iikoCard.UserWalletsRequest
+            iikoCard.UserWalletsRequest walletsRequest = new iikoCard.UserWalletsRequest
             {
                 request = request
             };
-            var responseText = PostRequest(UserWalletsUrl, request2);
+            var responseText = PostRequest(UserWalletsUrl, walletsRequest);
             var SerializerUserWallets = new DataContractJsonSerializer(typeof(iikoCard.UserWalletsResponse), new DataContractJsonSerializerSettings
             {
                 UseSimpleDictionaryFormat = true
