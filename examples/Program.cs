@@ -56,11 +56,11 @@ data.Reserves.Add(new Reserve { Status = ReserveStatus.New, PreorderTime = DateT
 using var cardService = new HostStub.Servers.CardService();
 using var loyaltyService = new HostStub.Servers.CustomLoyaltyService();
 new HostStub.Servers.ComoService();
-// The orders database (self.MyBaseUrl), the host's image addresses and the update service (AutoUpdate is on; it offers no newer build).
+// The orders database (OrdersBase.MyBaseUrl), the host's image addresses and the update service (AutoUpdate is on; it offers no newer build).
 using var ordersDb = new HostStub.Servers.OrdersDatabase();
 using var images = new HostStub.Servers.ImageServer();
 using var updates = new HostStub.Servers.Updates();
-(SmartOrderPlugin.self.MyBaseUrl, SmartOrderPlugin.Common.UpdateServiceUri) = (ordersDb.Address, updates.Address);
+(SmartOrderPlugin.OrdersBase.MyBaseUrl, SmartOrderPlugin.Common.UpdateServiceUri) = (ordersDb.Address, updates.Address);
 var png = Encoding.Latin1.GetBytes("\u0089PNG\r\n\u001a\n\0\0\0\rIHDR\0\0\0\u0009\0\0\0\u0010");   // a 9x16 PNG's header
 coffee.Images.Add(new Image { Bytes = png, Url = images.Put("/coffee.png", png) });
 

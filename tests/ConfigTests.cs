@@ -20,7 +20,7 @@ static class StandIns
     internal static void Start()
     {
         TestFolders.UseTemporaryAppData();   // first: the plug-in reads its folders once
-        (self.MyBaseUrl, Common.UpdateServiceUri) = (new OrdersDatabase().Address, new Updates().Address);
+        (OrdersBase.MyBaseUrl, Common.UpdateServiceUri) = (new OrdersDatabase().Address, new Updates().Address);
     }
 }
 

@@ -22,7 +22,7 @@ public class ThreadsTests
         Plugin.ProdImageList.Clear();
         InternalConfig.DevStoped.Clear();
         var db = new OrdersDatabase();
-        self.MyBaseUrl = db.Address;
+        OrdersBase.MyBaseUrl = db.Address;
         return db;
     }
 
@@ -135,18 +135,18 @@ public class ThreadsTests
         var (p1, p2, g) = (new H.Product(), new H.Product(), new H.ProductGroup());
         p1.Images.AddRange(new IImage[] { i1, Img("/wide", Png(160, 90)) });   // scanned from the last one
         p2.Images.AddRange(new IImage[] { i2, Img("/big", Png(90, 160, 1 << 20)) });
-        g.Images.Add(new H.Image { Bytes = tall, Url = "/g" });   // group images come from self.MyBaseUrl
+        g.Images.Add(new H.Image { Bytes = tall, Url = "/g" });   // group images come from OrdersBase.MyBaseUrl
         db.Put("/g", tall);
         db.Put("/ProdImage/" + i1.Id, tall);   // an image another plug-in stored
         Host.Data.Products.AddRange(new[] { p1, p2 }); Host.Data.Groups.Add(g);
-        self.MyData = new List<Threads.Product> { new Threads.Product { Id = p1.Id.ToString() } };
+        OrdersBase.MyData = new List<Threads.Product> { new Threads.Product { Id = p1.Id.ToString() } };
 
         Threads.RefsThread();
         Threads.RefsThread();
         Assert.Equal(new[] { i1.Id, i2.Id }, Plugin.ProdImageList.Select(i => i.Id));
         Assert.True(File.Exists(InternalConfig.ImagePath + i1.Id) && File.Exists(InternalConfig.ImagePath + i2.Id));
         Assert.Single(InternalConfig.GroupImages);
-        Assert.Equal(i1.Id, Assert.Single(self.ProdImages).Id);
+        Assert.Equal(i1.Id, Assert.Single(OrdersBase.ProdImages).Id);
         Assert.DoesNotContain(host.Requests, r => r.EndsWith("/wide") || r.EndsWith("/big"));
     }
 

@@ -211,7 +211,7 @@ namespace SmartOrderPlugin
         /// </summary>
         public string ToJSON() => OrderSyncCore.OrderDataExchange.JsonSerializeObject(this);
 
-        /// <summary>The order as it is sent to the orders database (cash.SendOrder).</summary>
+        /// <summary>The order as it is sent to the orders database (OrdersUpload.SendOrder).</summary>
         public override string ToString() => ToJSON();
 
         internal static DataContractJsonSerializerSettings JsonSettings => new DataContractJsonSerializerSettings

@@ -15,7 +15,7 @@ namespace SmartOrderPlugin
 	public partial class Threads
 	{
 		/// <summary>
-		/// Продукт с изображением (InternalConfig.ProductsList, self.MyData)
+		/// Продукт с изображением (InternalConfig.ProductsList, OrdersBase.MyData)
 		/// </summary>
 		public class Product
 		{
@@ -101,7 +101,7 @@ namespace SmartOrderPlugin
 		}
 	}
 
-	public static class self
+	public static class OrdersBase
 	{
 		public static string MyBaseUrl = Plugin.CloudServer;
 		public static bool MyBaseSize;
@@ -115,14 +115,14 @@ namespace SmartOrderPlugin
 		/// </summary>
 		public static void ReSendOrder(Guid orderId)
 		{
-			cash.SendOrder(Threads.GetOrderLight(PluginContext.Operations.GetOrderById(orderId)).ToString());
+			OrdersUpload.SendOrder(Threads.GetOrderLight(PluginContext.Operations.GetOrderById(orderId)).ToString());
 		}
 	}
 
 	/// <summary>
 	/// Передача в Базу Заказов
 	/// </summary>
-	public static class cash
+	public static class OrdersUpload
 	{
 		public class CacheConfig
 		{
@@ -149,14 +149,14 @@ namespace SmartOrderPlugin
 		}
 
 		/// <summary>
-		/// База Заказов по адресу self.MyBaseUrl; ошибка передачи только пишется в лог
+		/// База Заказов по адресу OrdersBase.MyBaseUrl; ошибка передачи только пишется в лог
 		/// </summary>
 		private static void Post(string path, string body)
 		{
 			try
 			{
 				using (var client = new WebClient { Encoding = Encoding.UTF8 })
-					client.UploadString(self.MyBaseUrl + path, body);
+					client.UploadString(OrdersBase.MyBaseUrl + path, body);
 			}
 			catch (Exception e)
 			{

@@ -187,7 +187,7 @@ namespace SmartOrderPlugin
 						}
 						catch
 						{
-							Logging.Error("GetProductImage error " + prod.DisplayName + "/" + prod.Id.ToString() + "/" + self.MyBaseUrl + list[i].GetUrl());
+							Logging.Error("GetProductImage error " + prod.DisplayName + "/" + prod.Id.ToString() + "/" + OrdersBase.MyBaseUrl + list[i].GetUrl());
 							// A failed download gives up on this product entirely; later candidate
 							// images are not tried.
 							return null;
@@ -195,7 +195,7 @@ namespace SmartOrderPlugin
 						if (list[i] != null && image != null)
 						{
 							string url;
-							url = SaveImage(list[i].Id, image, new List<string> { "C4QR", "SMARTORDER", "COMO", "PRODIMGEX" }, self.MyBaseUrl + list[i].GetUrl() + ".o7igm");
+							url = SaveImage(list[i].Id, image, new List<string> { "C4QR", "SMARTORDER", "COMO", "PRODIMGEX" }, OrdersBase.MyBaseUrl + list[i].GetUrl() + ".o7igm");
 							if (url != null)
 							{
 								int m = 0;
@@ -251,17 +251,17 @@ namespace SmartOrderPlugin
 					{
 						try
 						{
-							image = client.DownloadData(self.MyBaseUrl + list[i].GetUrl());
+							image = client.DownloadData(OrdersBase.MyBaseUrl + list[i].GetUrl());
 						}
 						catch
 						{
-							Logging.Error("GetGroupImage error " + grp.DisplayName + "/" + self.MyBaseUrl + list[i].GetUrl());
+							Logging.Error("GetGroupImage error " + grp.DisplayName + "/" + OrdersBase.MyBaseUrl + list[i].GetUrl());
 							return null;
 						}
 						if (list[i] != null && image != null)
 						{
 							string url;
-							url = SaveImage(list[i].Id, image, new List<string> { }, self.MyBaseUrl + list[i].GetUrl());
+							url = SaveImage(list[i].Id, image, new List<string> { }, OrdersBase.MyBaseUrl + list[i].GetUrl());
 							if (url != null)
 							{
 								int m = 0;
@@ -297,7 +297,7 @@ namespace SmartOrderPlugin
 			}
 			catch { return null; }
 			// Returns null when the write fails. Callers then skip registering the image.
-			return self.MyBaseUrl + "/ProdImage/" + guid;
+			return OrdersBase.MyBaseUrl + "/ProdImage/" + guid;
 		}
 		/// <summary>
 		/// Загрузка изображений на ресурс Cloud Como
@@ -357,15 +357,15 @@ namespace SmartOrderPlugin
 
 				// The size cap is the cache size when MyBaseSize is set, and the image size
 				// otherwise.
-				var maxImageSize = self.MyBaseSize ? InternalConfig.CacheSize : InternalConfig.ImageSize;
+				var maxImageSize = OrdersBase.MyBaseSize ? InternalConfig.CacheSize : InternalConfig.ImageSize;
 				// Images are saved again while either total stays under the cap, or always in
 				// development mode.
-				if (cash.Development || InternalConfig.GroupImages.Sum(i => i.Size) < maxImageSize
+				if (OrdersUpload.Development || InternalConfig.GroupImages.Sum(i => i.Size) < maxImageSize
 					|| InternalConfig.ProdImages.Sum(i => i.Size) < maxImageSize)
 					SaveImages();
-				cash.Config.GroupImages = InternalConfig.GroupImages;
-				cash.Config.ProdImages = InternalConfig.ProdImages;
-				cash.SaveConfig();
+				OrdersUpload.Config.GroupImages = InternalConfig.GroupImages;
+				OrdersUpload.Config.ProdImages = InternalConfig.ProdImages;
+				OrdersUpload.SaveConfig();
 			}
 			else
 			{
@@ -387,9 +387,9 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void GetProdImageList()
 		{
-			self.GroupImages.Clear();
-			self.ProdImages.Clear();
-			var max = self.MyData.Count;
+			OrdersBase.GroupImages.Clear();
+			OrdersBase.ProdImages.Clear();
+			var max = OrdersBase.MyData.Count;
 			int k = 0;
 			while (k < max)
 			{
@@ -401,7 +401,7 @@ namespace SmartOrderPlugin
 				{
 					// k advances inside the inner loop, so each MyData entry is visited exactly
 					// once across all batches.
-					var prod = PluginContext.Operations.GetProductById(Guid.Parse(self.MyData[k++].Id));
+					var prod = PluginContext.Operations.GetProductById(Guid.Parse(OrdersBase.MyData[k++].Id));
 					if (prod != null)
 					{
 						var imgIds = new List<Guid>();
@@ -414,8 +414,8 @@ namespace SmartOrderPlugin
 				if (imgs.Count > 0)
 					GetImages(imgs);
 			}
-			Logging.Trace("GroupImages GroupImages " + self.GroupImages.Count + " DataImages " + self.MyData.Count + "/" + Toolz.GetImageSize(self.MyData) + 
-				" ProdImages " + self.ProdImages.Count + " " + Toolz.GetImageSize(self.ProdImages));
+			Logging.Trace("GroupImages GroupImages " + OrdersBase.GroupImages.Count + " DataImages " + OrdersBase.MyData.Count + "/" + Toolz.GetImageSize(OrdersBase.MyData) + 
+				" ProdImages " + OrdersBase.ProdImages.Count + " " + Toolz.GetImageSize(OrdersBase.ProdImages));
 		}
 		/// <summary>
 		/// Потоки
@@ -796,7 +796,7 @@ namespace SmartOrderPlugin
 							if (ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder Multiple order over 8MB: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
 								InternalConfig.DevStoped.Add(new DevIssues { Date = DateTime.Now, Element = "GetOrder" + orderId.ToString() + "/" + ord.OrderType + "/" + "NumberLarge", Remark = 0 });
 							Logging.Debug("GetOrder Multiple order over 8MB: " + orderId + " Number: " + ord.Number + " Bytes: " + bytes.Length + " Order Maximum Size: 8388608 bytes.");
-							self.ReSendOrder(orderId);
+							OrdersBase.ReSendOrder(orderId);
 							InternalConfig.OrdersList.RemoveAt(k);
 							Logging.Trace("GetOrder InternalConfig.OrdersList");
 						}
@@ -805,7 +805,7 @@ namespace SmartOrderPlugin
 							// OrdersStat 1 means the uploader is idle, so the order is sent now.
 							// Otherwise it is queued and null is returned.
 							if (Threads.OrdersStat == 1 || Thread.CurrentThread.Name == nameof(UploadQueue))
-								cash.SendOrder(ord7.ToString());
+								OrdersUpload.SendOrder(ord7.ToString());
 							else
 							{
 								Threads.OrdersQueue.Enqueue(order);
@@ -828,11 +828,11 @@ namespace SmartOrderPlugin
 									InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders = 1;
 									InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].ReadyTime = DateTime.Now;
 								}
-								self.MyDevStat = string.Format("{0:HH:mm:ss dd.MM}", DateTime.Now) + " " + self.MyDevStat;
+								OrdersBase.MyDevStat = string.Format("{0:HH:mm:ss dd.MM}", DateTime.Now) + " " + OrdersBase.MyDevStat;
 								// MyDevStat keeps only its newest 100 characters, with new
 								// timestamps added at the front.
-								if (self.MyDevStat.Length > 100)
-									self.MyDevStat = self.MyDevStat.Substring(0, 100);
+								if (OrdersBase.MyDevStat.Length > 100)
+									OrdersBase.MyDevStat = OrdersBase.MyDevStat.Substring(0, 100);
 								// The issue is recorded once more than 3 orders are closed in a
 								// day, and only for orders opened within the last two days.
 								if (InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders > 3 && ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder More than one closed orders: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
@@ -854,7 +854,7 @@ namespace SmartOrderPlugin
 					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == ord.Id)
 						InternalConfig.OrdersList.RemoveAt(k);
 				}
-				cash.SendOrder(ord.ToString());
+				OrdersUpload.SendOrder(ord.ToString());
 			}
 			return ord7;
 		}
@@ -1075,7 +1075,7 @@ namespace SmartOrderPlugin
 							{
 								split
 							};
-							cash.SendOrderSplit(split1);
+							OrdersUpload.SendOrderSplit(split1);
 							Logging.Trace("OnOrderSplitByCashRegisters ChildId: " + i + ",ParentId: " + oldId);
 						}
 					}
@@ -1108,7 +1108,7 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static IEnumerable<string> GetImageIds(List<Guid> ids)
 		{
-			return ids.Where(id => !self.ProdImages.Exists(p => p.Id == id)).Select(id => id.ToString());
+			return ids.Where(id => !OrdersBase.ProdImages.Exists(p => p.Id == id)).Select(id => id.ToString());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -1119,11 +1119,11 @@ namespace SmartOrderPlugin
 			{
 				try
 				{
-					var uri = self.MyBaseUrl + "/ProdImage/" + id;
+					var uri = OrdersBase.MyBaseUrl + "/ProdImage/" + id;
 					var image = client.DownloadData(uri);
 					var url = SaveImage(Guid.Parse(id), image, new List<string>(), uri);
 					if (url != null)
-						self.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
+						OrdersBase.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
 				}
 				catch (Exception e)
 				{

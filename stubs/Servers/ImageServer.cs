@@ -1,4 +1,4 @@
-// Stand-in for the image addresses the plug-in downloads from (the host's image URLs, self.MyBaseUrl):
+// Stand-in for the image addresses the plug-in downloads from (the host's image URLs, OrdersBase.MyBaseUrl):
 // an HTTP server on 127.0.0.1 that answers GET with the file stored at that path, 404 otherwise.
 using System.Collections.Generic;
 using System.Net;

@@ -1,4 +1,4 @@
-// Stand-in for the orders database at self.MyBaseUrl (cash.*): POST /Order and POST /OrderSplit keep
+// Stand-in for the orders database at OrdersBase.MyBaseUrl (OrdersUpload.*): POST /Order and POST /OrderSplit keep
 // each order and split list received (answering how many it holds); it also serves its stored images.
 using System.Collections.Generic;
 using System.Text;
