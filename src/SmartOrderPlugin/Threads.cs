@@ -674,7 +674,7 @@ namespace SmartOrderPlugin
 			}
 
 			var rnd = new Random();
-			var ord1 = new Order
+			var newOrder = new Order
 			{
 				OrderIn = order,
 				OrderGuid = order.Id,
@@ -696,64 +696,64 @@ namespace SmartOrderPlugin
 				BillId = guid,
 				RnD = rnd.Next(1, 100),
 			};
-			DeliveryOrder ord7;
+			DeliveryOrder deliveryOrder;
 			// An existing entry is copied through a JSON round trip, so its stored fields such as
 			// ReadyPayTime carry over. Then the live fields are refreshed from the order.
 			if (ord != null)
 			{
-				ord1.ReadyPayTime = ord.ReadyPayTime;
-				var ord7j = ord.ToJSON();
-				ord7 = DeliveryOrder.FromJSON(ord7j);
-				ord7.OrderIn = order;
-				ord7.Items = order.Items.ToList();
-				ord7.Status = GetOrderStatus(order);
-				ord7.ClosingTime = order.CloseTime;
-				ord7.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
-				ord7.Voided = order.CloseTime.UtcDateTime.Year < 1900;
-				ord7.TableGuid = table_id;
+				newOrder.ReadyPayTime = ord.ReadyPayTime;
+				var json = ord.ToJSON();
+				deliveryOrder = DeliveryOrder.FromJSON(json);
+				deliveryOrder.OrderIn = order;
+				deliveryOrder.Items = order.Items.ToList();
+				deliveryOrder.Status = GetOrderStatus(order);
+				deliveryOrder.ClosingTime = order.CloseTime;
+				deliveryOrder.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
+				deliveryOrder.Voided = order.CloseTime.UtcDateTime.Year < 1900;
+				deliveryOrder.TableGuid = table_id;
 			}
 			else
 			{
 				try
 				{
-					var ord6j = ord1.ToJSON();
+					var json = newOrder.ToJSON();
 					// A new order is converted to a DeliveryOrder the same way. A conversion
 					// failure returns null and nothing is added to OrdersList.
-					ord7 = DeliveryOrder.FromJSON(ord6j);
-					ord7.Items = ord1.Items;
+					deliveryOrder = DeliveryOrder.FromJSON(json);
+					deliveryOrder.Items = newOrder.Items;
 				}
 				catch (Exception e)
 				{
-					Logging.Error("GetOrder " + e + "/n" + ord1.ToJSON());
+					Logging.Error("GetOrder " + e + "/n" + newOrder.ToJSON());
 					return null;
 				}
 			}
-			ord7.Courses = GetCoursesStatus(order);
-			ord7.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
+			deliveryOrder.Courses = GetCoursesStatus(order);
+			deliveryOrder.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
 			// OrdersList is Plugin.AllOrders: by its rule it holds open orders only.
 			lock(InternalConfig.LockOrders)
 			{ InternalConfig.OrdersList.RemoveAll(i => i.Id == orderId); if (order.DeletedWithWriteoff == DeletionType.NotDeleted && order.PrechequeInfo.PrechequePrintDate == null
-				&& order.Status != OrderStatus.Closed && order.Status != OrderStatus.Deleted) InternalConfig.OrdersList.Add(ord7); }
-			ord = ord ?? ord7;
+				&& order.Status != OrderStatus.Closed && order.Status != OrderStatus.Deleted) InternalConfig.OrdersList.Add(deliveryOrder); }
+			ord = ord ?? deliveryOrder;
 
 			// Orders without ReadyPayTime, and preliminary orders, go through the checks below.
 			// Prepaid orders are removed from the list and sent right away.
-			if (ord7.ReadyPayTime == null || order.IsPreliminary)
+			if (deliveryOrder.ReadyPayTime == null || order.IsPreliminary)
 			{
 				byte[] bytes;
 				try
 				{
 					// The size is measured on the UTF-16 bytes of the JSON, which is about two
 					// bytes per character.
-					bytes = System.Text.Encoding.Unicode.GetBytes(ord7.ToJSON());
+					bytes = System.Text.Encoding.Unicode.GetBytes(deliveryOrder.ToJSON());
 				}
 				catch
 				{
 					Logging.Error("GetOrder serialize error");
-					return ord7;
+					return deliveryOrder;
 				}
-				Logging.Trace("GetOrder PreOpenOrder: " + order.IsPreliminary + " Number: " + ord7.Number + " Id: " + ord7.Id + (ord7.IsPreliminary ? " " + ord7.ReadyPayTime : "") + " Bytes: " + bytes.Length
-					+ " Toppings: " + ord7.Items.Sum(a => a.ModifiersItems.Sum(b => b.ModifierType == ModifierType.Set || b.ModifierType == ModifierType.Modifier ? 1 : 0)));
+				Logging.Trace("GetOrder PreOpenOrder: " + order.IsPreliminary + " Number: " + deliveryOrder.Number + " Id: " + deliveryOrder.Id + (deliveryOrder.IsPreliminary ? " " + deliveryOrder.ReadyPayTime : "") + " Bytes: " + bytes.Length
+					+ " Toppings: " + deliveryOrder.Items.Sum(a => a.ModifiersItems.Sum(b => b.ModifierType == ModifierType.Set || b.ModifierType == ModifierType.Modifier ? 1 : 0)));
 				// l = 1 allows sending. multi = -1 marks an oversized order. reMark = -1 marks an
 				// order already on the DevStoped list.
 				int l = 1;
@@ -786,7 +786,7 @@ namespace SmartOrderPlugin
 				}
 				for (int k = 0; k < InternalConfig.OrdersList.Count; k++)
 				{
-					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == ord7.Id)
+					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == deliveryOrder.Id)
 					{
 						if (multi == -1)
 						{
@@ -805,7 +805,7 @@ namespace SmartOrderPlugin
 							// OrdersStat 1 means the uploader is idle, so the order is sent now.
 							// Otherwise it is queued and null is returned.
 							if (Threads.OrdersStat == 1 || Thread.CurrentThread.Name == nameof(UploadQueue))
-								OrdersUpload.SendOrder(ord7.ToString());
+								OrdersUpload.SendOrder(deliveryOrder.ToString());
 							else
 							{
 								Threads.OrdersQueue.Enqueue(order);
@@ -856,7 +856,7 @@ namespace SmartOrderPlugin
 				}
 				OrdersUpload.SendOrder(ord.ToString());
 			}
-			return ord7;
+			return deliveryOrder;
 		}
 		/// <summary>
 		/// Удаление дубликатов
