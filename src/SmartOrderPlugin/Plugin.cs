@@ -450,7 +450,7 @@ namespace SmartOrderPlugin
                     {
                         DebugMode.ToString(), DisplayRelativeNumberOfModifiers.ToString(), GetBanquets.ToString(), 
                         PrintCodePage, Convert.ToInt32(!PayOnWaiter).ToString(), OrdersUpdatePeriod.ToString(), 
-                        ((int)MenuUpdatePeriod/1000).ToString(),Convert.ToInt32(AutoUpdate).ToString(),BillQRcode
+                        (MenuUpdatePeriod/1000).ToString(),Convert.ToInt32(AutoUpdate).ToString(),BillQRcode
                     });
                 }
                 
@@ -592,15 +592,15 @@ namespace SmartOrderPlugin
                     return address.ToString();
                 }
 
-                foreach (var item in from n in NetworkInterface.GetAllNetworkInterfaces()
+                foreach (var ethernetAddresses in from n in NetworkInterface.GetAllNetworkInterfaces()
                     where n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType == NetworkInterfaceType.Ethernet
                     select (from f in n.GetIPProperties().UnicastAddresses
                         where f.Address.AddressFamily == AddressFamily.InterNetwork
                         select f.Address.ToString()))
                 {
-                    foreach (var item2 in item.Where(a => !string.IsNullOrEmpty(a)))
+                    foreach (var ethernetAddress in ethernetAddresses.Where(a => !string.IsNullOrEmpty(a)))
                     {
-                        return item2;
+                        return ethernetAddress;
                     }
                 }
 
@@ -608,30 +608,30 @@ namespace SmartOrderPlugin
                      where n.OperationalStatus == OperationalStatus.Up && n.Name.Contains("WiFi")
                      select (from f in n.GetIPProperties().UnicastAddresses
                       where f.Address.AddressFamily == AddressFamily.InterNetwork
-                      select f.Address.ToString()).FirstOrDefault()).FirstOrDefault() is { } enumerable3)
+                      select f.Address.ToString()).FirstOrDefault()).FirstOrDefault() is { } wifiAddress)
                 {
-                    return enumerable3;
+                    return wifiAddress;
                 }
 
                 if ((from n in NetworkInterface.GetAllNetworkInterfaces()
                      where n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211
                      select (from f in n.GetIPProperties().UnicastAddresses
                       where f.Address.AddressFamily == AddressFamily.InterNetwork
-                      select f.Address.ToString()).FirstOrDefault()).FirstOrDefault() is { } enumerable4)
+                      select f.Address.ToString()).FirstOrDefault()).FirstOrDefault() is { } wirelessAddress)
                 {
-                    return enumerable4;
+                    return wirelessAddress;
                 }
 
-                IEnumerable<string> enumerable5 = from n in NetworkInterface.GetAllNetworkInterfaces()
+                IEnumerable<string> upAddresses = from n in NetworkInterface.GetAllNetworkInterfaces()
                     where n.OperationalStatus == OperationalStatus.Up
                     select (from f in n.GetIPProperties().UnicastAddresses
                         where f.Address.AddressFamily == AddressFamily.InterNetwork
                         select f.Address.ToString()).FirstOrDefault();
-                foreach (var item3 in from gh in enumerable5
-                                      where !string.IsNullOrEmpty(gh)
-                                      select gh)
+                foreach (var upAddress in from a in upAddresses
+                                      where !string.IsNullOrEmpty(a)
+                                      select a)
                 {
-                    return item3;
+                    return upAddress;
                 }
 
                 return "0";
