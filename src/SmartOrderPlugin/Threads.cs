@@ -65,7 +65,7 @@ namespace SmartOrderPlugin
 						{
 							if (!light)
 							{
-								var o = GetOrder(orders[i].Id);
+								GetOrder(orders[i].Id);
 							}
 							else
 								GetOrderLight(orders[i]);
@@ -378,7 +378,7 @@ namespace SmartOrderPlugin
 				Logging.Trace("GroupImages ProductGroup " + groups.Count() + ": " + codes);
 				// With a product given, only that product's image is fetched, and the config is
 				// not saved.
-				var image = GetProductImage(prod);
+				GetProductImage(prod);
 			}
 		}
 		/// <summary>
@@ -456,38 +456,35 @@ namespace SmartOrderPlugin
 		public static List<OrderElement> CompoundComponent(IOrderCompoundItem compound, bool primary, OrderItemStatus status, Guid guestId, Guid comboId, int ndx)
 		{
 			var compoundComponent = new List<OrderElement>();
-			Guid comboIdCopy;
 			foreach (IOrderRootItem item in compound.RootItems)
 			{
-				comboIdCopy = comboId;
-
 				switch (item.ItemType)
 				{
 					// Nested compound items are not expanded and produce no element.
 					case OrderItemType.Compound:
 						break;
 					case OrderItemType.Product:
-						var prps = ((IOrderProductItem)item).Product;
-						var mis = ((IOrderProductItem)item).ModifiersItems;
+						var product = ((IOrderProductItem)item).Product;
+						var modifiers = ((IOrderProductItem)item).ModifiersItems;
 						// ndx goes up by one for each component added, so components of one combo
 						// get consecutive indexes.
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prps.Id, ((IOrderProductItem)item).Quantity ?? 1, item.Id, OrderElementImages(prps, mis),
-							GetGuid(prps.ParentGroup), prps.DisplayName, item.Amount, ((IOrderProductItem)item).Weight, OrderElementSizes(prps, mis)));
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, product.Id, ((IOrderProductItem)item).Quantity ?? 1, item.Id, OrderElementImages(product, modifiers),
+							GetGuid(product.ParentGroup), product.DisplayName, item.Amount, ((IOrderProductItem)item).Weight, OrderElementSizes(product, modifiers)));
 						break;
 					case OrderItemType.Cooking:
-						IProduct prpc = ((IOrderCookingItem)item).Product;
-						var misc = ((IOrderCookingItem)item).ModifiersItems;
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prpc.Id, ((IOrderCookingItem)item).Quantity, item.Id, OrderElementImages(prpc, misc),
-							GetGuid(prpc.ParentGroup), prpc.DisplayName, item.Amount, ((IOrderCookingItem)item).Weight, OrderElementSizes(prpc, misc)));
+						IProduct cookingProduct = ((IOrderCookingItem)item).Product;
+						var cookingModifiers = ((IOrderCookingItem)item).ModifiersItems;
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, cookingProduct.Id, ((IOrderCookingItem)item).Quantity, item.Id, OrderElementImages(cookingProduct, cookingModifiers),
+							GetGuid(cookingProduct.ParentGroup), cookingProduct.DisplayName, item.Amount, ((IOrderCookingItem)item).Weight, OrderElementSizes(cookingProduct, cookingModifiers)));
 						break;
 					case OrderItemType.Service:
-						IServiceRegisterItemParams prpr = ((IOrderServiceItem)item).Product;
-						var mir = ((IOrderServiceItem)item).ModifiersItems;
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prpr.Id, ((IOrderServiceItem)item).Quantity ?? 1, item.Id, OrderElementImages(prpr, mir),
-							GetGuid(prpr.ParentGroup), prpr.DisplayName, item.Amount, 0, OrderElementSizes(prpr, mir)));
+						IServiceRegisterItemParams service = ((IOrderServiceItem)item).Product;
+						var serviceModifiers = ((IOrderServiceItem)item).ModifiersItems;
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, service.Id, ((IOrderServiceItem)item).Quantity ?? 1, item.Id, OrderElementImages(service, serviceModifiers),
+							GetGuid(service.ParentGroup), service.DisplayName, item.Amount, 0, OrderElementSizes(service, serviceModifiers)));
 						break;
 				}
 			}
@@ -573,7 +570,6 @@ namespace SmartOrderPlugin
 			// Four course slots default to 2. Slots for courses that are present are overwritten
 			// in group order.
 			var list = new List<int> { 2, 2, 2, 2 };
-			var guestList = order.Items.GroupBy(p => p.TrainingGroup);
 			var coursesList = order.Items.GroupBy(p => p.TrainingGroup).Select(g => g.GroupBy(p => p.WorkflowStatus).Min(p => p.Key)).ToList();
 			for (int i = 0; i < Math.Min(coursesList.Count, list.Count); i++)
 			{
