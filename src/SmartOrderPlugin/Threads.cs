@@ -65,7 +65,7 @@ namespace SmartOrderPlugin
 						{
 							if (!light)
 							{
-								var o = GetOrder(orders[i].Id);
+								GetOrder(orders[i].Id);
 							}
 							else
 								GetOrderLight(orders[i]);
@@ -187,7 +187,7 @@ namespace SmartOrderPlugin
 						}
 						catch
 						{
-							Logging.Error("GetProductImage error " + prod.DisplayName + "/" + prod.Id.ToString() + "/" + self.MyBaseUrl + list[i].GetUrl());
+							Logging.Error("GetProductImage error " + prod.DisplayName + "/" + prod.Id.ToString() + "/" + OrdersBase.MyBaseUrl + list[i].GetUrl());
 							// A failed download gives up on this product entirely; later candidate
 							// images are not tried.
 							return null;
@@ -195,7 +195,7 @@ namespace SmartOrderPlugin
 						if (list[i] != null && image != null)
 						{
 							string url;
-							url = SaveImage(list[i].Id, image, new List<string> { "C4QR", "SMARTORDER", "COMO", "PRODIMGEX" }, self.MyBaseUrl + list[i].GetUrl() + ".o7igm");
+							url = SaveImage(list[i].Id, image, new List<string> { "C4QR", "SMARTORDER", "COMO", "PRODIMGEX" }, OrdersBase.MyBaseUrl + list[i].GetUrl() + ".o7igm");
 							if (url != null)
 							{
 								int m = 0;
@@ -251,17 +251,17 @@ namespace SmartOrderPlugin
 					{
 						try
 						{
-							image = client.DownloadData(self.MyBaseUrl + list[i].GetUrl());
+							image = client.DownloadData(OrdersBase.MyBaseUrl + list[i].GetUrl());
 						}
 						catch
 						{
-							Logging.Error("GetGroupImage error " + grp.DisplayName + "/" + self.MyBaseUrl + list[i].GetUrl());
+							Logging.Error("GetGroupImage error " + grp.DisplayName + "/" + OrdersBase.MyBaseUrl + list[i].GetUrl());
 							return null;
 						}
 						if (list[i] != null && image != null)
 						{
 							string url;
-							url = SaveImage(list[i].Id, image, new List<string> { }, self.MyBaseUrl + list[i].GetUrl());
+							url = SaveImage(list[i].Id, image, new List<string> { }, OrdersBase.MyBaseUrl + list[i].GetUrl());
 							if (url != null)
 							{
 								int m = 0;
@@ -297,7 +297,7 @@ namespace SmartOrderPlugin
 			}
 			catch { return null; }
 			// Returns null when the write fails. Callers then skip registering the image.
-			return self.MyBaseUrl + "/ProdImage/" + guid;
+			return OrdersBase.MyBaseUrl + "/ProdImage/" + guid;
 		}
 		/// <summary>
 		/// Загрузка изображений на ресурс Cloud Como
@@ -357,15 +357,15 @@ namespace SmartOrderPlugin
 
 				// The size cap is the cache size when MyBaseSize is set, and the image size
 				// otherwise.
-				var maxImageSize = self.MyBaseSize ? InternalConfig.CacheSize : InternalConfig.ImageSize;
+				var maxImageSize = OrdersBase.MyBaseSize ? InternalConfig.CacheSize : InternalConfig.ImageSize;
 				// Images are saved again while either total stays under the cap, or always in
 				// development mode.
-				if (cash.Development || InternalConfig.GroupImages.Sum(i => i.Size) < maxImageSize
+				if (OrdersUpload.Development || InternalConfig.GroupImages.Sum(i => i.Size) < maxImageSize
 					|| InternalConfig.ProdImages.Sum(i => i.Size) < maxImageSize)
 					SaveImages();
-				cash.Config.GroupImages = InternalConfig.GroupImages;
-				cash.Config.ProdImages = InternalConfig.ProdImages;
-				cash.SaveConfig();
+				OrdersUpload.Config.GroupImages = InternalConfig.GroupImages;
+				OrdersUpload.Config.ProdImages = InternalConfig.ProdImages;
+				OrdersUpload.SaveConfig();
 			}
 			else
 			{
@@ -378,7 +378,7 @@ namespace SmartOrderPlugin
 				Logging.Trace("GroupImages ProductGroup " + groups.Count() + ": " + codes);
 				// With a product given, only that product's image is fetched, and the config is
 				// not saved.
-				var image = GetProductImage(prod);
+				GetProductImage(prod);
 			}
 		}
 		/// <summary>
@@ -387,9 +387,9 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void GetProdImageList()
 		{
-			self.GroupImages.Clear();
-			self.ProdImages.Clear();
-			var max = self.MyData.Count;
+			OrdersBase.GroupImages.Clear();
+			OrdersBase.ProdImages.Clear();
+			var max = OrdersBase.MyData.Count;
 			int k = 0;
 			while (k < max)
 			{
@@ -401,7 +401,7 @@ namespace SmartOrderPlugin
 				{
 					// k advances inside the inner loop, so each MyData entry is visited exactly
 					// once across all batches.
-					var prod = PluginContext.Operations.GetProductById(Guid.Parse(self.MyData[k++].Id));
+					var prod = PluginContext.Operations.GetProductById(Guid.Parse(OrdersBase.MyData[k++].Id));
 					if (prod != null)
 					{
 						var imgIds = new List<Guid>();
@@ -414,8 +414,8 @@ namespace SmartOrderPlugin
 				if (imgs.Count > 0)
 					GetImages(imgs);
 			}
-			Logging.Trace("GroupImages GroupImages " + self.GroupImages.Count + " DataImages " + self.MyData.Count + "/" + Toolz.GetImageSize(self.MyData) + 
-				" ProdImages " + self.ProdImages.Count + " " + Toolz.GetImageSize(self.ProdImages));
+			Logging.Trace("GroupImages GroupImages " + OrdersBase.GroupImages.Count + " DataImages " + OrdersBase.MyData.Count + "/" + Toolz.GetImageSize(OrdersBase.MyData) + 
+				" ProdImages " + OrdersBase.ProdImages.Count + " " + Toolz.GetImageSize(OrdersBase.ProdImages));
 		}
 		/// <summary>
 		/// Потоки
@@ -456,38 +456,35 @@ namespace SmartOrderPlugin
 		public static List<OrderElement> CompoundComponent(IOrderCompoundItem compound, bool primary, OrderItemStatus status, Guid guestId, Guid comboId, int ndx)
 		{
 			var compoundComponent = new List<OrderElement>();
-			Guid comboIdCopy;
 			foreach (IOrderRootItem item in compound.RootItems)
 			{
-				comboIdCopy = comboId;
-
 				switch (item.ItemType)
 				{
 					// Nested compound items are not expanded and produce no element.
 					case OrderItemType.Compound:
 						break;
 					case OrderItemType.Product:
-						var prps = ((IOrderProductItem)item).Product;
-						var mis = ((IOrderProductItem)item).ModifiersItems;
+						var product = ((IOrderProductItem)item).Product;
+						var modifiers = ((IOrderProductItem)item).ModifiersItems;
 						// ndx goes up by one for each component added, so components of one combo
 						// get consecutive indexes.
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prps.Id, ((IOrderProductItem)item).Quantity ?? 1, item.Id, OrderElementImages(prps, mis),
-							GetGuid(prps.ParentGroup), prps.DisplayName, item.Amount, ((IOrderProductItem)item).Weight, OrderElementSizes(prps, mis)));
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, product.Id, ((IOrderProductItem)item).Quantity ?? 1, item.Id, OrderElementImages(product, modifiers),
+							GetGuid(product.ParentGroup), product.DisplayName, item.Amount, ((IOrderProductItem)item).Weight, OrderElementSizes(product, modifiers)));
 						break;
 					case OrderItemType.Cooking:
-						IProduct prpc = ((IOrderCookingItem)item).Product;
-						var misc = ((IOrderCookingItem)item).ModifiersItems;
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prpc.Id, ((IOrderCookingItem)item).Quantity, item.Id, OrderElementImages(prpc, misc),
-							GetGuid(prpc.ParentGroup), prpc.DisplayName, item.Amount, ((IOrderCookingItem)item).Weight, OrderElementSizes(prpc, misc)));
+						IProduct cookingProduct = ((IOrderCookingItem)item).Product;
+						var cookingModifiers = ((IOrderCookingItem)item).ModifiersItems;
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, cookingProduct.Id, ((IOrderCookingItem)item).Quantity, item.Id, OrderElementImages(cookingProduct, cookingModifiers),
+							GetGuid(cookingProduct.ParentGroup), cookingProduct.DisplayName, item.Amount, ((IOrderCookingItem)item).Weight, OrderElementSizes(cookingProduct, cookingModifiers)));
 						break;
 					case OrderItemType.Service:
-						IServiceRegisterItemParams prpr = ((IOrderServiceItem)item).Product;
-						var mir = ((IOrderServiceItem)item).ModifiersItems;
-						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboIdCopy, ndx++, 0, 0,
-							false, prpr.Id, ((IOrderServiceItem)item).Quantity ?? 1, item.Id, OrderElementImages(prpr, mir),
-							GetGuid(prpr.ParentGroup), prpr.DisplayName, item.Amount, 0, OrderElementSizes(prpr, mir)));
+						IServiceRegisterItemParams service = ((IOrderServiceItem)item).Product;
+						var serviceModifiers = ((IOrderServiceItem)item).ModifiersItems;
+						compoundComponent.Add(new OrderElement(status, guestId, DateTime.Now, Guid.Empty, comboId, ndx++, 0, 0,
+							false, service.Id, ((IOrderServiceItem)item).Quantity ?? 1, item.Id, OrderElementImages(service, serviceModifiers),
+							GetGuid(service.ParentGroup), service.DisplayName, item.Amount, 0, OrderElementSizes(service, serviceModifiers)));
 						break;
 				}
 			}
@@ -573,7 +570,6 @@ namespace SmartOrderPlugin
 			// Four course slots default to 2. Slots for courses that are present are overwritten
 			// in group order.
 			var list = new List<int> { 2, 2, 2, 2 };
-			var guestList = order.Items.GroupBy(p => p.TrainingGroup);
 			var coursesList = order.Items.GroupBy(p => p.TrainingGroup).Select(g => g.GroupBy(p => p.WorkflowStatus).Min(p => p.Key)).ToList();
 			for (int i = 0; i < Math.Min(coursesList.Count, list.Count); i++)
 			{
@@ -674,7 +670,7 @@ namespace SmartOrderPlugin
 			}
 
 			var rnd = new Random();
-			var ord1 = new Order
+			var newOrder = new Order
 			{
 				OrderIn = order,
 				OrderGuid = order.Id,
@@ -696,64 +692,64 @@ namespace SmartOrderPlugin
 				BillId = guid,
 				RnD = rnd.Next(1, 100),
 			};
-			DeliveryOrder ord7;
+			DeliveryOrder deliveryOrder;
 			// An existing entry is copied through a JSON round trip, so its stored fields such as
 			// ReadyPayTime carry over. Then the live fields are refreshed from the order.
 			if (ord != null)
 			{
-				ord1.ReadyPayTime = ord.ReadyPayTime;
-				var ord7j = ord.ToJSON();
-				ord7 = DeliveryOrder.FromJSON(ord7j);
-				ord7.OrderIn = order;
-				ord7.Items = order.Items.ToList();
-				ord7.Status = GetOrderStatus(order);
-				ord7.ClosingTime = order.CloseTime;
-				ord7.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
-				ord7.Voided = order.CloseTime.UtcDateTime.Year < 1900;
-				ord7.TableGuid = table_id;
+				newOrder.ReadyPayTime = ord.ReadyPayTime;
+				var json = ord.ToJSON();
+				deliveryOrder = DeliveryOrder.FromJSON(json);
+				deliveryOrder.OrderIn = order;
+				deliveryOrder.Items = order.Items.ToList();
+				deliveryOrder.Status = GetOrderStatus(order);
+				deliveryOrder.ClosingTime = order.CloseTime;
+				deliveryOrder.Deleted = order.DeletedWithWriteoff || order.Deleted || order.DeletedWithoutWriteoffDate != null || order.IsPreliminary;
+				deliveryOrder.Voided = order.CloseTime.UtcDateTime.Year < 1900;
+				deliveryOrder.TableGuid = table_id;
 			}
 			else
 			{
 				try
 				{
-					var ord6j = ord1.ToJSON();
+					var json = newOrder.ToJSON();
 					// A new order is converted to a DeliveryOrder the same way. A conversion
 					// failure returns null and nothing is added to OrdersList.
-					ord7 = DeliveryOrder.FromJSON(ord6j);
-					ord7.Items = ord1.Items;
+					deliveryOrder = DeliveryOrder.FromJSON(json);
+					deliveryOrder.Items = newOrder.Items;
 				}
 				catch (Exception e)
 				{
-					Logging.Error("GetOrder " + e + "/n" + ord1.ToJSON());
+					Logging.Error("GetOrder " + e + "/n" + newOrder.ToJSON());
 					return null;
 				}
 			}
-			ord7.Courses = GetCoursesStatus(order);
-			ord7.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
+			deliveryOrder.Courses = GetCoursesStatus(order);
+			deliveryOrder.OrderItems = order.Items.OfType<IOrderCompoundItem>().Aggregate(new List<OrderElement>(), (l, c) => { l.AddRange(CompoundComponent(c, true, c.WorkflowStatus, c.Guest?.Id ?? Guid.Empty, c.Id, l.Count)); return l; });
 			// OrdersList is Plugin.AllOrders: by its rule it holds open orders only.
 			lock(InternalConfig.LockOrders)
 			{ InternalConfig.OrdersList.RemoveAll(i => i.Id == orderId); if (order.DeletedWithWriteoff == DeletionType.NotDeleted && order.PrechequeInfo.PrechequePrintDate == null
-				&& order.Status != OrderStatus.Closed && order.Status != OrderStatus.Deleted) InternalConfig.OrdersList.Add(ord7); }
-			ord = ord ?? ord7;
+				&& order.Status != OrderStatus.Closed && order.Status != OrderStatus.Deleted) InternalConfig.OrdersList.Add(deliveryOrder); }
+			ord = ord ?? deliveryOrder;
 
 			// Orders without ReadyPayTime, and preliminary orders, go through the checks below.
 			// Prepaid orders are removed from the list and sent right away.
-			if (ord7.ReadyPayTime == null || order.IsPreliminary)
+			if (deliveryOrder.ReadyPayTime == null || order.IsPreliminary)
 			{
 				byte[] bytes;
 				try
 				{
 					// The size is measured on the UTF-16 bytes of the JSON, which is about two
 					// bytes per character.
-					bytes = System.Text.Encoding.Unicode.GetBytes(ord7.ToJSON());
+					bytes = System.Text.Encoding.Unicode.GetBytes(deliveryOrder.ToJSON());
 				}
 				catch
 				{
 					Logging.Error("GetOrder serialize error");
-					return ord7;
+					return deliveryOrder;
 				}
-				Logging.Trace("GetOrder PreOpenOrder: " + order.IsPreliminary + " Number: " + ord7.Number + " Id: " + ord7.Id + (ord7.IsPreliminary ? " " + ord7.ReadyPayTime : "") + " Bytes: " + bytes.Length
-					+ " Toppings: " + ord7.Items.Sum(a => a.ModifiersItems.Sum(b => b.ModifierType == ModifierType.Set || b.ModifierType == ModifierType.Modifier ? 1 : 0)));
+				Logging.Trace("GetOrder PreOpenOrder: " + order.IsPreliminary + " Number: " + deliveryOrder.Number + " Id: " + deliveryOrder.Id + (deliveryOrder.IsPreliminary ? " " + deliveryOrder.ReadyPayTime : "") + " Bytes: " + bytes.Length
+					+ " Toppings: " + deliveryOrder.Items.Sum(a => a.ModifiersItems.Sum(b => b.ModifierType == ModifierType.Set || b.ModifierType == ModifierType.Modifier ? 1 : 0)));
 				// l = 1 allows sending. multi = -1 marks an oversized order. reMark = -1 marks an
 				// order already on the DevStoped list.
 				int l = 1;
@@ -786,7 +782,7 @@ namespace SmartOrderPlugin
 				}
 				for (int k = 0; k < InternalConfig.OrdersList.Count; k++)
 				{
-					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == ord7.Id)
+					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == deliveryOrder.Id)
 					{
 						if (multi == -1)
 						{
@@ -796,7 +792,7 @@ namespace SmartOrderPlugin
 							if (ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder Multiple order over 8MB: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
 								InternalConfig.DevStoped.Add(new DevIssues { Date = DateTime.Now, Element = "GetOrder" + orderId.ToString() + "/" + ord.OrderType + "/" + "NumberLarge", Remark = 0 });
 							Logging.Debug("GetOrder Multiple order over 8MB: " + orderId + " Number: " + ord.Number + " Bytes: " + bytes.Length + " Order Maximum Size: 8388608 bytes.");
-							self.ReSendOrder(orderId);
+							OrdersBase.ReSendOrder(orderId);
 							InternalConfig.OrdersList.RemoveAt(k);
 							Logging.Trace("GetOrder InternalConfig.OrdersList");
 						}
@@ -805,7 +801,7 @@ namespace SmartOrderPlugin
 							// OrdersStat 1 means the uploader is idle, so the order is sent now.
 							// Otherwise it is queued and null is returned.
 							if (Threads.OrdersStat == 1 || Thread.CurrentThread.Name == nameof(UploadQueue))
-								cash.SendOrder(ord7.ToString());
+								OrdersUpload.SendOrder(deliveryOrder.ToString());
 							else
 							{
 								Threads.OrdersQueue.Enqueue(order);
@@ -828,11 +824,11 @@ namespace SmartOrderPlugin
 									InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders = 1;
 									InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].ReadyTime = DateTime.Now;
 								}
-								self.MyDevStat = string.Format("{0:HH:mm:ss dd.MM}", DateTime.Now) + " " + self.MyDevStat;
+								OrdersBase.MyDevStat = string.Format("{0:HH:mm:ss dd.MM}", DateTime.Now) + " " + OrdersBase.MyDevStat;
 								// MyDevStat keeps only its newest 100 characters, with new
 								// timestamps added at the front.
-								if (self.MyDevStat.Length > 100)
-									self.MyDevStat = self.MyDevStat.Substring(0, 100);
+								if (OrdersBase.MyDevStat.Length > 100)
+									OrdersBase.MyDevStat = OrdersBase.MyDevStat.Substring(0, 100);
 								// The issue is recorded once more than 3 orders are closed in a
 								// day, and only for orders opened within the last two days.
 								if (InternalConfig.DevicesList[InternalConfig.DevicesList.FindIndex(c => c.Id == ord.Number)].MaxOrders > 3 && ord.OpenTime.Date >= DateTime.Now.Date.AddDays(-2) && !Toolz.CheckDevStop("GetOrder More than one closed orders: ", "GetOrder" + orderId.ToString() + "/" + ord.OrderType))
@@ -854,9 +850,9 @@ namespace SmartOrderPlugin
 					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == ord.Id)
 						InternalConfig.OrdersList.RemoveAt(k);
 				}
-				cash.SendOrder(ord.ToString());
+				OrdersUpload.SendOrder(ord.ToString());
 			}
-			return ord7;
+			return deliveryOrder;
 		}
 		/// <summary>
 		/// Удаление дубликатов
@@ -1075,7 +1071,7 @@ namespace SmartOrderPlugin
 							{
 								split
 							};
-							cash.SendOrderSplit(split1);
+							OrdersUpload.SendOrderSplit(split1);
 							Logging.Trace("OnOrderSplitByCashRegisters ChildId: " + i + ",ParentId: " + oldId);
 						}
 					}
@@ -1108,7 +1104,7 @@ namespace SmartOrderPlugin
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static IEnumerable<string> GetImageIds(List<Guid> ids)
 		{
-			return ids.Where(id => !self.ProdImages.Exists(p => p.Id == id)).Select(id => id.ToString());
+			return ids.Where(id => !OrdersBase.ProdImages.Exists(p => p.Id == id)).Select(id => id.ToString());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -1119,11 +1115,11 @@ namespace SmartOrderPlugin
 			{
 				try
 				{
-					var uri = self.MyBaseUrl + "/ProdImage/" + id;
+					var uri = OrdersBase.MyBaseUrl + "/ProdImage/" + id;
 					var image = client.DownloadData(uri);
 					var url = SaveImage(Guid.Parse(id), image, new List<string>(), uri);
 					if (url != null)
-						self.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
+						OrdersBase.ProdImages.Add(new ProdImage() { Id = Guid.Parse(id), Url = url, Size = image.Length });
 				}
 				catch (Exception e)
 				{
