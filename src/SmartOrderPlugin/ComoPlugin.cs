@@ -152,8 +152,8 @@ namespace SmartOrderPlugin
         {
             public List<Customer> customers { get; set; }
             public Purchase purchase { get; set; }
-            public List<RedeemA> deals { get; set; }
-            public List<RedeemA> redeemAssets { get; set; }
+            public List<RedeemedItem> deals { get; set; }
+            public List<RedeemedItem> redeemAssets { get; set; }
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace SmartOrderPlugin
         /// exact casing. An appliedAmount of 0 is still sent, because this type has no
         /// EmitDefaultValue settings.
         /// </summary>
-        public class RedeemA
+        public class RedeemedItem
         {
             public string key { get; set; }
             public int appliedAmount { get; set; }
@@ -172,7 +172,7 @@ namespace SmartOrderPlugin
         /// Its members are what matter.
         /// </summary>
         [DataContract, Serializable]
-        public class SumbitPurchaseResponse : BaseResponse
+        public class SubmitPurchaseResponse : BaseResponse
         {
             [DataMember(EmitDefaultValue = false)]
             public string confirmation { get; set; }
@@ -183,9 +183,9 @@ namespace SmartOrderPlugin
 
         #endregion
 
-        #region MemberDetailes
+        #region MemberDetails
 
-        public class MemberDetailesRequest
+        public class MemberDetailsRequest
         {
             public Customer customer { get; set; }
             public Purchase purchase { get; set; }
@@ -578,7 +578,7 @@ namespace SmartOrderPlugin
             [DataMember(EmitDefaultValue = false)]
             public List<PaymentResponse> payments { get; set; }
             [DataMember(EmitDefaultValue = false)]
-            public SumbitPurchaseResponse response { get; set; }
+            public SubmitPurchaseResponse response { get; set; }
             /// <summary>
             /// Unlike processed, this is a plain bool, so false is omitted and cannot be told apart
             /// from "not set".
