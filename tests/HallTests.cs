@@ -69,7 +69,7 @@ public class HallTests
         Assert.Equal(new[] { 1, 2, 2, 2 }, data.Tables[0].Courses);   // one course cooking
         Assert.Equal((2, 25m, 30m, true, at), (data.Tables[0].Guests, data.Tables[0].Sum, data.Tables[0].FullSum, data.Tables[0].IsBanquet, data.Tables[0].BanquetTime));
         Assert.Equal(new[] { "Rossi", null }, data.Reserves.Select(r => r.Note));
-        Assert.Equal((at, TimeSpan.FromHours(2), t1.Id), (data.Reserves[0].ReservedAt, data.Reserves[0].HoldDuration, data.Reserves[0].ItemIds.Single()));
+        Assert.Equal((at, TimeSpan.FromHours(2), t1.Id), (data.Reserves[0].ReservedAt, data.Reserves[0].HoldDuration, data.Reserves[0].TableIds.Single()));
         Assert.Equal(136, Tcp.Ask("GetSections", new RequestJSON { Text = "9999" }).ErrorCode);
 
         Assert.Equal(new[] { ("Anna", true), ("Boris", false) }, Tcp.Ask("GetWaiters").Json<User[]>().Select(w => (w.Name, w.IsSessionOpen)));

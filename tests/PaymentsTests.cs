@@ -108,7 +108,7 @@ public class PaymentsTests
         var reserve = new H.Reserve { GuestsCount = 6, Comment = "Anniversary", Client = new H.Client { Name = "Ann" } };
         reserve.Tables.Add(table);
         Host.Data.Reserves.Add(reserve);
-        var banquet = new RequestJSON { BannerId = reserve.Id };
+        var banquet = new RequestJSON { BanquetId = reserve.Id };
 
         var id = Tcp.Ask("StartBanquet", banquet).Json<BanquetElement>().orderid;
         var order = Host.Data.Orders.Single(o => o.Id == id);

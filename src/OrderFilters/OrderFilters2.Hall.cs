@@ -40,7 +40,7 @@ namespace OrderFilters
                 Tables = sections.SelectMany(s => s.Tables).Select(TableOf).ToList(),
                 Reserves = Plugin.Banquets.Select(b => new ReserveElement
                 {
-                    Id = b.Id, ReservedAt = b.PreorderTime ?? default, HoldDuration = b.Duration, ItemIds = b.Tables.Select(t => t.Id).ToList(), Note = b.Contacts?.Name
+                    Id = b.Id, ReservedAt = b.PreorderTime ?? default, HoldDuration = b.Duration, TableIds = b.Tables.Select(t => t.Id).ToList(), Note = b.Contacts?.Name
                 }).ToList(),
                 SousChef = Plugin.SousChef.FirstOrDefault(s => s.WaiterId == cred.Waiter.Id)?.SousChef,
                 Logo = Plugin.logo?.Url,

@@ -114,7 +114,7 @@ namespace OrderFilters
 
         /// <summary>Answers for the reserve the request names ("bnq"); one the host does not have is error 65.</summary>
         private static ClientResponse ReserveAnswer(ClientRequest rqst, Func<IReserve, ClientResponse> answer) => Answer(rqst, request =>
-            PluginContext.Operations.GetReserves().FirstOrDefault(r => r.Id == request.BannerId) is IReserve reserve ? answer(reserve) : Error(65));
+            PluginContext.Operations.GetReserves().FirstOrDefault(r => r.Id == request.BanquetId) is IReserve reserve ? answer(reserve) : Error(65));
 
         private static IOrder BanquetOrder(IReserve r) => r.IncomingOrderId == null ? null : PluginContext.Operations.GetOrdersByIdOrNumber(r.IncomingOrderId.Value);
 

@@ -31,7 +31,7 @@ namespace SmartOrderPlugin
     public Guid SectionId { get; set; }
 
     [DataMember(Name = "bnq", EmitDefaultValue = false)]
-    public Guid BannerId { get; set; }
+    public Guid BanquetId { get; set; }
 
     [DataMember(Name = "typ", EmitDefaultValue = false)]
     public Guid TypeId { get; set; }

@@ -16,7 +16,7 @@ namespace SmartOrderPlugin
         public Guid Id { get; set; }
 
         [DataMember(Name = "t", EmitDefaultValue = false)]
-        public List<Guid> ItemIds { get; set; }
+        public List<Guid> TableIds { get; set; }
 
         /// <summary>
         /// EmitDefaultValue false omits default values, so a zero HoldDuration or unset time reads
