@@ -14,7 +14,7 @@ namespace SmartPlugin.Addons
     public partial class MenuButtonWindow : Window
     {
         public System.Timers.Timer CountTimer;
-        public int connected = 0;
+        public int remainingUses = 0;
         public MenuButtonWindow(string qr, string version)
         {
             InitializeComponent();
@@ -26,22 +26,22 @@ namespace SmartPlugin.Addons
                 ConnectedData dat = SmartPlugin.Utils.dataGetter.requestAPI();
                 Connected.Text = dat.numberOfUses + "/" + dat.maximumNumberOfUses;
                 // Remaining uses, e.g. 7 used of 10 gives 3.
-                connected = dat.maximumNumberOfUses - dat.numberOfUses;
+                remainingUses = dat.maximumNumberOfUses - dat.numberOfUses;
                 // Payloads containing "covercodedata" are read as a cover response and show the
                 // INN rather than the name.
                 if (!qr.Contains("covercodedata"))
                 {
                     SmartPlugin.Utils.QROffSignNew createdInvoice = Newtonsoft.Json.JsonConvert.DeserializeObject<SmartPlugin.Utils.QROffSignNew>(qr);
                     Company.Text = createdInvoice.name;
-                    var orderData = createdInvoice.items.Where(nt=>nt.name is not null);
-                    var orderNames = orderData.Select(result => result.name.ToLowerInvariant());
-                    foreach (var child in PluginContext.Operations.GetActiveDeliveryOrders())
+                    var orderData = createdInvoice.items.Where(item=>item.name is not null);
+                    var orderNames = orderData.Select(item => item.name.ToLowerInvariant());
+                    foreach (var delivery in PluginContext.Operations.GetActiveDeliveryOrders())
                     {
-                        if (child is null) continue;
-                        if (child.Number is null) continue;
+                        if (delivery is null) continue;
+                        if (delivery.Number is null) continue;
                         // A delivery number is appended when any lowercased item name contains it.
-                        if (orderNames.Any(result => result.Contains(child.Number.ToLowerInvariant()))) {
-                            Company.Text += " " + child.Number;
+                        if (orderNames.Any(name => name.Contains(delivery.Number.ToLowerInvariant()))) {
+                            Company.Text += " " + delivery.Number;
                         }
                     }
                     // Anything over 48 characters is cut to 45 plus "...", giving 48.
@@ -51,8 +51,8 @@ namespace SmartPlugin.Addons
                     }
                 }
                 else {
-                    SmartPlugin.Utils.CoverResponseResult createdInvoice = Newtonsoft.Json.JsonConvert.DeserializeObject<SmartPlugin.Utils.QROffSignNew>(qr).result;
-                    Company.Text = createdInvoice.inn;
+                    SmartPlugin.Utils.CoverResponseResult coverResult = Newtonsoft.Json.JsonConvert.DeserializeObject<SmartPlugin.Utils.QROffSignNew>(qr).result;
+                    Company.Text = coverResult.inn;
                 }
             }
             catch (Exception ex) {
