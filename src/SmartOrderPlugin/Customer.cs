@@ -40,7 +40,7 @@ namespace SmartOrderPlugin
         public decimal Balance { get; set; }
 
         /// <summary>
-        /// A null list is omitted. Its element type comes from the card wallet response namespace,
+        /// A null list is omitted. Its element type comes from the card wallet response class,
         /// so it must be serializable too.
         /// </summary>
         [DataMember(EmitDefaultValue = false)]

@@ -24,7 +24,7 @@ namespace SmartOrderPlugin
         [DataMember(EmitDefaultValue=false)]
         public RemainingAmounts StopList { get; set; }
         /// <summary>
-        /// Property named like the iikoCard namespace; references to iikoCard types inside this
+        /// Property named like the iikoCard class; references to iikoCard types inside this
         /// class resolve to the property first.
         /// </summary>
         [DataMember(EmitDefaultValue = false)]
