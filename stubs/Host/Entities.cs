@@ -255,6 +255,7 @@ namespace HostStub
     public partial class UserProfile : IUserProfile { public IRestaurantSection Section { get; set; } }
     public partial class Credentials : ICredentials { public IUser User { get; set; } }
 
+    /// <summary>Commands replace its lists (and its items' modifier lists) instead of changing them, so a reader that holds them keeps them as they were.</summary>
     public partial class Order : IOrder
     {
         public Guid Id { get; set; } = Guid.NewGuid();
@@ -342,7 +343,7 @@ namespace HostStub
         public decimal Amount { get; set; } = 1;
         public int TrainingGroup { get; set; }
         public OrderItemStatus WorkflowStatus { get; set; }
-        public List<IOrderModifierItem> ModifiersItems { get; } = new List<IOrderModifierItem>();
+        public List<IOrderModifierItem> ModifiersItems { get; set; } = new List<IOrderModifierItem>();
         IReadOnlyList<IOrderModifierItem> IOrderRootItem.ModifiersItems => ModifiersItems;
     }
 

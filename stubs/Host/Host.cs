@@ -216,7 +216,7 @@ namespace HostStub
         {
             lock (data)
             {
-                order.CommandLog.Add(new OrderCommand { Name = command });
+                order.CommandLog = order.CommandLog.Append(new OrderCommand { Name = command }).ToList();
                 if (saved) data.Saved[order.Id] = order.Copy();
             }
             Changed(order);

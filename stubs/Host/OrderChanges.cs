@@ -61,7 +61,7 @@ namespace HostStub
             var o = Editable(target);
             foreach (var other in others.Select(Editable))
             {
-                o.Items.AddRange(other.Items);
+                o.Items = o.Items.Concat(other.Items).ToList();
                 o.Guests = o.Guests.Concat(other.Guests).ToList();
                 (other.Items, other.Guests, other.Sum) = (new List<IOrderRootItem>(), new List<IOrderGuest>(), 0);
                 DeleteOrder(other, "CombineOrders");

@@ -116,9 +116,9 @@ namespace HostStub
             {
                 i.Guest = GuestOf(target, toGuest);
                 if (target == o) return;
-                o.Items.Remove(i);
+                o.Items = o.Items.Where(x => x != i).ToList();
                 i.Id = Guid.NewGuid();
-                target.Items.Add(i);
+                target.Items = target.Items.Append(i).ToList();
             });
             if (target != order) Save(target, nameof(MoveOrderItem));
             return item;
@@ -132,7 +132,7 @@ namespace HostStub
                 if (amount <= 0 || amount >= i.Amount) throw new ArgumentOutOfRangeException(nameof(amount));
                 part = Line(new OrderProductItem { Name = i.Product.Name, OpenPrice = i.OpenPrice }, i.Product, amount, i.Guest, i.Size, i.Course, i.Comment, i.ModifiersItems.Select(m => (m.Product, (int)m.Amount)), i.Combo);
                 i.Amount -= amount;
-                o.Items.Insert(o.Items.IndexOf(i) + 1, part);
+                o.Items = o.Items.SelectMany(x => x == i ? new[] { x, part } : new[] { x }).ToList();
             });
             return part;
         }
@@ -164,9 +164,8 @@ namespace HostStub
             var amounts = scheme.Select(m => (m, amount: list.Where(g => g.modifier == m.Product).Select(g => (int?)g.amount).LastOrDefault() ?? m.DefaultAmount)).ToList();
             if (amounts.FirstOrDefault(a => a.amount < a.m.MinAmount || a.amount > a.m.MaxAmount).m is ProductModifier wrong)
                 throw new InvalidOperationException(wrong.Product.Name + " takes " + wrong.MinAmount + ".." + wrong.MaxAmount);
-            item.ModifiersItems.Clear();
-            item.ModifiersItems.AddRange(amounts.Where(a => a.amount > 0).Select(a => new OrderModifierItem
-            { Product = a.m.Product, ProductGroup = a.m.Group, Amount = a.amount, Price = ((Product)a.m.Product).PriceOf(null) }));
+            item.ModifiersItems = amounts.Where(a => a.amount > 0).Select(a => new OrderModifierItem
+            { Product = a.m.Product, ProductGroup = a.m.Group, Amount = a.amount, Price = ((Product)a.m.Product).PriceOf(null) }).ToList<IOrderModifierItem>();
         }
 
         private T Line<T>(T item, IProduct product, decimal amount, IOrderGuest guest, IProductSize size, OrderItemCourse course, string comment, IEnumerable<(IProduct modifier, int amount)> modifiers, IOrderCombo combo) where T : OrderItem
@@ -186,7 +185,7 @@ namespace HostStub
         {
             var o = Editable(order);
             GuestOf(o, item.Guest);
-            o.Items.Add(item);
+            o.Items = o.Items.Append(item).ToList();
             Save(o, command);
             return item;
         }

@@ -58,7 +58,7 @@ namespace HostStub
         public IPayment AddOrderPayment(IOrder order, IPaymentType type, decimal sum, bool isDonation)
         {
             var payment = new Payment { Type = type, Sum = sum, IsDonation = isDonation };
-            lock (data) ((Order)order).Payments.Add(payment);
+            lock (data) ((Order)order).Payments = order.Payments.Append(payment).ToList();
             Commit((Order)order, "AddPayment");
             return payment;
         }
@@ -72,7 +72,7 @@ namespace HostStub
 
         public void RemoveOrderPayment(IOrder order, IPayment payment)
         {
-            lock (data) ((Order)order).Payments.Remove(payment);
+            lock (data) ((Order)order).Payments = order.Payments.Where(p => p != payment).ToList();
             Commit((Order)order, "RemovePayment");
         }
 
