@@ -780,6 +780,7 @@ namespace SmartOrderPlugin
 						break;
 					}
 				}
+				lock (InternalConfig.LockOrders)
 				for (int k = 0; k < InternalConfig.OrdersList.Count; k++)
 				{
 					if (InternalConfig.OrdersList[k].Id == orderId && InternalConfig.OrdersList[k].Id == deliveryOrder.Id)
