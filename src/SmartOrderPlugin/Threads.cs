@@ -630,7 +630,8 @@ namespace SmartOrderPlugin
 
 			// An existing entry is looked up before duplicates are removed and before the new
 			// entry is added.
-			var ord = InternalConfig.OrdersList.Find(i => i.Id == orderId);
+			Order ord;
+			lock (InternalConfig.LockOrders) ord = InternalConfig.OrdersList.Find(i => i.Id == orderId);
 
 			if (ord != null && ord.ReadyPayTime == null && order.PrepayInfo != null)
 			{
@@ -864,6 +865,7 @@ namespace SmartOrderPlugin
 			try
 			{
 				int k = 0;
+				lock (InternalConfig.LockOrders)
 				if (InternalConfig.OrdersList != null)
 				{
 					foreach (var o in InternalConfig.OrdersList)
